@@ -1,0 +1,107 @@
+using garbeRex.Patient.Converters;
+using garbeRex.Patient.Effects;
+using garbeRex.Patient.ViewModels;
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+
+namespace garbeRex.Patient.Views
+{
+    [XamlCompilation(XamlCompilationOptions.Compile)]
+    public partial class SettingsPage : ContentPage
+    {
+
+        public SettingsPage()
+        {
+            InitializeComponent();
+            BindingContext = new SettingsPageViewModel();
+
+            this.PatientsCollection.ItemTemplate = new DataTemplate(() =>
+            {
+                Grid layoutGrid = new Grid();
+
+                Button pu_Item = new Button()
+                {
+                    HeightRequest = 48,
+                    HorizontalOptions = LayoutOptions.Start,
+                    Padding = new Thickness(16, 0, 16, 0),
+                    CornerRadius = 10,
+                    FontFamily = (string)App.Current.Resources["DefaultFont"]
+                };
+                // Each row's binding context is a patient item, so the command is looked up on the
+                // nearest ancestor whose binding context is a SettingsPageViewModel, which is the
+                // page's.
+                pu_Item.SetBinding(Button.CommandProperty, new Binding("SelectPatientCommand", source: new RelativeBindingSource(RelativeBindingSourceMode.FindAncestorBindingContext, typeof(SettingsPageViewModel))));
+                // Passes the row's own item as the parameter, so the command receives the tapped
+                // patient rather than an index.
+                pu_Item.SetBinding(Button.CommandParameterProperty, new Binding("."));
+                pu_Item.SetBinding(Button.TextProperty, new Binding("FullName"));
+                // Selected rows show white text on the dark fill; unselected rows show turquoise
+                // text on the faded fill, keeping the label readable in both states.
+                pu_Item.SetBinding(Button.TextColorProperty, new Binding("IsSelected", converter: new BoolToColorConverter() { FalseColor = (Color)App.Current.Resources["TurquoiseColor"], TrueColor = Color.White }));
+                pu_Item.SetBinding(VisualElement.BackgroundColorProperty, new Binding("IsSelected", converter: new BoolToColorConverter() { FalseColor = (Color)App.Current.Resources["TurquoiseColorFade"], TrueColor = (Color)App.Current.Resources["TurquoiseColorDark"] }));
+
+                layoutGrid.Children.Add(pu_Item);
+
+                TextAlignmentConverter textAlignmentConverter = new TextAlignmentConverter();
+
+                Frame indicatorFrame = new Frame()
+                {
+                    HeightRequest = 30,
+                    WidthRequest = 30,
+                    HorizontalOptions = LayoutOptions.End,
+                    VerticalOptions = LayoutOptions.Center,
+                    CornerRadius = 4
+                };
+                // The check-mark badge and the plain badge bind to the same IsSelected flag, one
+                // directly and one through an inverse converter, so exactly one of them shows per
+                // row.
+                indicatorFrame.SetBinding(VisualElement.IsVisibleProperty, new Binding("IsSelected"));
+
+                GradientEffect gradientEffect = new GradientEffect()
+                {
+                    GradientColors = (Color[])App.Current.Resources["TurquoiseGradientColors"]
+                };
+
+                Label indicatorLabel = new Label()
+                {
+                    HorizontalTextAlignment = (TextAlignment)textAlignmentConverter.ConvertFromInvariantString(TextAlignment.Center.ToString()),
+                    VerticalTextAlignment = (TextAlignment)textAlignmentConverter.ConvertFromInvariantString(TextAlignment.Center.ToString()),
+                    FontFamily = (string)App.Current.Resources["IconsFontGarbeRex"],
+                    FontSize = 16,
+                    Text = (string)App.Current.Resources["OkIcon"],
+                    TextColor = Color.White
+                };
+
+                // The gradient is attached to an inner grid rather than the frame, so the frame's
+                // rounded corners and size still apply around it.
+                Grid indicatorGrid = new Grid()
+                {
+                    Effects = { gradientEffect },
+                    Children = { indicatorLabel }
+                };
+                indicatorFrame.Content = indicatorGrid;
+
+                // Both badges sit in the same grid cell at the end of the row, overlapping the
+                // button; only one is visible at a time.
+                layoutGrid.Children.Add(indicatorFrame);
+
+                Frame clockIconFrame = new Frame()
+                {
+                    HeightRequest = 30,
+                    WidthRequest = 30,
+                    HorizontalOptions = LayoutOptions.End,
+                    VerticalOptions = LayoutOptions.Center,
+                    BackgroundColor = (Color)App.Current.Resources["TurquoiseColorFade"],
+                    CornerRadius = 4
+                };
+                // InverseBool comes from application resources; the cast fails at template
+                // creation if that key is missing or is not a converter.
+                clockIconFrame.SetBinding(VisualElement.IsVisibleProperty, new Binding("IsSelected", converter: (IValueConverter)App.Current.Resources["InverseBool"]));
+
+                layoutGrid.Children.Add(clockIconFrame);
+
+                return layoutGrid;
+            });
+        }
+    }
+}

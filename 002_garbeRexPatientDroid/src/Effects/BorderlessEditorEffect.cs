@@ -1,0 +1,31 @@
+using Android.Content.Res;
+using Android.Views;
+using Android.Widget;
+using garbeRex.Patient.Droid.Effects;
+using Xamarin.Forms;
+using Xamarin.Forms.Platform.Android;
+
+[assembly: ResolutionGroupName("garbeRex.Patient")]
+[assembly: ExportEffect(typeof(BorderlessEditorEffect), nameof(BorderlessEditorEffect))]
+namespace garbeRex.Patient.Droid.Effects
+{
+    /// <summary>
+    /// Hides the native underline of an Editor by giving it a transparent background. Other control
+    /// types are left as they are.
+    /// </summary>
+    public class BorderlessEditorEffect : PlatformEffect
+    {   
+        protected override void OnAttached()
+        {
+            //// Get the Android EditText
+            if (Control is FormsEditText editText)
+            {
+                editText.SetBackgroundColor(Android.Graphics.Color.Transparent);
+            }
+        }
+
+        protected override void OnDetached()
+        {
+        }
+    }
+}

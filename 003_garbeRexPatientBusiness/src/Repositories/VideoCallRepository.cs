@@ -1,0 +1,91 @@
+using System;
+using garbeRex.Patient.Business.Mappers;
+using garbeRex.Patient.Business.Models;
+using garbeRex.Patient.Data.BaseDatabase;
+using garbeRex.Patient.Data.Models;
+using SQLite;
+using System.Collections.Generic;
+using System.Linq;
+using System.Threading.Tasks;
+
+namespace garbeRex.Patient.Business.Repositories
+{
+    public abstract class VideoCallRepository : BaseRepository
+    {
+        protected VideoCallRepository()
+        {
+        }
+
+
+        /// <summary>
+        /// Counts only rows stored for this patient; the int id is widened to long to match the
+        /// stored column.
+        /// </summary>
+        public static async Task<int> CountAsync(int patientId)
+        {
+            var count = await DatabaseConnection.Table<DbVideoCall>().CountAsync(d=>d.PatientId==(long)patientId);
+            return count;
+        }
+
+        /// <summary>
+        /// Returns the patient's calls newest first, with an empty list when none exist.
+        /// </summary>
+        public static async Task<List<VideoCall>> GetAllAsync(int patientId)
+        {
+            var dbViodeCall = await DatabaseConnection.Table<DbVideoCall>().Where(a=>a.PatientId==patientId).OrderByDescending(a=>a.Date).ToListAsync();
+            // All physicians are loaded once and matched in memory, so each call needs no query of
+            // its own.
+            var dbPhysicians = await DatabaseConnection.Table<DbPhysician>().ToListAsync();
+            var videoCalls = new List<VideoCall>();
+            if (dbViodeCall.Count > 0)
+            {
+                foreach (var dbVideoCall in dbViodeCall)
+                {
+                    var videoCall = new VideoCall();
+                    videoCall.Id = dbVideoCall.Id;
+                    videoCall.PatientId = patientId;
+                    videoCall.SessionId = dbVideoCall.SessionId;
+                    videoCall.Date = dbVideoCall.Date;
+                    videoCall.Duration = dbVideoCall.Duration;
+
+                    var dbphysician = dbPhysicians.FirstOrDefault(ph => ph.Id == dbVideoCall.PhysicianId);
+                    // A call whose physician row is missing is still returned, with Physician left
+                    // unset.
+                    if (dbphysician != null)
+                    {
+                        videoCall.Physician = dbphysician.Map();
+                    }
+                    videoCalls.Add(videoCall);
+                }
+               
+
+            }
+
+            return videoCalls;
+        }
+
+        /// <summary>
+        /// Stores the physician first if unknown, then the call; Physician must not be null.
+        /// </summary>
+        public static async Task<bool> SaveAsync(VideoCall videoCall, int patientId)
+        {
+            var dbmedicalum = await DatabaseConnection.Table<DbPhysician>().FirstOrDefaultAsync(ph => ph.Id == videoCall.Physician.Id);
+            if (null == dbmedicalum)
+            {
+                dbmedicalum = videoCall.Physician.Map();
+                await DatabaseConnection.InsertAsync(dbmedicalum);
+            }
+            var dbVideoCall = new DbVideoCall();
+            dbVideoCall.PatientId = patientId;
+            dbVideoCall.PhysicianId = videoCall.Physician.Id;
+            dbVideoCall.SessionId = videoCall.SessionId;
+            dbVideoCall.Date = videoCall.Date;
+            dbVideoCall.Duration = videoCall.Duration;
+            int r = await DatabaseConnection.InsertAsync(dbVideoCall);
+            // Id is copied back after insert so the caller's object refers to the stored row.
+            videoCall.Id = dbVideoCall.Id;
+            // True when the insert reported at least one row added.
+            return r > 0;
+        }
+    }
+}
