@@ -5,7 +5,7 @@ namespace garbeRex.Patient.Business.Mappers
 {
     internal static class DbPhysicianToPhysician
     {
-        internal static Physician Map(DbPhysician dbPhysician)
+        internal static Physician Map(this DbPhysician dbPhysician)
         {
             return new Physician()
             {

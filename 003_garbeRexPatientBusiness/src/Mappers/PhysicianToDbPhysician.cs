@@ -5,7 +5,7 @@ namespace garbeRex.Patient.Business.Mappers
 {
     internal static class PhysicianToDbPhysician
     {
-        internal static DbPhysician Map(Physician physician)
+        internal static DbPhysician Map(this Physician physician)
         {
             return new DbPhysician()
             {

@@ -15,7 +15,7 @@ namespace garbeRex.Patient.Business.Models
         public DateTime Date { get; set; }
         public DateTime? SyncDate { get; set; }
         public bool Received { get; set; }
-        public int Status { get; set; }
+        public MessageStatus Status { get; set; }
         public string Group { get; set; }
         public long ServerId { get; set; }
 

@@ -1,7 +1,7 @@
 using garbeRex.Patient.Business.Data;
 using garbeRex.Patient.Business.Mappers;
 using garbeRex.Patient.Business.Models;
-using garbeRex.Patient.Data.BaseDatabase;
+using garbeRex.Patient.Data;
 using garbeRex.Patient.Data.Models;
 using System;
 using System.Collections.Generic;

@@ -1,7 +1,7 @@
 using System;
 using garbeRex.Patient.Business.Mappers;
 using garbeRex.Patient.Business.Models;
-using garbeRex.Patient.Data.BaseDatabase;
+using garbeRex.Patient.Data;
 using garbeRex.Patient.Data.Models;
 using SQLite;
 using System.Collections.Generic;
