@@ -2,8 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using garbeRex.Patient.Business.Models.Prescription.XsdModels;
-using garbeRex.Patient.Business.Models.Prescription.XsdModels.CommonReportingTypesPE;
-using garbeRex.Patient.Business.Models.Prescription.XsdModels.PEBarcode;
+using static garbeRex.Patient.Business.Models.Prescription.XsdModels.CommonReportingTypesPE;
+using static garbeRex.Patient.Business.Models.Prescription.XsdModels.PEBarcode;
 using PePrescriptionDrug = garbeRex.Patient.Business.Models.Prescription.XsdModels.PEBarcode.PrescriptionDrug;
 
 namespace garbeRex.Patient.Sections.Prescriptions.Helpers

@@ -1,5 +1,5 @@
 using System.Collections.Generic;
-using garbeRex.Patient.Business.Models.Prescription.XsdModels.CommonTypes;
+using static garbeRex.Patient.Business.Models.Prescription.XsdModels.CommonTypes;
 
 namespace garbeRex.Patient.Sections.Prescriptions.Helpers
 {
@@ -19,14 +19,14 @@ namespace garbeRex.Patient.Sections.Prescriptions.Helpers
             {
                 _prescriptionSources = new Dictionary<PrescriptionTypeSource, string>
                 {
-                    { PrescriptionTypeSource.M , "Medic de familie"},
-                    { PrescriptionTypeSource.A , "Ambulatoriu"},
-                    { PrescriptionTypeSource.S , "Spital"},
-                    { PrescriptionTypeSource.AMB , "Ambulanţă"},
-                    { PrescriptionTypeSource.A1, "Altele"},
-                    { PrescriptionTypeSource.MFMM, "MF - MM"},
-                    { PrescriptionTypeSource.A2, "Altele 1"},
-                    { PrescriptionTypeSource.A3, "Altele 2"}
+                    { PrescriptionTypeSource.FamilyPhysician, "Medic de familie"},
+                    { PrescriptionTypeSource.Policlinic, "Ambulatoriu"},
+                    { PrescriptionTypeSource.Hospital, "Spital"},
+                    { PrescriptionTypeSource.Ambulance, "Ambulanţă"},
+                    { PrescriptionTypeSource.Others, "Altele"},
+                    { PrescriptionTypeSource.Mfmm, "MF - MM"},
+                    { PrescriptionTypeSource.Others1, "Altele 1"},
+                    { PrescriptionTypeSource.Others2, "Altele 2"}
                 };
             }
 

@@ -22,15 +22,6 @@ namespace garbeRex.Patient.Sections.Prescriptions.Views
 
         #endregion
 
-        #region Constructors
-
-        public PrescriptionPage()
-		{
-            InitializeComponent();
-		}
-
-        #endregion
-
         #region Methods
 
         /// <summary>
@@ -46,7 +37,7 @@ namespace garbeRex.Patient.Sections.Prescriptions.Views
             BackgroundColor = Color.White;
 
             var rootGrid = new Grid { RowSpacing = 0 };
-            rootGrid.SetDynamicResource(Layout.PaddingProperty, "SafeAreaInsets");
+            rootGrid.SetDynamicResource(Xamarin.Forms.Layout.PaddingProperty, "SafeAreaInsets");
             rootGrid.Effects.Add(new GradientEffect
             {
                 GradientColors = GetResource<Color[]>("GreenGradientColors"),
@@ -89,7 +80,7 @@ namespace garbeRex.Patient.Sections.Prescriptions.Views
             headerBackground.Effects.Add(new GradientEffect
             {
                 GradientColors = GetResource<Color[]>("GreenGradientColors"),
-                GradientDirection = GradientDirection.LeftToRightDiagonal,
+                GradientDirection = garbeRex.Patient.Effects.GradientDirection.LeftToRightDiagonal,
                 Opacity = 1f
             });
             headerBackground.Children.Add(new CachedImage
@@ -113,14 +104,14 @@ namespace garbeRex.Patient.Sections.Prescriptions.Views
             // Series / number
             var seriesLabel = new Label
             {
-                FontFamily = GetResource<string>("MediumFont"),
+                FontFamily = GetResource<OnPlatform<string>>("MediumFont"),
                 FontSize = 17,
                 TextColor = Color.White
             };
             seriesLabel.SetBinding(Label.TextProperty, "Prescription.Series");
             var numberLabel = new Label
             {
-                FontFamily = GetResource<string>("MediumFont"),
+                FontFamily = GetResource<OnPlatform<string>>("MediumFont"),
                 FontSize = 17,
                 TextColor = Color.White
             };
@@ -133,7 +124,7 @@ namespace garbeRex.Patient.Sections.Prescriptions.Views
                     seriesLabel,
                     new Label
                     {
-                        FontFamily = GetResource<string>("MediumFont"),
+                        FontFamily = GetResource<OnPlatform<string>>("MediumFont"),
                         FontSize = 17,
                         Text = "/",
                         TextColor = Color.White
@@ -146,7 +137,7 @@ namespace garbeRex.Patient.Sections.Prescriptions.Views
             // Date
             var dateLabel = new Label
             {
-                FontFamily = GetResource<string>("MediumFont"),
+                FontFamily = GetResource<OnPlatform<string>>("MediumFont"),
                 FontSize = 17,
                 TextColor = Color.White
             };
@@ -159,7 +150,7 @@ namespace garbeRex.Patient.Sections.Prescriptions.Views
                 {
                     new Label
                     {
-                        FontFamily = GetResource<string>("LightFont"),
+                        FontFamily = GetResource<OnPlatform<string>>("LightFont"),
                         Text = TextResource.Date,
                         TextColor = Color.White,
                         VerticalTextAlignment = TextAlignment.Center
@@ -172,7 +163,7 @@ namespace garbeRex.Patient.Sections.Prescriptions.Views
             // Physician
             var physicianNameLabel = new Label
             {
-                FontFamily = GetResource<string>("DefaultFont"),
+                FontFamily = GetResource<OnPlatform<string>>("DefaultFont"),
                 TextColor = Color.White,
                 VerticalTextAlignment = TextAlignment.Center
             };
@@ -184,7 +175,7 @@ namespace garbeRex.Patient.Sections.Prescriptions.Views
                 {
                     new Label
                     {
-                        FontFamily = GetResource<string>("LightFont"),
+                        FontFamily = GetResource<OnPlatform<string>>("LightFont"),
                         Text = "Dr.",
                         TextColor = Color.White,
                         VerticalTextAlignment = TextAlignment.Center
@@ -198,7 +189,7 @@ namespace garbeRex.Patient.Sections.Prescriptions.Views
             // Phone
             var phoneLabel = new Label
             {
-                FontFamily = GetResource<string>("MediumFont"),
+                FontFamily = GetResource<OnPlatform<string>>("MediumFont"),
                 FontSize = GetResource<double>("HeaderFontSize"),
                 TextColor = GetResource<Color>("GrayColor"),
                 VerticalTextAlignment = TextAlignment.Center
@@ -238,7 +229,7 @@ namespace garbeRex.Patient.Sections.Prescriptions.Views
                 {
                     new Label
                     {
-                        FontFamily = GetResource<string>("LightFont"),
+                        FontFamily = GetResource<OnPlatform<string>>("LightFont"),
                         Text = "Tel:",
                         TextColor = Color.White,
                         VerticalTextAlignment = TextAlignment.Center
@@ -252,14 +243,14 @@ namespace garbeRex.Patient.Sections.Prescriptions.Views
             // Insurance house / contract
             var insuranceHouseLabel = new Label
             {
-                FontFamily = GetResource<string>("MediumFont"),
+                FontFamily = GetResource<OnPlatform<string>>("MediumFont"),
                 TextColor = Color.White,
                 VerticalTextAlignment = TextAlignment.Center
             };
             insuranceHouseLabel.SetBinding(Label.TextProperty, "Prescription.PhysicianInsuranceHouse");
             var contractLabel = new Label
             {
-                FontFamily = GetResource<string>("MediumFont"),
+                FontFamily = GetResource<OnPlatform<string>>("MediumFont"),
                 TextColor = Color.White,
                 VerticalTextAlignment = TextAlignment.Center
             };
@@ -272,7 +263,7 @@ namespace garbeRex.Patient.Sections.Prescriptions.Views
                 {
                     new Label
                     {
-                        FontFamily = GetResource<string>("LightFont"),
+                        FontFamily = GetResource<OnPlatform<string>>("LightFont"),
                         Text = TextResource.PhysicianCasContract,
                         TextColor = Color.White,
                         VerticalTextAlignment = TextAlignment.Center
@@ -280,7 +271,7 @@ namespace garbeRex.Patient.Sections.Prescriptions.Views
                     insuranceHouseLabel,
                     new Label
                     {
-                        FontFamily = GetResource<string>("MediumFont"),
+                        FontFamily = GetResource<OnPlatform<string>>("MediumFont"),
                         Text = "/",
                         TextColor = Color.White,
                         VerticalTextAlignment = TextAlignment.Center
@@ -294,14 +285,14 @@ namespace garbeRex.Patient.Sections.Prescriptions.Views
             // Tax code / stencil
             var taxCodeLabel = new Label
             {
-                FontFamily = GetResource<string>("MediumFont"),
+                FontFamily = GetResource<OnPlatform<string>>("MediumFont"),
                 TextColor = Color.White,
                 VerticalTextAlignment = TextAlignment.Center
             };
             taxCodeLabel.SetBinding(Label.TextProperty, "Prescription.PhysicianTaxCode");
             var stencilLabel = new Label
             {
-                FontFamily = GetResource<string>("MediumFont"),
+                FontFamily = GetResource<OnPlatform<string>>("MediumFont"),
                 TextColor = Color.White,
                 VerticalTextAlignment = TextAlignment.Center
             };
@@ -314,7 +305,7 @@ namespace garbeRex.Patient.Sections.Prescriptions.Views
                 {
                     new Label
                     {
-                        FontFamily = GetResource<string>("LightFont"),
+                        FontFamily = GetResource<OnPlatform<string>>("LightFont"),
                         Text = TextResource.PhysicianTaxCodeStencil,
                         TextColor = Color.White,
                         VerticalTextAlignment = TextAlignment.Center
@@ -322,7 +313,7 @@ namespace garbeRex.Patient.Sections.Prescriptions.Views
                     taxCodeLabel,
                     new Label
                     {
-                        FontFamily = GetResource<string>("MediumFont"),
+                        FontFamily = GetResource<OnPlatform<string>>("MediumFont"),
                         Text = "/",
                         TextColor = Color.White,
                         VerticalTextAlignment = TextAlignment.Center
@@ -336,7 +327,7 @@ namespace garbeRex.Patient.Sections.Prescriptions.Views
             // Source
             var sourceLabel = new Label
             {
-                FontFamily = GetResource<string>("MediumFont"),
+                FontFamily = GetResource<OnPlatform<string>>("MediumFont"),
                 TextColor = GetResource<Color>("GrayColor"),
                 VerticalTextAlignment = TextAlignment.Center
             };
