@@ -103,18 +103,21 @@ namespace ApiServer
 
         /// <summary>
         /// A physician as the app reads it; with a location the distance to it, with a start date the free slots
-        /// from then on.
+        /// from then on (in "Appointments", each an Appointment with From, To and the office).
         /// </summary>
         public JsonObject PhysicianOut(JsonObject physician, JsonNode? location = null, DateTime? slotsFrom = null, bool inOffice = false)
         {
             var result = physician.DeepClone().AsObject();
             result.Remove("Slots");
             result["FullName"] = PhysicianName(physician);
+            var address = physician.S("Address")?.Split(", ", 2);
+            result["AdressLine"] = address?[0];
+            result["AdressCity"] = address?.Length > 1 ? address[1] : null;
             var km = Distance(physician, location);
             result["DistanceInKm"] = Math.Round(km ?? 0, 2);
             result["DistanceInMeters"] = Math.Round((km ?? 0) * 1000);
             if (slotsFrom != null)
-                result["FreeSlots"] = new JsonArray(FreeSlots(physician, slotsFrom.Value).Select(from => (JsonNode)new JsonObject
+                result["Appointments"] = new JsonArray(FreeSlots(physician, slotsFrom.Value).Select(from => (JsonNode)new JsonObject
                 {
                     ["PhysicianId"] = physician.L("Id"),
                     ["OfficeId"] = physician.L("OfficeId"),

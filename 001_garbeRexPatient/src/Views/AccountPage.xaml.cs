@@ -1,23 +1,15 @@
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
-using garbeRex.Patient.Common;
 using garbeRex.Patient.ViewModels;
-using garbeRex.Patient.Managers;
 using garbeRex.Patient.Business;
 using garbeRex.Patient.Business.Models;
 using Plugin.Media.Abstractions;
-using garbeRex.Patient.Business.Models.Request;
 using Newtonsoft.Json;
-using garbeRex.Patient.Business.Localization;
 using garbeRex.Patient.ContentViews.Account;
-using Plugin.Media.Abstractions.Forms.Sample;
 using garbeRex.Shared.Commands;
-using garbeRex.Patient.Interface;
 using Plugin.Permissions;
 using Plugin.Permissions.Abstractions;
-using garbeRex.Shared.Model.Entities;
-using garbeRex.Shared.Model.Dto;
 
 namespace garbeRex.Patient.Views
 {
@@ -29,16 +21,15 @@ namespace garbeRex.Patient.Views
         public AccountPage()
         {
             InitializeComponent();
+            NavigationPage.SetHasNavigationBar(this, false);
             Init();
         }
 
-        /// <summary>
-        /// Chaining to the parameterless constructor means this overload also builds the XAML tree
-        /// and creates a fresh view model.
-        /// </summary>
-        public AccountPage(Account account) : this()
-        {          
-           
+        protected override void OnAppearing()
+        {
+            base.OnAppearing();
+            // Runs again when the photo picker returns; the view model then skips reloading.
+            _accountVm.OnNavigatedTo();
         }
 
         void Init()

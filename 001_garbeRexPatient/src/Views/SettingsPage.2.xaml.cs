@@ -6,15 +6,15 @@ using Xamarin.Forms.Xaml;
 
 namespace garbeRex.Patient.Views
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class SettingsPage : ContentPage
     {
 
-        public SettingsPage()
+        /// <summary>
+        /// Builds the row of one stored patient: a button that selects it and a badge that shows
+        /// whether it is the selected one.
+        /// </summary>
+        private void LoadPatientItemTemplate()
         {
-            InitializeComponent();
-            BindingContext = new SettingsPageViewModel();
-
             this.PatientsCollection.ItemTemplate = new DataTemplate(() =>
             {
                 Grid layoutGrid = new Grid();
@@ -25,7 +25,7 @@ namespace garbeRex.Patient.Views
                     HorizontalOptions = LayoutOptions.Start,
                     Padding = new Thickness(16, 0, 16, 0),
                     CornerRadius = 10,
-                    FontFamily = (string)App.Current.Resources["DefaultFont"]
+                    FontFamily = (OnPlatform<string>)App.Current.Resources["DefaultFont"]
                 };
                 // Each row's binding context is a patient item, so the command is looked up on the
                 // nearest ancestor whose binding context is a SettingsPageViewModel, which is the
@@ -66,7 +66,7 @@ namespace garbeRex.Patient.Views
                 {
                     HorizontalTextAlignment = (TextAlignment)textAlignmentConverter.ConvertFromInvariantString(TextAlignment.Center.ToString()),
                     VerticalTextAlignment = (TextAlignment)textAlignmentConverter.ConvertFromInvariantString(TextAlignment.Center.ToString()),
-                    FontFamily = (string)App.Current.Resources["IconsFontGarbeRex"],
+                    FontFamily = (OnPlatform<string>)App.Current.Resources["IconsFontGarbeRex"],
                     FontSize = 16,
                     Text = (string)App.Current.Resources["OkIcon"],
                     TextColor = Color.White

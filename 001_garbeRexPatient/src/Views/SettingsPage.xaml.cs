@@ -18,6 +18,7 @@ namespace garbeRex.Patient.Views
         public SettingsPage()
         {
             InitializeComponent();
+            LoadPatientItemTemplate();
 
             NavigationPage.SetHasNavigationBar(this, false);
 

@@ -6,6 +6,7 @@ using garbeRex.Patient.Models;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using System;
+using FFImageLoading.Forms;
 
 namespace garbeRex.Patient.Sections.Documents.Views
 {
@@ -18,6 +19,7 @@ namespace garbeRex.Patient.Sections.Documents.Views
         public AddDocumentPage()
         {
             InitializeComponent();
+            BindableLayout.SetItemTemplate(FilesLayout, FileItemTemplate);
             NavigationPage.SetHasNavigationBar(this, false);
             BindingContext = _vm = new AddDocumentPageViewModel();
         }
@@ -107,6 +109,77 @@ namespace garbeRex.Patient.Sections.Documents.Views
 
                 (BindingContext as AddDocumentPageViewModel).IsMedical = medical;
             }
+        }
+
+        /// <summary>
+        /// Each read builds a new template, and the template calls CreateFileItemView for every
+        /// list item.
+        /// </summary>
+        private DataTemplate FileItemTemplate => new DataTemplate(CreateFileItemView);
+
+        private View CreateFileItemView()
+        {
+            var frame = new Frame
+            {
+                HeightRequest = 50d,
+                WidthRequest = 50d,
+                HorizontalOptions = LayoutOptions.Center,
+                VerticalOptions = LayoutOptions.Center,
+                Margin = new Thickness(0d),
+                Padding = new Thickness(0d),
+                BackgroundColor = (Color)GetStaticResource("YellowColor"),
+                CornerRadius = 15f
+            };
+
+            var grid = new Grid
+            {
+                Padding = new Thickness(0d)
+            };
+
+            var btnAdd = new Button
+            {
+                StyleId = "btnAdd",
+                HorizontalOptions = LayoutOptions.Center,
+                VerticalOptions = LayoutOptions.Center,
+                Margin = new Thickness(8d),
+                Padding = new Thickness(0d),
+                BorderColor = Color.White,
+                BorderRadius = 8,
+                BorderWidth = 2d
+            };
+            btnAdd.Clicked += BtnAdd_OnClicked;
+            btnAdd.FontSize = (double)GetStaticResource("HeaderFontSize");
+            btnAdd.Style = (Style)GetStaticResource("IconButtonStyle");
+            btnAdd.Text = (string)GetStaticResource("AddIcon");
+            btnAdd.TextColor = Color.White;
+            grid.Children.Add(btnAdd);
+
+            // Added after the button into the same grid cell, so the thumbnail draws over it.
+            // InputTransparent passes taps through to the button beneath, and downsampling decodes
+            // at most 100 high, twice the 50 frame.
+            var image = new CachedImage
+            {
+                Aspect = Aspect.AspectFill,
+                BackgroundColor = Color.Transparent,
+                DownsampleHeight = 100d,
+                InputTransparent = true
+            };
+            image.SetBinding(CachedImage.SourceProperty, "ImageSource");
+            grid.Children.Add(image);
+
+            frame.Content = grid;
+            return frame;
+        }
+
+        /// <summary>
+        /// Page resources win over application resources. A key missing from both makes the
+        /// application indexer throw.
+        /// </summary>
+        private object GetStaticResource(string key)
+        {
+            if (Resources != null && Resources.TryGetValue(key, out object value))
+                return value;
+            return Application.Current.Resources[key];
         }
     }
 }

@@ -4,7 +4,6 @@ using garbeRex.Patient.Business.Translations;
 using garbeRex.Patient.DependencyServices;
 using garbeRex.Patient.Models;
 using garbeRex.Patient.Sections.Documents.Models;
-using garbeRex.Patient.Sections.Messages.Models;
 using garbeRex.Patient.Services;
 using garbeRex.Patient.ViewModels;
 using garbeRex.Patient.Views;

@@ -3,11 +3,9 @@ using garbeRex.Patient.Business.Repositories;
 using garbeRex.Patient.Business.Translations;
 using garbeRex.Patient.DependencyServices;
 using garbeRex.Patient.Models;
-using garbeRex.Patient.Resources;
 using garbeRex.Patient.Sections.Messages.ContentViews;
 using garbeRex.Patient.Sections.Messages.Views;
 using garbeRex.Patient.Services;
-using garbeRex.Patient.Services.Auth;
 using garbeRex.Patient.Utils;
 using garbeRex.Patient.ViewModels;
 using garbeRex.Patient.Views;
@@ -350,7 +348,9 @@ namespace garbeRex.Patient.Sections.Messages.ViewModels
                     if (response.IsSuccessStatusCode)
                     {
                         var fileBytes = await response.Content.ReadAsByteArrayAsync();
-                        var fileName = response.Content.Headers.ContentDisposition.FileName;
+                        // The server may quote the name (e.g. one with spaces); the quotes are not
+                        // part of it.
+                        var fileName = (response.Content.Headers.ContentDisposition.FileNameStar ?? response.Content.Headers.ContentDisposition.FileName).Trim('"');
                         var contentType = response.Content.Headers.ContentType;
 
                         // Storage.Save may store under a different path, so the name is taken from
