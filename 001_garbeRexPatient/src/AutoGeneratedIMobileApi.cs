@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Net.Http;
 using System.Threading.Tasks;
 using garbeRex.Patient.RefitInternalGenerated;
+using garbeRex.Patient.Services;
 using Refit;
 
 namespace garbeRex.Patient

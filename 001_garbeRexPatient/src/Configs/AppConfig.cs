@@ -10,5 +10,12 @@ namespace garbeRex.Patient.Configs
         public const string APP_VERSION = "1.8.1";
         public const string SYNCFUSION_KEY = "YOUR_SYNCFUSION_LICENSE_KEY";
         public const string MELNETIX_SUPPORT_PHONE_NUMBER = "+40200000000";
+
+        /// <summary>
+        /// The phone account's label, and the Android class name of the telecom connection
+        /// service that shows incoming video calls.
+        /// </summary>
+        public const string ApplicationName = "garbeRex Patient";
+        public const string TelecomConnectionServicename = "garbeRex.patient.droid.telecom.TelecomConnectionService";
     }
 }

@@ -1,5 +1,6 @@
 using System;
 using System.Threading.Tasks;
+using garbeRex.Patient.Models;
 
 namespace garbeRex.Patient.DependencyServices
 {

@@ -4,6 +4,7 @@ using System.Net.Http;
 using System.Net.Http.Headers;
 using System.Threading.Tasks;
 using garbeRex.Patient.Business.Models;
+using garbeRex.Patient.Configs;
 using garbeRex.Shared.Utils;
 using Polly;
 
@@ -17,7 +18,7 @@ namespace garbeRex.Patient.Services
         static readonly Lazy<ApiClient> _implementationHolder = new Lazy<ApiClient>(() => new ApiClient
         {
             Timeout = TimeSpan.FromSeconds(20),
-            BaseAddress = new Uri("https://api3.portal.example/")
+            BaseAddress = new Uri(ApiConfig.SERVER_URL)
         });
 
         public static ApiClient Current
@@ -60,7 +61,7 @@ namespace garbeRex.Patient.Services
                   new KeyValuePair<string, string>("version", "1.8.1")
                 });
 
-            using (var response = await PostAsync("https://api3.portal.example/token", content))
+            using (var response = await PostAsync(ApiConfig.SERVER_URL + "token", content))
             {
                 if (response.IsSuccessStatusCode)
                 {

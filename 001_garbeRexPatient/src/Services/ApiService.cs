@@ -7,6 +7,7 @@ using System.Net.Http;
 using System.Threading.Tasks;
 using garbeRex.Patient.Business.Models;
 using garbeRex.Patient.Business.Models.BtPayment;
+using garbeRex.Patient.Configs;
 using Polly;
 using Polly.Fallback;
 using Polly.Retry;
@@ -30,6 +31,12 @@ namespace garbeRex.Patient.Services
         private HttpClient _httpClient;
 
         private AsyncPolicyWrap<HttpResponseMessage> _policy;
+
+        /// <summary>
+        /// The models are written for Newtonsoft.Json ([JsonIgnore], [JsonProperty]), so Refit
+        /// serialises with it rather than with its System.Text.Json default.
+        /// </summary>
+        private static readonly RefitSettings _refitSettings = new RefitSettings { ContentSerializer = new NewtonsoftJsonContentSerializer() };
 
         private static readonly HttpStatusCode[] httpStatusCodesWorthRetrying = {
            HttpStatusCode.InternalServerError // 500
@@ -77,6 +84,8 @@ namespace garbeRex.Patient.Services
             // cannot tell them from a real 404 by status alone.
             AsyncFallbackPolicy<HttpResponseMessage> fallbackOnHttpRequestExceptionPolicy = Policy<HttpResponseMessage>
                 .Handle<HttpRequestException>()
+                // Refit 16 wraps a failed send in ApiRequestException.
+                .Or<ApiRequestException>(ex => ex.InnerException is HttpRequestException)
                 .FallbackAsync(ct =>
                 {
                     var response = new HttpResponseMessage(HttpStatusCode.NotFound);
@@ -92,7 +101,7 @@ namespace garbeRex.Patient.Services
             // without changing call sites.
             _httpClient = new HttpClient(new AuthenticatedHttpClientHandler(() => Task.FromResult(_token.AccessToken)))
             {
-                BaseAddress = new Uri("https://api3.portal.example/"),
+                BaseAddress = new Uri(ApiConfig.SERVER_URL),
                 Timeout = TimeSpan.FromSeconds(20)
             };
         }
@@ -116,7 +125,7 @@ namespace garbeRex.Patient.Services
                  .RetryAsync(NUMBER_OF_RETRIES, async (exception, retryCount) =>
                  {
                      await Task.Delay(500);
-                 }).ExecuteAsync(async () => await RestService.For<IMobileApi>("https://api3.portal.example/")
+                 }).ExecuteAsync(async () => await RestService.For<IMobileApi>(ApiConfig.SERVER_URL, _refitSettings)
                     .RefreshToken(pairs)).ConfigureAwait(false);
 
                 if (response.IsSuccessStatusCode)
@@ -153,34 +162,34 @@ namespace garbeRex.Patient.Services
                  .RetryAsync(NUMBER_OF_RETRIES, async (exception, retryCount) =>
                  {
                      await Task.Delay(500);
-                 }).ExecuteAsync(async () => await RestService.For<IMobileApi>("https://api3.portal.example/").Login(data));
+                 }).ExecuteAsync(async () => await RestService.For<IMobileApi>(ApiConfig.SERVER_URL, _refitSettings).Login(data));
         }
 
         public Task<HttpResponseMessage> GetAppointments()
         {
             // The lambda reads _httpClient on each attempt, so a retry after refresh uses the
             // rebuilt client.
-            return _policy.ExecuteAsync(() => RestService.For<IMobileApi>(_httpClient).GetAppointments());
+            return _policy.ExecuteAsync(() => RestService.For<IMobileApi>(_httpClient, _refitSettings).GetAppointments());
         }
                
         public Task<HttpResponseMessage> PostAppointment(Appointment appointment)
         {
-            return _policy.ExecuteAsync(() => RestService.For<IMobileApi>(_httpClient).PostAppointment(appointment));
+            return _policy.ExecuteAsync(() => RestService.For<IMobileApi>(_httpClient, _refitSettings).PostAppointment(appointment));
         }
 
         public Task<HttpResponseMessage> GetPhysiciansForAppointment(PhysicianFilter physicianFilter)
         {
-            return _policy.ExecuteAsync(() => RestService.For<IMobileApi>(_httpClient).GetPhysiciansForAppointment(physicianFilter));
+            return _policy.ExecuteAsync(() => RestService.For<IMobileApi>(_httpClient, _refitSettings).GetPhysiciansForAppointment(physicianFilter));
         }
 
         public Task<HttpResponseMessage> GetDocuments()
         {
-            return _policy.ExecuteAsync(() => RestService.For<IMobileApi>(_httpClient).GetDocuments());
+            return _policy.ExecuteAsync(() => RestService.For<IMobileApi>(_httpClient, _refitSettings).GetDocuments());
         }
 
         public Task<HttpResponseMessage> GetDocumentFile(long id)
         {
-            return _policy.ExecuteAsync(() => RestService.For<IMobileApi>(_httpClient).GetDocumentFile(id));
+            return _policy.ExecuteAsync(() => RestService.For<IMobileApi>(_httpClient, _refitSettings).GetDocumentFile(id));
         }
 
         public async Task<HttpResponseMessage> PostDocumentFile(byte[] fileData, Document document)
@@ -193,7 +202,7 @@ namespace garbeRex.Patient.Services
             {
                 stream = new MemoryStream(fileData);
                 var streamPart = new StreamPart(stream, document.FileName);
-                return RestService.For<IMobileApi>(_httpClient).PostDocumentFile(streamPart, document);
+                return RestService.For<IMobileApi>(_httpClient, _refitSettings).PostDocumentFile(streamPart, document);
             });
 
             // Only the stream from the last attempt is disposed here.
@@ -204,62 +213,62 @@ namespace garbeRex.Patient.Services
 
         public Task<HttpResponseMessage> GetMessages()
         {
-            return _policy.ExecuteAsync(() => RestService.For<IMobileApi>(_httpClient).GetMessages());
+            return _policy.ExecuteAsync(() => RestService.For<IMobileApi>(_httpClient, _refitSettings).GetMessages());
         }
 
         public Task<HttpResponseMessage> PostMessage(Message message)
         {
-            return _policy.ExecuteAsync(() => RestService.For<IMobileApi>(_httpClient).PostMessage(message));
+            return _policy.ExecuteAsync(() => RestService.For<IMobileApi>(_httpClient, _refitSettings).PostMessage(message));
         }
 
         public Task<HttpResponseMessage> GetInvestigations()
         {
-            return _policy.ExecuteAsync(() => RestService.For<IMobileApi>(_httpClient).GetInvestigations());
+            return _policy.ExecuteAsync(() => RestService.For<IMobileApi>(_httpClient, _refitSettings).GetInvestigations());
         }
 
         public Task<HttpResponseMessage> GetPhysiciansForMessage()
         {
-            return _policy.ExecuteAsync(() => RestService.For<IMobileApi>(_httpClient).GetPhysiciansForMessage());
+            return _policy.ExecuteAsync(() => RestService.For<IMobileApi>(_httpClient, _refitSettings).GetPhysiciansForMessage());
         }
 
         public Task<HttpResponseMessage> GetPrescriptions()
         {
-            return _policy.ExecuteAsync(() => RestService.For<IMobileApi>(_httpClient).GetPrescriptions());
+            return _policy.ExecuteAsync(() => RestService.For<IMobileApi>(_httpClient, _refitSettings).GetPrescriptions());
         }
 
         public Task<HttpResponseMessage> GetPrescriptionFile(long id)
         {
-            return _policy.ExecuteAsync(() => RestService.For<IMobileApi>(_httpClient).GetPrescriptionFile(id));
+            return _policy.ExecuteAsync(() => RestService.For<IMobileApi>(_httpClient, _refitSettings).GetPrescriptionFile(id));
         }
 
         public Task<HttpResponseMessage> PostPushTokens(Dictionary<string, string> data)
         {
-            return _policy.ExecuteAsync(() => RestService.For<IMobileApi>(_httpClient).PostPushTokens(data));
+            return _policy.ExecuteAsync(() => RestService.For<IMobileApi>(_httpClient, _refitSettings).PostPushTokens(data));
         }
 
         public Task<HttpResponseMessage> GetPatient()
         {
-            return _policy.ExecuteAsync(() => RestService.For<IMobileApi>(_httpClient).GetPatient());
+            return _policy.ExecuteAsync(() => RestService.For<IMobileApi>(_httpClient, _refitSettings).GetPatient());
         }
 
         public Task<HttpResponseMessage> PostPatient(Business.Models.Patient patient)
         {
-            return _policy.ExecuteAsync(() => RestService.For<IMobileApi>(_httpClient).PostPatient(patient));
+            return _policy.ExecuteAsync(() => RestService.For<IMobileApi>(_httpClient, _refitSettings).PostPatient(patient));
         }
 
         public Task<HttpResponseMessage> PostPassword([Body(BodySerializationMethod.UrlEncoded)] Dictionary<string, string> data)
         {
-            return _policy.ExecuteAsync(() => RestService.For<IMobileApi>(_httpClient).PostPassword(data));
+            return _policy.ExecuteAsync(() => RestService.For<IMobileApi>(_httpClient, _refitSettings).PostPassword(data));
         }
 
         public Task<HttpResponseMessage> PostBtPaymentRequest(PaymentRequest payment)
         {
-            return _policy.ExecuteAsync(() => RestService.For<IMobileApi>(_httpClient).PostBtPaymentRequest(payment));
+            return _policy.ExecuteAsync(() => RestService.For<IMobileApi>(_httpClient, _refitSettings).PostBtPaymentRequest(payment));
         }
 
         public Task<HttpResponseMessage> GetBtPaymentOrderStatus(string orderId)
         {
-            return _policy.ExecuteAsync(() => RestService.For<IMobileApi>(_httpClient).GetBtPaymentorderStatus(orderId));
+            return _policy.ExecuteAsync(() => RestService.For<IMobileApi>(_httpClient, _refitSettings).GetBtPaymentorderStatus(orderId));
         }
     }
 }

@@ -28,7 +28,7 @@ namespace garbeRex.Patient.Services
                 // Any platform other than Android is reported as iOS.
                 var platform = DeviceInfo.Platform == DevicePlatform.Android
                     ? RuntimePlatform.Android
-                    : RuntimePlatform.Ios;
+                    : RuntimePlatform.iOS;
                 var data = new Dictionary<string, string>
                 {
                     {"runtimePlatform", (int) platform +  ""},

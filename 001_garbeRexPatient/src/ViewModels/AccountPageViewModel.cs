@@ -606,11 +606,11 @@ namespace garbeRex.Patient.ViewModels
         {
             FilterVisible = false;
             FilterText = null;
-        }, debounce: 1000));
+        }, delayMiliseconds: 1000));
         TapCommand _closeFilterCommand;
 
 
-        public TapCommand SelectPhotoCommand => _selectPhotoCommand ?? (_selectPhotoCommand = new TapCommand(async () => { await SelectPhoto(); }, CanSelectPhoto, debounce: 2000));
+        public TapCommand SelectPhotoCommand => _selectPhotoCommand ?? (_selectPhotoCommand = new TapCommand(async () => { await SelectPhoto(); }, CanSelectPhoto, delayMiliseconds: 2000));
         TapCommand _selectPhotoCommand;
 
         private bool CanSelectPhoto()
@@ -661,7 +661,7 @@ namespace garbeRex.Patient.ViewModels
             }
         }
 
-        public TapCommand SaveCommand => _saveCommand ?? (_saveCommand = new TapCommand(async () => { await Save(); }, CanSave, debounce: 1000));
+        public TapCommand SaveCommand => _saveCommand ?? (_saveCommand = new TapCommand(async () => { await Save(); }, CanSave, delayMiliseconds: 1000));
         TapCommand _saveCommand;
         /// <summary>
         /// Writes the form into App.Patient and saves it locally first, so the edit is kept even

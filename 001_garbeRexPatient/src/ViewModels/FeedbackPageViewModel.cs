@@ -82,7 +82,7 @@ namespace garbeRex.Patient.ViewModels
             }
         }
 
-		public TapCommand SendCommand => _sendCommand ?? (_sendCommand = new TapCommand(async () => await SendFeedback() , debounce: 1000));
+		public TapCommand SendCommand => _sendCommand ?? (_sendCommand = new TapCommand(async () => await SendFeedback() , delayMiliseconds: 1000));
         TapCommand _sendCommand;
 
         /// <summary>

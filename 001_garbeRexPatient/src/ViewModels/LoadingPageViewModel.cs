@@ -110,7 +110,7 @@ namespace garbeRex.Patient.ViewModels
 
                 if (firebaseToken == null && voipToken == null) return;
 
-                var runtimePlatform = Xamarin.Essentials.DeviceInfo.Platform == Xamarin.Essentials.DevicePlatform.Android ? RuntimePlatform.ANDROID : RuntimePlatform.IOS;
+                var runtimePlatform = Xamarin.Essentials.DeviceInfo.Platform == Xamarin.Essentials.DevicePlatform.Android ? RuntimePlatform.Android : RuntimePlatform.iOS;
                 var dict = new Dictionary<string, string>
                 {
                     { "runtimePlatform", ((int)runtimePlatform).ToString() },

@@ -12,6 +12,7 @@ using Xamarin.Essentials;
 using System.Collections.Generic;
 using Xamarin.Forms;
 using garbeRex.Shared.Commands;
+using SecurityCode2FAType = garbeRex.Patient.Business.Models.LoginHttpError;
 
 namespace garbeRex.Patient.ViewModels
 {
@@ -264,7 +265,7 @@ namespace garbeRex.Patient.ViewModels
                                 SecurityCodeVisible = false;
                                 SecurityGridVisible = true;
                                 break;
-                            case (int)SecurityCode2FAType.MaxCode:
+                            case (int)SecurityCode2FAType.MultipleWrongCode:
                                 SecurityMessage = TextResource.LoginErrorMessageWrongCode;
                                 SecurityCodeVisible = false;
                                 SecurityGridVisible = true;
@@ -279,12 +280,12 @@ namespace garbeRex.Patient.ViewModels
                                 SecurityCodeVisible = false;
                                 SecurityGridVisible = true;
                                 break;
-                            case (int)SecurityCode2FAType.Future1:
+                            case (int)SecurityCode2FAType.FutureError1:
                                 SecurityMessage = TextResource.LoginErrorMessageFuture1;
                                 SecurityCodeVisible = true;
                                 SecurityGridVisible = true;
                                 break;
-                            case (int)SecurityCode2FAType.Future2:
+                            case (int)SecurityCode2FAType.FutureError2:
                                 SecurityMessage = TextResource.LoginErrorMessageFuture2;
                                 SecurityCodeVisible = false;
                                 SecurityGridVisible = true;

@@ -125,7 +125,7 @@ namespace garbeRex.Patient.ViewModels
                             PatientServer patient = await response.ReadAsAsync<PatientServer>();
                             App.Patient.ServerId = patient.Id;
                             // Persists the id so later launches skip the network call.
-                            await PatientsRepository.SaveAsync(App.Patient);
+                            await PatientsRepository.UpdateAsync(App.Patient);
                         }
                     }
                 }

@@ -85,5 +85,13 @@ namespace garbeRex.Patient.Views
 
             Content = grid;
         }
+
+        /// <summary>
+        /// Creates the view of one carousel slide.
+        /// </summary>
+        private object LoadHelpItemTemplate()
+        {
+            return new HelpItemView();
+        }
     }
 }

@@ -5,9 +5,7 @@ using garbeRex.Patient.Business.Translations;
 using garbeRex.Patient.Controls;
 using garbeRex.Patient.Converters;
 using garbeRex.Patient.Effects;
-using garbeRex.Patient.Shared.Logging;
 using garbeRex.Patient.Services;
-using garbeRex.Patient.Services.Http;
 using garbeRex.Patient.ViewModels;
 using garbeRex.Shared;
 using Xamarin.Essentials;
@@ -32,20 +30,10 @@ namespace garbeRex.Patient.Views
 
 		public LoginPage ()
 		{
-			// When Create returns null, SetHttpService is skipped and the view model keeps
-			// whatever HTTP service it already has.
-			if (IsFakeEnabled)
-			{
-				System.Diagnostics.Debug.WriteLine(">>>>>>>>>> FAKE IS ENABLED <<<<<<<<<<<");
-				IHttpServiceFactory? fakeHttpService = FakeHttpServiceFactory.Create();
-				if (fakeHttpService is not null)
-				{
-					((LoginPageViewModel)BindingContext).SetHttpService(fakeHttpService);
-				}
-			}
 			// The layout is built in code, so every control and binding exists only after this
 			// call.
 			InitializeComponent ();
+			BindingContext = new LoginPageViewModel();
 		}
 
 		public string RedirectUrl { get; set; } = null!;
@@ -57,7 +45,7 @@ namespace garbeRex.Patient.Views
 			// not only the first time it is shown.
 			base.OnAppearing ();
 
-			((LoginPageViewModel)BindingContext).Navigated();
+			((LoginPageViewModel)BindingContext).OnNavigatedTo();
 		}
 
 		/// <summary>
@@ -120,7 +108,7 @@ namespace garbeRex.Patient.Views
 			{
 				HorizontalTextAlignment = TextAlignment.Start,
 				VerticalTextAlignment = TextAlignment.Center,
-				FontFamily = GetStaticResource<string>("TitleFont"),
+				FontFamily = GetStaticResource<OnPlatform<string>>("TitleFont"),
 				FontSize = 20,
 				Text = TextResource.Authentication,
 				TextColor = GetStaticResource<Color>("TextColor")
@@ -165,7 +153,7 @@ namespace garbeRex.Patient.Views
 				VerticalOptions = LayoutOptions.Center,
 				HorizontalTextAlignment = TextAlignment.Start,
 				AutomationId = "LoginPageUsernameEntryAutomationId",
-				FontFamily = GetStaticResource<string>("LightFont"),
+				FontFamily = GetStaticResource<OnPlatform<string>>("LightFont"),
 				FontSize = 14,
 				Placeholder = TextResource.Username,
 				PlaceholderColor = GetStaticResource<Color>("TurquoiseColorFade"),
@@ -201,7 +189,7 @@ namespace garbeRex.Patient.Views
 			{
 				VerticalOptions = LayoutOptions.Center,
 				AutomationId = "LoginPagePasswordEntryAutomationId",
-				FontFamily = GetStaticResource<string>("LightFont"),
+				FontFamily = GetStaticResource<OnPlatform<string>>("LightFont"),
 				FontSize = 14,
 				Placeholder = TextResource.Password,
 				PlaceholderColor = GetStaticResource<Color>("TurquoiseColorFade"),
@@ -229,7 +217,7 @@ namespace garbeRex.Patient.Views
 			showPasswordLayout.Children.Add(new Label
 			{
 				VerticalTextAlignment = TextAlignment.Center,
-				FontFamily = GetStaticResource<string>("LightFont"),
+				FontFamily = GetStaticResource<OnPlatform<string>>("LightFont"),
 				Text = TextResource.ShowPassword
 			});
 			loginGrid.Children.Add(showPasswordLayout);
@@ -246,7 +234,7 @@ namespace garbeRex.Patient.Views
 
 			var securityMessageLabel = new Label
 			{
-				FontFamily = GetStaticResource<string>("LightFont"),
+				FontFamily = GetStaticResource<OnPlatform<string>>("LightFont"),
 				FontSize = GetStaticResource<double>("HeaderFontSize"),
 				TextColor = GetStaticResource<Color>("GrayColor")
 			};
@@ -294,7 +282,7 @@ namespace garbeRex.Patient.Views
 			var securityCodeEntry = new Entry
 			{
 				VerticalOptions = LayoutOptions.Center,
-				FontFamily = GetStaticResource<string>("LightFont"),
+				FontFamily = GetStaticResource<OnPlatform<string>>("LightFont"),
 				FontSize = 14,
 				Placeholder = TextResource.Code,
 				PlaceholderColor = GetStaticResource<Color>("TextColor"),
@@ -332,7 +320,7 @@ namespace garbeRex.Patient.Views
 				HeightRequest = 56,
 				AutomationId = "LoginPageLoginButtonAutomationId",
 				Background = GetStaticResource<Brush>("TurquoiseGradient"),
-				FontFamily = GetStaticResource<string>("MediumFont"),
+				FontFamily = GetStaticResource<OnPlatform<string>>("MediumFont"),
 				FontSize = 14,
 				Text = TextResource.Login
 			};

@@ -13,7 +13,7 @@ namespace garbeRex.Patient.Views
         /// </summary>
         private void InitializeComponent()
         {
-            DataTemplate feedItemTemplate = new DataTemplate(LoadFeedItemTemplate);
+            DataTemplate feedItemTemplate = CreateFeedItemTemplate();
             ResourceDictionary dictionary = new ResourceDictionary();
             Resources = dictionary;
             dictionary.Add("FeedItemTemplate", feedItemTemplate);
@@ -52,7 +52,7 @@ namespace garbeRex.Patient.Views
                 BackgroundColor = Color.Transparent
             };
             sidemenuButton.SetBinding(Button.CommandProperty, "NavigateToMenuPageCommand");
-            sidemenuButton.FontFamily = (string)appResources["IconsFontGarbeRex"];
+            sidemenuButton.FontFamily = (OnPlatform<string>)appResources["IconsFontGarbeRex"];
             sidemenuButton.FontSize = (double)appResources["IconFontSize"];
             sidemenuButton.Text = (string)appResources["MenuIcon"];
             sidemenuButton.TextColor = (Color)appResources["TextColor"];
@@ -66,7 +66,7 @@ namespace garbeRex.Patient.Views
                 VerticalTextAlignment = TextAlignment.Center
             };
             Grid.SetColumn(userLocation, 1);
-            userLocation.FontFamily = (string)appResources["MediumFont"];
+            userLocation.FontFamily = (OnPlatform<string>)appResources["MediumFont"];
             userLocation.FontSize = 13;
             userLocation.SetBinding(Label.TextProperty, "PatientFullName", BindingMode.OneWay);
             bgGrid.Children.Add(userLocation);
@@ -85,7 +85,7 @@ namespace garbeRex.Patient.Views
             Grid.SetColumn(rightmenuButton, 2);
             rightmenuButton.SetBinding(Button.CommandProperty, "NavigateToLoginPageCommand");
             rightmenuButton.CornerRadius = 10;
-            rightmenuButton.FontFamily = (string)appResources["IconsFontGarbeRex"];
+            rightmenuButton.FontFamily = (OnPlatform<string>)appResources["IconsFontGarbeRex"];
             rightmenuButton.FontSize = (double)appResources["IconFontSize"];
             rightmenuButton.Text = (string)appResources["UserIcon"];
             rightmenuButton.TextColor = (Color)appResources["TextColor"];

@@ -7,11 +7,6 @@ namespace garbeRex.Patient.Views
 {
     public partial class MainPage : ContentPage
     {
-        public MainPage()
-        {
-            InitializeComponent();
-        }
-
         private DataTemplate CreateFeedItemTemplate()
         {
             // The factory runs once for each cell the list creates, so every cell gets its own
@@ -97,7 +92,7 @@ namespace garbeRex.Patient.Views
 
                 var iconButton = new Button
                 {
-                    FontFamily = (string)GetResource("IconsFontGarbeRex"),
+                    FontFamily = (OnPlatform<string>)GetResource("IconsFontGarbeRex"),
                     FontSize = 25
                 };
                 // Each section sets both the gradient and the glyph. A card with an unmatched
@@ -127,7 +122,7 @@ namespace garbeRex.Patient.Views
                 {
                     Margin = new Thickness(14, -2, 0, 0),
                     VerticalTextAlignment = TextAlignment.Center,
-                    FontFamily = (string)GetResource("DefaultFont"),
+                    FontFamily = (OnPlatform<string>)GetResource("DefaultFont"),
                     FontSize = 14,
                     LineBreakMode = LineBreakMode.TailTruncation
                 };
@@ -140,7 +135,7 @@ namespace garbeRex.Patient.Views
                 {
                     Margin = new Thickness(14, -2, 0, 0),
                     VerticalTextAlignment = TextAlignment.Center,
-                    FontFamily = (string)GetResource("LightFont"),
+                    FontFamily = (OnPlatform<string>)GetResource("LightFont"),
                     FontSize = 14,
                     LineBreakMode = LineBreakMode.TailTruncation
                 };
@@ -177,7 +172,7 @@ namespace garbeRex.Patient.Views
 
                 var arrowButton = new Button
                 {
-                    FontFamily = (string)GetResource("IconsFontGarbeRex"),
+                    FontFamily = (OnPlatform<string>)GetResource("IconsFontGarbeRex"),
                     Text = (string)GetResource("RightIcon"),
                     TextColor = Color.White
                 };

@@ -1,4 +1,3 @@
-using garbeRex.Patient.Constants;
 using garbeRex.Patient.ViewModels;
 using Xamarin.Forms;
 

@@ -1,11 +1,11 @@
 using Android.Content;
 using Android.Graphics;
-using garbeRex.Patient.Controls.ExtThemes;
+using garbeRex.Patient.Controls;
 using garbeRex.Patient.Droid.Renderers;
 using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
 
-[assembly: ExportRenderer(typeof(AccountFilterViewContainer), typeof(AccountFilterViewContainerRenderer))]
+[assembly: ExportRenderer(typeof(FilterViewContainer), typeof(AccountFilterViewContainerRenderer))]
 namespace garbeRex.Patient.Droid.Renderers
 {
     /// <summary>

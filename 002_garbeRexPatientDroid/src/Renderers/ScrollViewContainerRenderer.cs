@@ -1,6 +1,6 @@
 using Android.Content;
 using Android.Graphics;
-using garbeRex.Patient.Controls.ExtThemes;
+using garbeRex.Patient.Controls;
 using garbeRex.Patient.Droid.Renderers;
 using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;

@@ -20,8 +20,7 @@ namespace garbeRex.Patient.Sections.Appointments.ContentViews
         /// </summary>
         private void ExpandFrame_Tapped(object sender, EventArgs e)
         {
-            bool currentState = !(bool)ExpandFrame.GetValue(Grid.IsVisibleProperty);
-            ExpandFrame.SetValue(Grid.IsVisibleProperty, currentState);
+            bool currentState = !(BindingContext as IMainListItem).IsExpanded;
             (BindingContext as IMainListItem).IsExpanded = currentState;
 
             // Shows or hides the detail rows and the status strip directly, alongside the

@@ -177,17 +177,17 @@ namespace garbeRex.Patient.Sections.Appointments.ViewModels
                     // Removes the search pages under this one so the pop returns past them; this
                     // assumes the stack holds at least four pages, physicians list at index 3 and
                     // filter at index 2.
-                    var page1 = ((Shell)Shell.Current).Navigation.NavigationStack[3];
+                    var page1 = Shell.Current.Navigation.NavigationStack[3];
                     if (page1.GetType() == typeof(PhysiciansPage))
                     {
-                        ((Shell)Shell.Current).Navigation.RemovePage(page1);
+                        Shell.Current.Navigation.RemovePage(page1);
                     }
                     // Index 2 is read after the removal above, so when the physicians page was
                     // removed this points to the page that used to sit below it.
-                    var page2 = ((Shell)Shell.Current).Navigation.NavigationStack[2];
+                    var page2 = Shell.Current.Navigation.NavigationStack[2];
                     if (page2.GetType() == typeof(FilterPage))
                     {
-                        ((Shell)Shell.Current).Navigation.RemovePage(page2);
+                        Shell.Current.Navigation.RemovePage(page2);
                     }
                     await Shell.Current.Navigation.PopAsync();
                 }

@@ -2,6 +2,7 @@ using garbeRex.Patient.Business.Models;
 using garbeRex.Patient.Business.Repositories;
 using garbeRex.Patient.Business.Translations;
 using garbeRex.Patient.Models;
+using garbeRex.Patient.Sections.Appointments.Models;
 using garbeRex.Patient.Sections.Appointments.Views;
 using garbeRex.Patient.Services;
 using garbeRex.Patient.ViewModels;

@@ -6,14 +6,8 @@ using Xamarin.Forms.Xaml;
 
 namespace garbeRex.Patient.Sections.Appointments.Views
 {
-	[XamlCompilation(XamlCompilationOptions.Compile)]
 	public partial class FilterPage : ContentPage
 	{
-		#region empty constructor
-		public FilterPage() : base()
-		{ }
-		#endregion
-
 		#region favourite physician template
 		private DataTemplate CreateFavouritePhysicianTemplate()
 		{
@@ -42,14 +36,14 @@ namespace garbeRex.Patient.Sections.Appointments.Views
 
 				var nameSpan = new Span
 				{
-					FontFamily = GetResource<string>("DefaultFont"),
+					FontFamily = GetResource<OnPlatform<string>>("DefaultFont"),
 					FontSize = 12
 				};
 				nameSpan.SetBinding(Span.TextProperty, new Binding("FullName"));
 
 				var specialitySpan = new Span
 				{
-					FontFamily = GetResource<string>("LightFont"),
+					FontFamily = GetResource<OnPlatform<string>>("LightFont"),
 					FontSize = 10,
 					LineHeight = 1.2
 				};
@@ -57,7 +51,7 @@ namespace garbeRex.Patient.Sections.Appointments.Views
 
 				var addressSpan = new Span
 				{
-					FontFamily = GetResource<string>("LightFont"),
+					FontFamily = GetResource<OnPlatform<string>>("LightFont"),
 					FontSize = 10,
 					LineHeight = 1.2
 				};

@@ -39,7 +39,7 @@ namespace garbeRex.Patient.Sections.Appointments.Views {
                         source: new RelativeBindingSource(RelativeBindingSourceMode.FindAncestorBindingContext, typeof(FilterPageViewModel))));
                 // "." passes the bound speciality itself as the command parameter.
                 button.SetBinding(Button.CommandParameterProperty, new Binding("."));
-                button.FontFamily = (string)FindResource("LightFont");
+                button.FontFamily = (OnPlatform<string>)FindResource("LightFont");
                 // Unboxing to double throws if neither resource dictionary holds this key and null
                 // comes back.
                 button.FontSize = (double)FindResource("DefaultFontSize");

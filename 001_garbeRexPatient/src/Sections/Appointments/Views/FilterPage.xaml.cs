@@ -1,4 +1,3 @@
-using garbeRex.Patient.Enumerations;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using garbeRex.Patient.Sections.Appointments.ViewModels;
@@ -20,6 +19,11 @@ namespace garbeRex.Patient.Sections.Appointments.Views
 			InitializeComponent();
 
 			NavigationPage.SetHasNavigationBar(this, false);
+
+			// The speciality chips and the favourite rows are built in code (the page's other
+			// parts).
+			BindableLayout.SetItemTemplate(lsSpecialities, new DataTemplate(new SpecialityTemplate { root = this }.LoadDataTemplate));
+			TabFavourites.ItemTemplate = CreateFavouritePhysicianTemplate();
 
 			// One instance serves as both binding context and _vm, so the lifecycle calls reach
 			// the view model the XAML binds to.

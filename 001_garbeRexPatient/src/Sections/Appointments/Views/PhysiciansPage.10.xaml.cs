@@ -1,14 +1,8 @@
 using Xamarin.Forms.Xaml;
 namespace garbeRex.Patient.Sections.Appointments.Views
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class PhysiciansPage : global::Xamarin.Forms.ContentPage
     {
-        public PhysiciansPage()
-        {
-            // Builds the compiled XAML; named elements stay unset until this runs.
-            this.InitializeComponent();
-        }
         private sealed class AppointmentHelpers
         {
             internal sealed class Selection

@@ -4,14 +4,8 @@ using Xamarin.Forms.Xaml;
 
 namespace garbeRex.Patient.Sections.Appointments.Views
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class PhysiciansPage : ContentPage
     {
-        public PhysiciansPage ()
-        {
-            InitializeComponent ();
-        }
-
         private ControlTemplate CreatePhysicianTemplate ()
         {
             // The factory runs once per templated control, building a fresh grid and labels each
@@ -29,7 +23,7 @@ namespace garbeRex.Patient.Sections.Appointments.Views
                 {
                     HorizontalTextAlignment = TextAlignment.Start,
                     VerticalTextAlignment = TextAlignment.Start,
-                    FontFamily = (string)FindResource ("DefaultFont"),
+                    FontFamily = (OnPlatform<string>)FindResource ("DefaultFont"),
                     FontSize = 12,
                     TextColor = (Color)FindResource ("PurpleColor")
                 };
@@ -43,7 +37,7 @@ namespace garbeRex.Patient.Sections.Appointments.Views
                 {
                     HorizontalTextAlignment = TextAlignment.Start,
                     VerticalTextAlignment = TextAlignment.Center,
-                    FontFamily = (string)FindResource ("LightFont"),
+                    FontFamily = (OnPlatform<string>)FindResource ("LightFont"),
                     FontSize = 10
                 };
                 unitLabel.SetBinding (Label.TextProperty, new TemplateBinding ("BindingContext.MedicalUnitName"));
@@ -54,7 +48,7 @@ namespace garbeRex.Patient.Sections.Appointments.Views
                 {
                     HorizontalTextAlignment = TextAlignment.Start,
                     VerticalTextAlignment = TextAlignment.End,
-                    FontFamily = (string)FindResource ("LightFont"),
+                    FontFamily = (OnPlatform<string>)FindResource ("LightFont"),
                     FontSize = 10
                 };
                 specialityLabel.SetBinding (Label.TextProperty, new TemplateBinding ("BindingContext.Speciality"));
@@ -63,15 +57,6 @@ namespace garbeRex.Patient.Sections.Appointments.Views
 
                 return grid;
             });
-        }
-
-        private object FindResource (string key)
-        {
-            if (Resources != null && Resources.TryGetValue (key, out var value))
-                return value;
-            // Falls back to the application-wide dictionary when the page has no entry; this
-            // indexer throws KeyNotFoundException if the key is missing there too.
-            return Application.Current.Resources[key];
         }
     }   
 }

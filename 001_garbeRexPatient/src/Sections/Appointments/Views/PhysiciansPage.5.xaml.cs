@@ -1,25 +1,18 @@
 using System;
 using garbeRex.Patient.Business.Models;
 using garbeRex.Patient.Sections.Appointments.ViewModels;
-using garbeRex.Patient.Sections.Base.Models;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
 namespace garbeRex.Patient.Sections.Appointments.Views
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class PhysiciansPage : ContentPage
     {
-        public PhysiciansPage()
-        {
-            InitializeComponent();
-        }
-
         private Label CreateAddressDistanceLabel()
         {
             var addressSpan = new Span
             {
-                FontFamily = (string)FindResource("LightFont"),
+                FontFamily = (OnPlatform<string>)FindResource("LightFont"),
                 FontSize = 10
             };
             // TemplateBinding resolves against the templated parent, so this text only appears
@@ -28,7 +21,7 @@ namespace garbeRex.Patient.Sections.Appointments.Views
 
             var distanceSpan = new Span
             {
-                FontFamily = (string)FindResource("DefaultFont"),
+                FontFamily = (OnPlatform<string>)FindResource("DefaultFont"),
                 FontSize = 10
             };
             // A DistanceInKm of 3.456 shows as "3.46 Km", using the current culture's decimal

@@ -13,6 +13,11 @@ namespace garbeRex.Patient.Sections.Appointments.Views
         private sealed partial class iv
         {
             /// <summary>
+            /// The elements around the template whose resources and names it may use.
+            /// </summary>
+            internal object[] parentValues;
+
+            /// <summary>
             /// Builds one physician row in code; every binding path is resolved against the row's
             /// item, which must expose a Physician property.
             /// </summary>
@@ -65,7 +70,7 @@ namespace garbeRex.Patient.Sections.Appointments.Views
                 {
                     VerticalOptions = LayoutOptions.Center,
                     HorizontalTextAlignment = TextAlignment.Start,
-                    FontFamily = (string)FindResource("LightFont"),
+                    FontFamily = (OnPlatform<string>)FindResource("LightFont"),
                     FontSize = 12,
                     Text = TextResource.Phone
                 };
@@ -103,7 +108,7 @@ namespace garbeRex.Patient.Sections.Appointments.Views
                 {
                     VerticalOptions = LayoutOptions.Center,
                     HorizontalTextAlignment = TextAlignment.Center,
-                    FontFamily = (string)FindResource("MediumFont"),
+                    FontFamily = (OnPlatform<string>)FindResource("MediumFont"),
                     FontSize = 12,
                     TextColor = Color.White
                 };

@@ -1,19 +1,12 @@
 using garbeRex.Patient.Business.Models;
 using garbeRex.Patient.Sections.Appointments.Models;
-using IC.Enum;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
 namespace garbeRex.Patient.Sections.Appointments.Views
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class PhysiciansPage : ContentPage
     {
-        public PhysiciansPage()
-        {
-            InitializeComponent();
-        }
-
         /// <summary>
         /// Builds one list cell per row. The row's binding context must expose Physician and
         /// Appointment1 to Appointment3, since every child binds to those paths.

@@ -6,13 +6,17 @@ using garbeRex.Patient.Sections.Appointments.ViewModels;
 
 namespace garbeRex.Patient.Sections.Appointments.Views
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class PhysiciansPage : ContentPage
     {
         private sealed partial class iw
         {
             internal sealed partial class ix
             {
+                /// <summary>
+                /// The elements around the template whose resources it may use.
+                /// </summary>
+                internal object[] parentValues;
+
                 /// <summary>
                 /// Builds one slot card per item; bindings go through TemplateBinding on
                 /// BindingContext so each card follows the item it is templated for.
@@ -65,7 +69,7 @@ namespace garbeRex.Patient.Sections.Appointments.Views
                         VerticalTextAlignment = TextAlignment.End
                     };
                     timeLabel.SetValue(Grid.RowProperty, 0);
-                    timeLabel.FontFamily = (string)FindStaticResource("LightFont");
+                    timeLabel.FontFamily = (OnPlatform<string>)FindStaticResource("LightFont");
                     timeLabel.FontSize = 22d;
                     // One From value feeds both labels; a slot starting at 9:05 on 3 March 2025
                     // shows "09:05" above "03.03.2025".
@@ -79,7 +83,7 @@ namespace garbeRex.Patient.Sections.Appointments.Views
                         VerticalTextAlignment = TextAlignment.Center
                     };
                     dateLabel.SetValue(Grid.RowProperty, 1);
-                    dateLabel.FontFamily = (string)FindStaticResource("LightFont");
+                    dateLabel.FontFamily = (OnPlatform<string>)FindStaticResource("LightFont");
                     dateLabel.FontSize = 10d;
                     dateLabel.SetBinding(Label.TextProperty, new TemplateBinding("BindingContext.From", stringFormat: "{0:dd.MM.yyyy}"));
                     dateLabel.TextColor = Color.White;

@@ -1,3 +1,5 @@
+using garbeRex.Patient.Models;
+using garbeRex.Patient.Sections.Appointments.Helpers;
 using garbeRex.Patient.Sections.Appointments.ViewModels;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
@@ -8,18 +10,29 @@ namespace garbeRex.Patient.Sections.Appointments.Views
     public partial class PhysiciansPage : ContentPage
     {
         PhysiciansPageViewModel _vm;
-        Models.NavigationParameters _parameters;
+        NavigationParameters _parameters;
 
         public PhysiciansPage()
         {
             InitializeComponent();
             NavigationPage.SetHasNavigationBar(this, false);
+
+            // The name, address and free-slot templates and the list's cells are built in code (the
+            // page's other parts); they replace the XAML ones under the same keys before any row
+            // exists.
+            Resources["PhysicianNameTemplate"] = CreatePhysicianTemplate();
+            Resources["PhysicianAddressTemplate"] = new ControlTemplate(CreateAddressDistanceLabel);
+            Resources["AppointmentTemplate"] = new ControlTemplate(CreateAppointmentView);
+            var templateSelector = (PhysicianItemTemplateSelector)Resources["TemplateSelector"];
+            templateSelector.DefaultTemplate = new DataTemplate(CreatePhysicianCell);
+            templateSelector.NoAppointmentsTemplate = new DataTemplate(new iv { parentValues = new object[] { this } }.LoadDataTemplate);
+
             BindingContext = _vm = new PhysiciansPageViewModel();
         }
         /// <summary>
         /// Chains to this() so the view model exists before parameters are stored.
         /// </summary>
-        public PhysiciansPage(Models.NavigationParameters parameters) : this()
+        public PhysiciansPage(NavigationParameters parameters) : this()
         {
             _parameters = parameters;
         }
@@ -35,6 +48,14 @@ namespace garbeRex.Patient.Sections.Appointments.Views
         {
             base.OnDisappearing();
             _vm.OnNavigatedFrom();
+        }
+
+        /// <summary>
+        /// One free-slot card, the content of each slot's template in CreatePhysicianCell.
+        /// </summary>
+        private object CreateAppointmentView()
+        {
+            return new iw.ix { parentValues = new object[] { this } }.LoadDataTemplate();
         }
     }
 }

@@ -1,7 +1,7 @@
 using System;
 using Newtonsoft.Json;
 
-namespace garbeRex.Shared.Models
+namespace garbeRex.Patient.Business.Models
 {
     /// <summary>
     /// Shape of the token response; the JsonProperty names, including the leading dots, must match
@@ -38,5 +38,10 @@ namespace garbeRex.Shared.Models
 
         [JsonProperty("userName")]
         public string UserName { get; set; }
+
+        /// <summary>
+        /// Server id of the signed-in patient; login stores it as the local patient's ServerId.
+        /// </summary>
+        public long PatientId { get; set; }
     }
 }
