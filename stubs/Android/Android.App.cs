@@ -247,6 +247,9 @@ namespace Android.App
             });
         }
 
+        /// <summary>The app's process dies (as after a crash): its activities are gone, without callbacks.</summary>
+        public static void KillProcess() => _activities.Clear();
+
         public static void Finish(Activity activity)
         {
             new Handler(Looper.MainLooper).Post(() =>

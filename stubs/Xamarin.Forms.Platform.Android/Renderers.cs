@@ -214,12 +214,8 @@ namespace Xamarin.Forms.Platform.Android
 
     public static class ColorExtensions
     {
-        public static AColor ToAndroid(this Color self)
-        {
-            if (self == Color.Default)
-                return AColor.Black;
-            return AColor.Argb((int)(255 * self.A), (int)(255 * self.R), (int)(255 * self.G), (int)(255 * self.B));
-        }
+        public static AColor ToAndroid(this Color self) =>
+            AColor.Argb((byte)(255 * self.A), (byte)(255 * self.R), (byte)(255 * self.G), (byte)(255 * self.B));
     }
 
     public static class ContextExtensions

@@ -49,7 +49,7 @@ namespace garbeRex.Patient.Views
             BackgroundColor = Color.White;
 
             var grid = new Grid { RowSpacing = 0 };
-            grid.SetDynamicResource(Layout.PaddingProperty, "SafeAreaInsets");
+            grid.SetDynamicResource(Xamarin.Forms.Layout.PaddingProperty, "SafeAreaInsets");
             grid.RowDefinitions.Add(new RowDefinition { Height = GridLength.Auto });
             grid.RowDefinitions.Add(new RowDefinition { Height = GridLength.Star });
 

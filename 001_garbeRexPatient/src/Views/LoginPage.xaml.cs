@@ -71,7 +71,7 @@ namespace garbeRex.Patient.Views
 			AutomationId = "LoginPageAutomationId";
 
 			var pageGrid = new Grid { RowSpacing = 0 };
-			pageGrid.SetDynamicResource(Layout.PaddingProperty, "SafeAreaInsets");
+			pageGrid.SetDynamicResource(Xamarin.Forms.Layout.PaddingProperty, "SafeAreaInsets");
 			pageGrid.Effects.Add(new GradientEffect
 			{
 				GradientColors = GetStaticResource<Color[]>("BackgroundGradientColors"),

@@ -25,7 +25,7 @@ namespace garbeRex.Patient.Views
             ResourceDictionary appResources = Application.Current.Resources;
 
             Grid parentGrid = new Grid();
-            parentGrid.SetDynamicResource(Layout.PaddingProperty, "SafeAreaInsets");
+            parentGrid.SetDynamicResource(Xamarin.Forms.Layout.PaddingProperty, "SafeAreaInsets");
             parentGrid.Effects.Add(new GradientEffect
             {
                 GradientColors = (Color[])appResources["BackgroundGradientColors"],

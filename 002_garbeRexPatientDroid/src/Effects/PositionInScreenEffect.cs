@@ -3,7 +3,6 @@ using System.Linq;
 using Android.Content.Res;
 using Android.Views;
 using Android.Widget;
-using garbeRex.Patient.Controls.Interfaces;
 using garbeRex.Patient.Droid.Effects;
 using Plugin.CurrentActivity;
 using Xamarin.Forms;
@@ -11,7 +10,7 @@ using Xamarin.Forms.Platform.Android;
 using garbeRex.Patient.Effects;
 using System.Windows.Input;
 
-[assembly: ExportEffect(typeof(PositionInScreenEffect), nameof(PositionInScreenEffect))]
+[assembly: ExportEffect(typeof(garbeRex.Patient.Droid.Effects.PositionInScreenEffect), nameof(garbeRex.Patient.Droid.Effects.PositionInScreenEffect))]
 namespace garbeRex.Patient.Droid.Effects
 {
     /// <summary>

@@ -27,16 +27,16 @@ namespace garbeRex.Patient.Droid.Effects
                     var asa = GradientDrawable.Orientation.TlBr;
                     switch (effect.GradientDirection)
                     {
-                        case garbeRex.Patient.Effects.GradientDirection.TopLeftBottomRight:
+                        case garbeRex.Patient.Effects.GradientDirection.LeftToRightDiagonal:
                             asa = GradientDrawable.Orientation.TlBr;
                             break;
-                        case garbeRex.Patient.Effects.GradientDirection.TopRightBottomLeft:
+                        case garbeRex.Patient.Effects.GradientDirection.RigthToLeftDiagonal:
                             asa = GradientDrawable.Orientation.TrBl;
                             break;
-                        case garbeRex.Patient.Effects.GradientDirection.LeftRight:
+                        case garbeRex.Patient.Effects.GradientDirection.Horizontal:
                             asa = GradientDrawable.Orientation.LeftRight;
                             break;
-                        case garbeRex.Patient.Effects.GradientDirection.TopBottom:
+                        case garbeRex.Patient.Effects.GradientDirection.Vertical:
                             asa = GradientDrawable.Orientation.TopBottom;
                             break;
                     }

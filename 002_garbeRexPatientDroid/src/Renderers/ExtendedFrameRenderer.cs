@@ -30,6 +30,20 @@ namespace garbeRex.Patient.Droid.Renderers
         #region Methods
 
         /// <summary>
+        /// The frame's look is painted by a FrameDrawable installed as this view's background.
+        /// </summary>
+        protected override void OnElementChanged(ElementChangedEventArgs<Frame> e)
+        {
+            base.OnElementChanged(e);
+
+            if (e.OldElement != null)
+                Background?.Dispose();
+
+            if (e.NewElement != null)
+                Background = new FrameDrawable((ExtendedFrame)e.NewElement, _context.ToPixels);
+        }
+
+        /// <summary>
         /// Background colour changes are ignored here so the base renderer does not replace the
         /// custom painting with a flat colour.
         /// </summary>
@@ -296,25 +310,25 @@ namespace garbeRex.Patient.Droid.Renderers
                 var gradientDirection = _frame.GradientDirection;
                 switch (gradientDirection)
                 {
-                    case GradientDirection.TopLeftBottomRight:
+                    case GradientDirection.LeftToRightDiagonal:
                         startX = (newValueOfShadowRadius1*2);
                         startY = (newValueOfShadowRadius1*2);
                         endX = width - (newValueOfShadowRadius1*2);
                         endY = height - (newValueOfShadowRadius1*2);
                         break;
-                    case GradientDirection.TopRightBottomLeft:
+                    case GradientDirection.RigthToLeftDiagonal:
                         startX = width - (newValueOfShadowRadius1*2);
                         startY = (newValueOfShadowRadius1*2);
                         endX = (newValueOfShadowRadius1*2);
                         endY = height - (newValueOfShadowRadius1*2);
                         break;
-                    case GradientDirection.LeftRight:
+                    case GradientDirection.Horizontal:
                         startX = width - (newValueOfShadowRadius1*2);
                         startY = (height - (newValueOfShadowRadius1*2))/2;
                         endX = height - (newValueOfShadowRadius1*2);
                         endY = (height - (newValueOfShadowRadius1*2))/2;
                         break;
-                    case GradientDirection.TopBottom:
+                    case GradientDirection.Vertical:
                         startX = (height - (newValueOfShadowRadius1*2))/2;
                         startY = (newValueOfShadowRadius1*2);
                         endX = (height - (newValueOfShadowRadius1*2))/2;

@@ -1,7 +1,6 @@
 using garbeRex.Patient.Controls;
 using garbeRex.Patient.Droid.Renderers;
 using Java.Lang;
-using Xamarin.Android;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;

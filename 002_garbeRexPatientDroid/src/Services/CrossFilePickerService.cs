@@ -52,13 +52,13 @@ namespace garbeRex.Patient.Droid.Services
                         case CrossFilePickerFileType.Image:
                             mimeTypes[index] = "image/*";
                             break;
-                        case CrossFilePickerFileType.JPEG:
+                        case CrossFilePickerFileType.Jpeg:
                             mimeTypes[index] = "image/jpeg";
                             break;
-                        case CrossFilePickerFileType.PNG:
+                        case CrossFilePickerFileType.Png:
                             mimeTypes[index] = "image/png";
                             break;
-                        case CrossFilePickerFileType.PDF:
+                        case CrossFilePickerFileType.Pdf:
                             mimeTypes[index] = "application/pdf";
                             break;
                     }

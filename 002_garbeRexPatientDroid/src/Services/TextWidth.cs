@@ -14,7 +14,7 @@ namespace garbeRex.Patient.Droid.Services
     {
         public double Measure(string text)
         {
-            var rect = new Rect();
+            var rect = new Android.Graphics.Rect();
             var textView = new Android.Widget.TextView(Android.App.Application.Context);
             var paint = textView.Paint;
             // An empty text gives width 0. A null text throws on .Length.

@@ -26,7 +26,7 @@ namespace garbeRex.Patient.Droid.Services
     /// </summary>
     public class VoipNotificationManager
     {
-        const string CHANNEL_ID = "VoipChannel";
+        internal const string CHANNEL_ID = "VoipChannel";
 
         public const string ACTION_RECEIVE_CALL = "garbeRex.Mobile_RECEIVE_CALL";
         public const string ACTION_REJECT_CALL = "garbeRex.Mobile_REJECT_CALL";

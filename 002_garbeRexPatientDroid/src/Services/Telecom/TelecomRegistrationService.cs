@@ -22,6 +22,19 @@ namespace garbeRex.Patient.Droid.Services.Telecom
             telecomManager.UnregisterPhoneAccount(handle);
         }
       
+        /// <summary>
+        /// True when the app's phone account is registered, so Telecom can ring an incoming call.
+        /// </summary>
+        public static bool IsPhoneAccountRegistered()
+        {
+            TelecomManager telecomManager = (TelecomManager)AndroidApp.Context.GetSystemService(AndroidContentContext.TelecomService);
+            if (telecomManager is null)
+                return false;
+
+            PhoneAccountHandle handle = new PhoneAccountHandle(new Android.Content.ComponentName(AndroidApp.Context.PackageName, AppConfig.TelecomConnectionServicename), AppConfig.ApplicationName);
+            return telecomManager.GetPhoneAccount(handle) != null;
+        }
+
         public static void RegisterPhoneAccount()
         {
             TelecomManager telecomManager = (TelecomManager)AndroidApp.Context.GetSystemService(AndroidContentContext.TelecomService);

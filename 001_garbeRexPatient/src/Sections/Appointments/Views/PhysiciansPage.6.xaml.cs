@@ -143,10 +143,9 @@ namespace garbeRex.Patient.Sections.Appointments.Views
             {
                 foreach (var parent in parentValues)
                 {
-                    // IsResourcesCreated is checked before Resources is read, so an element whose
-                    // dictionary was never created is skipped.
-                    if (parent is IResourcesProvider resourcesProvider
-                        && resourcesProvider.IsResourcesCreated
+                    // Elements are searched by their own resources; other parents are skipped.
+                    if (parent is VisualElement resourcesProvider
+                        && resourcesProvider.Resources != null
                         && resourcesProvider.Resources.TryGetValue(key, out var value))
                         return value;
                 }
