@@ -20,7 +20,7 @@ namespace garbeRex.Patient.Tests
     {
         public static bool Run(object test, [CallerMemberName] string method = null)
         {
-            if (AssemblyLoadContext.GetLoadContext(typeof(Isolation).Assembly) is ProgramContext)
+            if (AssemblyLoadContext.GetLoadContext(typeof(Isolation).Assembly).Name == nameof(ProgramContext))
                 return false;
 
             Environment.SetEnvironmentVariable("GARBEREX_DEVICE_DIR", Directory.CreateTempSubdirectory("garbeRex-device").FullName);
@@ -40,6 +40,8 @@ namespace garbeRex.Patient.Tests
 
         sealed class ProgramContext : AssemblyLoadContext
         {
+            public ProgramContext() : base(nameof(ProgramContext)) { }
+
             protected override Assembly Load(AssemblyName name)
             {
                 if (name.Name.StartsWith("xunit"))
