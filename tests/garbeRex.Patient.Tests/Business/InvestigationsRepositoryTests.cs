@@ -4,6 +4,7 @@ using System.Linq;
 using System.Threading.Tasks;
 using garbeRex.Patient.Business.Models;
 using garbeRex.Patient.Business.Repositories;
+using garbeRex.Patient.Business.Translations;
 using Xunit;
 
 namespace garbeRex.Patient.Tests.Business
@@ -63,7 +64,7 @@ namespace garbeRex.Patient.Tests.Business
             var positive = consults[0].Investigations.Single(i => i.Id == 30113);
             Assert.Equal("pozitiv", positive.Value);
             Assert.Equal(1f, positive.ParsedValue);
-            Assert.Equal("Positive/Negative", positive.MeasurementUnit);
+            Assert.Equal($"{TextResource.Positive}/{TextResource.Negative}", positive.MeasurementUnit);
             Assert.Null(positive.PreviousParsedValue);
 
             var first = consults[1].Investigations.Single(i => i.Id == 30111);
@@ -73,9 +74,9 @@ namespace garbeRex.Patient.Tests.Business
             Assert.Equal("g/l", Assert.Single(first.ParameterValues).MeasurementUnit);
 
             var no = consults[1].Investigations.Single(i => i.Id == 30114);
-            Assert.Equal(("nu", 0f, "Yes/No"), (no.Value, no.ParsedValue.Value, no.MeasurementUnit));
+            Assert.Equal(("nu", 0f, $"{TextResource.Yes}/{TextResource.No}"), (no.Value, no.ParsedValue.Value, no.MeasurementUnit));
             var absent = consults[1].Investigations.Single(i => i.Id == 30115);
-            Assert.Equal(("absente", 0f, "Absent/Present"), (absent.Value, absent.ParsedValue.Value, absent.MeasurementUnit));
+            Assert.Equal(("absente", 0f, $"{TextResource.Absent}/{TextResource.Present}"), (absent.Value, absent.ParsedValue.Value, absent.MeasurementUnit));
         }
     }
 }

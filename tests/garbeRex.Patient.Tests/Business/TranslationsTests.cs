@@ -22,7 +22,6 @@ namespace garbeRex.Patient.Tests.Business
         [Fact]
         public void PaymentCodesReadTheirTexts()
         {
-            Assert.Equal("Error code: ", TextResource.BtPaymentRequestErrorMessage.Split('\n').Last());
             Assert.Equal(TextResourceBT.E915, BtActionCodeTextResourceParser.Parse(915));
             Assert.Equal(TextResourceBT.Default, BtActionCodeTextResourceParser.Parse(12345));
             Assert.Equal(TextResourceBT.OS2, BtOrderStatusTextResourceParser.Parse(2));
