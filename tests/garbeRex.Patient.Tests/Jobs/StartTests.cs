@@ -1,5 +1,13 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+using garbeRex.Patient.Business.Repositories;
 using garbeRex.Patient.Business.Translations;
+using garbeRex.Patient.ContentViews;
+using garbeRex.Patient.Models;
 using garbeRex.Patient.Services;
+using Xamarin.Forms;
 using Xunit;
 
 namespace garbeRex.Patient.Tests.Jobs
@@ -20,6 +28,104 @@ namespace garbeRex.Patient.Tests.Jobs
             phone.Device.Stop();
             phone.Device.Start();
             phone.Shown<Views.MainPage>();
+        }
+
+        [Fact]
+        public void S2_HelpTourHasFiveSlidesItsLastOpensHomeAndFromTheMenuItGoesBack()
+        {
+            if (Isolation.Run(this)) return;
+            using var phone = Phone.Start();
+            phone.Shown<Views.HelpPage>();
+            var carousel = phone.All<CarouselView>().Single();
+            Assert.Equal(5, phone.Device.RunOnMain(() => ((IList)carousel.ItemsSource).Count));
+            for (int slide = 1; slide < 5; slide++)
+            {
+                phone.Execute("GoToNextSlideCommand");
+                Assert.Equal(slide, phone.Device.RunOnMain(() => carousel.Position));
+            }
+            phone.Execute("GoToNextSlideCommand");
+            phone.Shown<Views.MainPage>();
+
+            phone.Execute("NavigateToMenuPageCommand");
+            phone.Shown<Views.MenuPage>();
+            phone.Execute("NavigateToPageCommand", typeof(Views.HelpPage));
+            phone.Shown<Views.HelpPage>();
+            var back = phone.All<Button>().Single(button => button.AutomationId == "HelpPageNavigateBackButtonAutomationId");
+            Assert.True(phone.Device.RunOnMain(() => back.IsVisible));
+            phone.Execute(back.Command);
+            phone.Shown<Views.MenuPage>();
+        }
+
+        [Fact]
+        public void S3_HomeShowsTheNameTheCountersAndTheFeedAndItsTilesOpenTheSections()
+        {
+            if (Isolation.Run(this)) return;
+            using var phone = Phone.StartLoggedIn();
+            int patientId = App.Patient.Id;
+            var counts = new Dictionary<Type, int>
+            {
+                [typeof(PrescriptionsMenuItem)] = PrescriptionsRepository.CountAsync(patientId).Result,
+                [typeof(AppointmentsMenuItem)] = AppointmentsRepository.CountAsync(patientId).Result + VideoCallRepository.CountAsync(patientId).Result,
+                [typeof(DocumentsMenuItem)] = DocumentsRepository.CountAsync(patientId).Result + MessagesRepository.CountAsync(patientId).Result,
+                [typeof(InvestigationsMenuItem)] = InvestigationsRepository.CountAsync(patientId).Result,
+            };
+            Assert.All(counts.Values, count => Assert.True(count > 0));
+
+            Assert.Contains(phone.All<Label>(), label => phone.Device.RunOnMain(() => label.Text) == "Ana Popescu");
+            var feed = (List<FeedItem>)phone.Get("FeedItems");
+            Assert.Equal(new[] { Section.Prescriptions, Section.Appointments, Section.Messages, Section.Investigations }, feed.Select(item => item.Section));
+
+            var pages = new Dictionary<Type, Type>
+            {
+                [typeof(PrescriptionsMenuItem)] = typeof(Sections.Prescriptions.Views.MainPage),
+                [typeof(AppointmentsMenuItem)] = typeof(Sections.Appointments.Views.MainPage),
+                [typeof(DocumentsMenuItem)] = typeof(Sections.Documents.Views.MainPage),
+                [typeof(InvestigationsMenuItem)] = typeof(Sections.Investigations.Views.MainPage),
+            };
+            foreach (var tile in phone.All<ContentView>().Where(view => pages.ContainsKey(view.GetType())))
+            {
+                Assert.Contains(phone.All<Label>(tile), label => phone.Device.RunOnMain(() => label.Text) == counts[tile.GetType()].ToString());
+                Tap(phone, tile);
+                phone.Until(() => phone.Page.GetType() == pages[tile.GetType()], pages[tile.GetType()].Name);
+                phone.Back();
+                phone.Shown<Views.MainPage>();
+            }
+        }
+
+        [Fact]
+        public void S4_MenuOpensItsPagesAndDialsSupport()
+        {
+            if (Isolation.Run(this)) return;
+            using var phone = Phone.StartLoggedIn();
+            phone.Execute("NavigateToMenuPageCommand");
+            var menu = phone.Shown<Views.MenuPage>();
+            var taps = Taps(phone, menu);
+            Assert.Equal(new[] { typeof(Views.AccountPage), typeof(Views.SettingsPage), typeof(Views.PasswordPage), typeof(Views.FeedbackPage),
+                typeof(Views.DataPrivacyPage), typeof(Views.HelpPage), typeof(Views.LoginPage) }, taps.Select(tap => tap.CommandParameter));
+            foreach (var tap in taps)
+            {
+                phone.Execute(tap.Command, tap.CommandParameter);
+                phone.Until(() => phone.Page.GetType() == (Type)tap.CommandParameter, tap.CommandParameter.ToString());
+                phone.Back();
+                phone.Shown<Views.MenuPage>();
+            }
+
+            phone.Execute("CallCommand");
+            Assert.Contains("[device] dial ", phone.Output);
+        }
+
+        /// <summary>The tap gestures under an element, in tree order.</summary>
+        static List<TapGestureRecognizer> Taps(Phone phone, Element root)
+        {
+            var views = phone.All<View>(root);
+            return phone.Device.RunOnMain(() => views.SelectMany(view => view.GestureRecognizers.OfType<TapGestureRecognizer>()).ToList());
+        }
+
+        /// <summary>The user taps the element: its first tap gesture runs.</summary>
+        static void Tap(Phone phone, Element element)
+        {
+            var tap = Taps(phone, element).First();
+            phone.Execute(tap.Command, tap.CommandParameter);
         }
     }
 }
