@@ -85,7 +85,14 @@ namespace Android.OS
         internal void Enqueue(Action action)
         {
             Interlocked.Increment(ref _handled);
-            _messages.Add(action);
+            // After Quit a message is dropped, as Android drops one sent to a Handler on a dead thread.
+            try
+            {
+                _messages.Add(action);
+            }
+            catch (InvalidOperationException)
+            {
+            }
         }
 
         internal bool TryTake(out Action action, int millisecondsTimeout)

@@ -81,7 +81,7 @@ namespace garbeRex.Patient.Tests.Jobs
             phone.Execute("NavigateToLoginPageCommand");
             phone.Shown<Views.AccountPage>();
             phone.Until(() => phone.Page.BindingContext is ViewModels.AccountPageViewModel { IsBusy: false, Street: "Strada Horea" }, "the server's profile");
-            Assert.Equal("Romania", ((Country)phone.Get("SelectedCountry")).Name);
+            Assert.Equal(239, ((Country)phone.Get("SelectedCountry")).Id);
 
             Pick(phone, 1, "bra", "Brașov");
             Pick(phone, 2, "săc", "Săcele");

@@ -4,13 +4,14 @@ using System.Linq;
 using System.Threading.Tasks;
 using garbeRex.Patient.Business.Models;
 using garbeRex.Patient.Business.Repositories;
+using garbeRex.Patient.Business.Translations;
 using Xunit;
 
 namespace garbeRex.Patient.Tests.Rules
 {
     /// <summary>
     /// How a result value from the server is stored for the charts (I1/I2): answer words become 1 or 0
-    /// with a pair of labels as unit, numbers are read with either decimal separator, a given unit wins,
+    /// with a pair of labels (of the current language) as unit, numbers are read with either decimal separator, a given unit wins,
     /// and what is not a number has no parsed value.
     /// </summary>
     [Collection("Business database")]
@@ -40,7 +41,14 @@ namespace garbeRex.Patient.Tests.Rules
             Assert.True(await InvestigationsRepository.SaveAllAsync(new List<InvestigationConsult> { consult }, patientId));
 
             var stored = (await InvestigationsRepository.GetAllAsync(patientId)).Single().Investigations.Single();
-            Assert.Equal((storedValue, parsed, storedUnit), (stored.Value, stored.ParsedValue, stored.MeasurementUnit));
+            var labels = storedUnit switch
+            {
+                "Yes/No" => $"{TextResource.Yes}/{TextResource.No}",
+                "Positive/Negative" => $"{TextResource.Positive}/{TextResource.Negative}",
+                "Absent/Present" => $"{TextResource.Absent}/{TextResource.Present}",
+                _ => storedUnit
+            };
+            Assert.Equal((storedValue, parsed, labels), (stored.Value, stored.ParsedValue, stored.MeasurementUnit));
         }
     }
 }
