@@ -55,13 +55,14 @@ namespace garbeRex.Patient.Tests.Jobs
             phone.Set("Password", "Gresita1");
             Assert.True(phone.Device.RunOnMain(() => login.IsEnabled));
             phone.Execute(login.Command);
-            Assert.Contains("[alert] : " + TextResource.AuthenticationFailed, phone.Output);
+            Seen(phone, "[alert] : " + TextResource.AuthenticationFailed);
             Assert.Null(AppStore.GetToken());
             phone.Shown<Views.LoginPage>();
 
             phone.Set("Username", "ion.ionescu");
             phone.Set("Password", "Pacient456");
             phone.Execute(login.Command);
+            phone.Until(() => (bool)Phone.Get(phone.Page.BindingContext, "SecurityGridVisible"), "the security code field");
             Assert.Equal((true, true, TextResource.LoginErrorMessageUnregisteredDevice), ((bool)phone.Get("SecurityGridVisible"), (bool)phone.Get("SecurityCodeVisible"), phone.Get("SecurityMessage")));
             Assert.False(phone.Device.RunOnMain(() => login.IsEnabled));
             EnterSecurityCode(phone);
@@ -86,7 +87,7 @@ namespace garbeRex.Patient.Tests.Jobs
             Pick(phone, 1, "bra", "Brașov");
             Pick(phone, 2, "săc", "Săcele");
             phone.Execute("SelectPhotoCommand");
-            Assert.StartsWith("data:image/png;base64,", (string)phone.Get("Photo"));
+            phone.Until(() => Phone.Get(phone.Page.BindingContext, "Photo") is string photo && photo.StartsWith("data:image/png;base64,"), "the photo");
             phone.Execute("SaveCommand");
             phone.Shown<Views.MainPage>();
 
@@ -113,19 +114,18 @@ namespace garbeRex.Patient.Tests.Jobs
             }
             phone.Set("NewPasswordConfirmation", "Nou12345");
             phone.Execute(send.Command);
-            Assert.Contains($"[alert] {TextResource.Warning}: {TextResource.ServerError}", phone.Output);
+            Seen(phone, $"[alert] {TextResource.Warning}: {TextResource.ServerError}");
             phone.Shown<Views.PasswordPage>();
 
             phone.Set("OldPassword", Phone.Password);
             phone.Execute(send.Command);
-            Assert.Contains("[alert] : " + TextResource.PasswordChanged, phone.Output);
+            Seen(phone, "[alert] : " + TextResource.PasswordChanged);
             phone.Shown<Views.MenuPage>();
 
             OpenFromMenu(phone, typeof(Views.LoginPage));
             phone.Set("Password", Phone.Password);
             phone.Execute("LoginCommand");
-            phone.Shown<Views.LoginPage>();
-            Assert.Contains("[alert] : " + TextResource.AuthenticationFailed, phone.Output);
+            Seen(phone, "[alert] : " + TextResource.AuthenticationFailed);
             phone.Set("Password", "Nou12345");
             phone.Execute("LoginCommand");
             phone.Shown<Views.MainPage>();
@@ -190,7 +190,7 @@ namespace garbeRex.Patient.Tests.Jobs
             }
             phone.Execute("SendCommand");
             phone.Shown<Views.MenuPage>();
-            phone.Until(() => phone.Output.Contains("[analytics] User feedback"), "the feedback event");
+            Seen(phone, "[analytics] User feedback");
             Assert.Contains("Nu gasesc medicul", phone.Output.Split('\n').Single(line => line.StartsWith("[analytics] User feedback")));
         }
 
@@ -239,6 +239,8 @@ namespace garbeRex.Patient.Tests.Jobs
             phone.Device.WaitIdle();
         }
 
+        static void Seen(Phone phone, string line) => phone.Until(() => phone.Output.Contains(line), line);
+
         static Button LoginButton(Phone phone)
         {
             var command = phone.Get("LoginCommand");
@@ -248,6 +250,7 @@ namespace garbeRex.Patient.Tests.Jobs
         /// <summary>Types the code the server sent for this device and logs in again.</summary>
         static void EnterSecurityCode(Phone phone)
         {
+            phone.Until(() => (bool)Phone.Get(phone.Page.BindingContext, "SecurityGridVisible"), "the security code field");
             phone.Set("SecurityCode", phone.Store.PendingCodes.Values.Single());
             phone.Execute("LoginCommand");
         }

@@ -2,12 +2,11 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text.Json.Nodes;
-using System.Windows.Input;
 using ApiServer;
 using garbeRex.Patient.Business.Models;
 using garbeRex.Patient.Business.Repositories;
 using garbeRex.Patient.Business.Translations;
-using garbeRex.Patient.Models;
+using garbeRex.Patient.ContentViews;
 using garbeRex.Patient.Sections.Appointments.ContentViews;
 using garbeRex.Patient.Sections.Appointments.Models;
 using garbeRex.Patient.Sections.Appointments.Views;
@@ -31,7 +30,7 @@ namespace garbeRex.Patient.Tests.Jobs
             if (Isolation.Run(this)) return;
             using var phone = Phone.StartAtHome();
             phone.Device.AnswerDialog(TextResource.Authentication);
-            phone.Execute("NavigateToSectionCommand", (int)Section.Appointments);
+            TapAppointmentsTile(phone);
             phone.Shown<Views.LoginPage>();
             Assert.Contains($"[alert] {TextResource.UnavailableFunctionality}: {TextResource.NotLoggedInAppointment}", phone.Device.Dialogs);
             phone.Set("Username", Phone.User);
@@ -41,16 +40,17 @@ namespace garbeRex.Patient.Tests.Jobs
 
             int patientId = phone.Device.RunOnMain(() => App.Patient.Id);
             VideoCallRepository.SaveAsync(new VideoCall { Physician = new Physician { Id = 2, FirstName = "Andrei", LastName = "Popa" }, SessionId = "s1", Date = DateTime.Now.AddDays(-1) }, patientId).Wait();
+            OpenAppointments(phone);
+            var items = (List<MainListItem>)phone.Get("Items");
+            Assert.Equal(new long[] { 1 }, items.Where(i => i.Appointment != null).Select(i => i.Appointment.ServerId));
+            Assert.Equal("s1", items.Single(i => i.VideoCall != null).VideoCall.SessionId);
+
+            // Booked meanwhile at the clinic: the pull to refresh brings it.
             var later = DateTime.Today.AddDays(9).AddHours(10);
             lock (phone.Store)
                 phone.Store.Appointments.Add(new JsonObject { ["Id"] = 50, ["PatientId"] = 1, ["PhysicianId"] = 3, ["From"] = later, ["To"] = later.AddMinutes(20), ["ConsultReason"] = "Eczema", ["Status"] = 1 });
-
-            OpenAppointments(phone);
             phone.Execute("RefreshCommand");
-            var items = (List<MainListItem>)phone.Get("Items");
-            Assert.Equal(new long[] { 1, 50 }, items.Where(i => i.Appointment != null).Select(i => i.Appointment.ServerId));
-            Assert.Equal("s1", items.Single(i => i.VideoCall != null).VideoCall.SessionId);
-            System.IO.File.WriteAllText("/tmp/appt-A1_AppointmentsListsStoredCallsAndTheServersFutureAppointments.log", phone.Output);
+            phone.Until(() => ((List<MainListItem>)Phone.Get(phone.Page.BindingContext, "Items")).Any(i => i.Appointment?.ServerId == 50), "the new appointment listed");
         }
 
         [Fact]
@@ -65,14 +65,13 @@ namespace garbeRex.Patient.Tests.Jobs
             AppointmentsRepository.SaveAsync(new Appointment { PhysicianId = 3, From = from, To = from.AddMinutes(20), ServerId = 70, Uploaded = true, Status = 2 }, physician, patientId).Wait();
 
             OpenAppointments(phone);
-            var card = Shown<AppointmentItemView>(phone).Single(v => phone.Device.RunOnMain(() => ((MainListItem)v.BindingContext).Appointment.ServerId) == 70);
+            var card = Find<AppointmentItemView>(phone).Single(v => phone.Device.RunOnMain(() => ((MainListItem)v.BindingContext).Appointment.ServerId) == 70);
             var details = phone.Device.RunOnMain(() => card.FindByName<Grid>("ExpandableGrid"));
             Tap(phone, phone.Device.RunOnMain(() => card.FindByName<Frame>("ExpandFrame")));
             Assert.True(phone.Device.RunOnMain(() => details.IsVisible));
             var texts = phone.All<Label>(details).Select(l => l.Text).ToList();
             Assert.Contains("Bulevardul Magheru 8, Bucuresti", texts);
             Assert.Contains("0212000103", texts);
-            System.IO.File.WriteAllText("/tmp/appt-A2_ExpandingAnAppointmentShowsThePhysiciansAddressAndPhone.log", phone.Output);
         }
 
         [Fact]
@@ -98,7 +97,7 @@ namespace garbeRex.Patient.Tests.Jobs
             Assert.Equal(new long[] { 1, 7, 2 }, rows.Select(r => r.Physician.Id));
             Assert.NotNull(rows[0].Appointment3);
             Assert.Null(rows[1].Appointment1);
-            var labels = Shown<Label>(phone).Select(l => l.Text).ToList();
+            var labels = Find<Label>(phone).Select(l => l.Text).ToList();
             Assert.Contains("0264100107", labels);
             Assert.Contains(rows[0].Appointment1.From.ToString("HH:mm"), labels);
 
@@ -107,7 +106,6 @@ namespace garbeRex.Patient.Tests.Jobs
             phone.Execute("SearchCommand");
             phone.Shown<PhysiciansPage>();
             phone.Until(() => (bool)Phone.Get(phone.Page.BindingContext, "NoResultsFrameVisible"), "the no results frame");
-            System.IO.File.WriteAllText("/tmp/appt-A3_SearchShowsTheFilteredPhysiciansOrNoResults.log", phone.Output);
         }
 
         [Fact]
@@ -118,14 +116,13 @@ namespace garbeRex.Patient.Tests.Jobs
             using var phone = Phone.StartLoggedIn();
             OpenFilterPage(phone);
             Tap(phone, phone.Named<Label>("TabFavouritesHeader"));
-            var favourites = Rows(phone, phone.Named<ListView>("TabFavourites"));
+            var favourites = Find<ViewCell>(phone, phone.Named<ListView>("TabFavourites"));
             Assert.Equal(new long[] { 2, 1 }, favourites.Select(c => ((Physician)c.BindingContext).Id));
 
-            Tap(phone, ((ViewCell)favourites[1]).View);
+            Tap(phone, favourites[1].View);
             phone.Shown<PhysiciansPage>();
             phone.Until(() => !(bool)Phone.Get(phone.Page.BindingContext, "IsRefreshing"), "the physician");
             Assert.Equal(1, ((List<PhysiciansListItem>)phone.Get("ListViewPhysicians")).Single().Physician.Id);
-            System.IO.File.WriteAllText("/tmp/appt-A4_FavouritesTabListsTheServersFavouritesAndOpensOne.log", phone.Output);
         }
 
         [Fact]
@@ -143,7 +140,6 @@ namespace garbeRex.Patient.Tests.Jobs
             Assert.Equal(new[] { TextResource.MyLocation, "Ionescu Maria" }, pins.Select(p => p.Label));
             Assert.Equal(new Position(46.77, 23.589), pins[1].Position);
             Assert.Equal(new Position(46.77, 23.59), phone.Device.RunOnMain(() => map.VisibleRegion.Center));
-            System.IO.File.WriteAllText("/tmp/appt-A5_MapPinsTheUserAndThePhysiciansAroundTheUser.log", phone.Output);
         }
 
         [Fact]
@@ -156,10 +152,9 @@ namespace garbeRex.Patient.Tests.Jobs
             Tap(phone, phone.All<Button>(phone.Named<FlexLayout>("lsSpecialities")).Single(b => b.Text == "ENDOCRINE"));
             phone.Execute("SearchCommand");
             phone.Shown<PhysiciansPage>();
-            var phoneLabel = Shown<Label>(phone).Single(l => l.Text == "0264100107");
+            var phoneLabel = Find<Label>(phone).Single(l => l.Text == "0264100107");
             Tap(phone, (View)phone.Device.RunOnMain(() => phoneLabel.Parent));
             Assert.Contains("[device] dial 0264100107", phone.Output);
-            System.IO.File.WriteAllText("/tmp/appt-A6_CallingAPhysicianOpensTheDialer.log", phone.Output);
         }
 
         [Fact]
@@ -181,7 +176,6 @@ namespace garbeRex.Patient.Tests.Jobs
             var saved = AppointmentsRepository.GetAllAsync(patientId).Result.Single(a => a.From == slot);
             Assert.True(saved.Uploaded);
             Assert.Equal((long)posted["Id"], saved.ServerId);
-            System.IO.File.WriteAllText("/tmp/appt-A7_BookingAFreeSlotSavesItPostsItAndListsIt.log", phone.Output);
         }
 
         [Fact]
@@ -220,6 +214,7 @@ namespace garbeRex.Patient.Tests.Jobs
                 phone.Back();
                 phone.Shown<AppointmentsPage>();
                 phone.Execute("RefreshCommand");
+                phone.Until(() => !(bool)Phone.Get(phone.Page.BindingContext, "IsRefreshing"), "the refresh done");
                 Assert.True(AppointmentsRepository.GetAllAsync(patientId).Result.Single(a => a.From == offline).Uploaded);
                 lock (store)
                     Assert.Contains(store.Appointments, a => a["From"].GetValue<DateTime>() == offline);
@@ -228,7 +223,6 @@ namespace garbeRex.Patient.Tests.Jobs
             {
                 server.StopAsync().Wait();
             }
-            System.IO.File.WriteAllText("/tmp/appt-A7_TakenSlotIsRemovedAndOfflineBookingIsUploadedLater.log", phone.Output);
         }
 
         [Fact]
@@ -258,7 +252,6 @@ namespace garbeRex.Patient.Tests.Jobs
             phone.Shown<AppointmentsPage>();
             phone.Until(() => ((List<MainListItem>)Phone.Get(phone.Page.BindingContext, "Items"))?.Any(i => i.VideoCall?.SessionId == "session-7") == true, "the call listed");
             Assert.Equal("Maria", ((List<MainListItem>)phone.Get("Items")).Single(i => i.VideoCall != null).VideoCall.Physician.FirstName);
-            System.IO.File.WriteAllText("/tmp/appt-A8_AnsweredVideoCallRunsAndIsListedAfterItEnds.log", phone.Output);
         }
 
         [Fact]
@@ -270,12 +263,15 @@ namespace garbeRex.Patient.Tests.Jobs
             phone.Until(() => { lock (phone.Store) return phone.Store.PushTokens.TryGetValue(1, out var t) && t["token"] == "x"; }, "the new token posted");
             lock (phone.Store)
                 Assert.Equal("x", phone.Store.PushTokens[1]["voip_token"]);
-            System.IO.File.WriteAllText("/tmp/appt-A9_TokenRefreshSendsTheTokensToTheServer.log", phone.Output);
         }
 
+        static void TapAppointmentsTile(Phone phone) =>
+            Tap(phone, Find<View>(phone, Find<AppointmentsMenuItem>(phone).Single()).First(v => v.GestureRecognizers.Count > 0));
+
+        /// <summary>Home → the Appointments tile; waits for the list to load.</summary>
         static void OpenAppointments(Phone phone)
         {
-            phone.Execute("NavigateToSectionCommand", (int)Section.Appointments);
+            TapAppointmentsTile(phone);
             phone.Shown<AppointmentsPage>();
             phone.Until(() => !(bool)Phone.Get(phone.Page.BindingContext, "IsRefreshing"), "the appointments loaded");
         }
@@ -300,7 +296,7 @@ namespace garbeRex.Patient.Tests.Jobs
         /// add-appointment page and saves; returns the slot's start.</summary>
         static DateTime BookSlot(Phone phone, int skip = 0, Action<DateTime> before = null)
         {
-            var card = Shown<Frame>(phone).Where(f => f.BindingContext is Appointment).Skip(skip).First();
+            var card = Find<Frame>(phone).Where(f => f.BindingContext is Appointment).Skip(skip).First();
             var from = phone.Device.RunOnMain(() => ((Appointment)card.BindingContext).From);
             before?.Invoke(from);
             Tap(phone, card);
@@ -330,12 +326,8 @@ namespace garbeRex.Patient.Tests.Jobs
             phone.Device.WaitIdle();
         }
 
-        /// <summary>The rows a list shows.</summary>
-        static List<Cell> Rows(Phone phone, ListView list) =>
-            phone.Device.RunOnMain(() => ((ITemplatedItemsView<Cell>)list).TemplatedItems.ToList());
-
         /// <summary>The elements of that type on the shown page (or under root), list rows included.</summary>
-        static List<T> Shown<T>(Phone phone, Element root = null) where T : Element =>
+        static List<T> Find<T>(Phone phone, Element root = null) where T : Element =>
             phone.Device.RunOnMain(() => Descendants(root ?? phone.Page).OfType<T>().ToList());
 
         static IEnumerable<Element> Descendants(Element element) =>

@@ -124,7 +124,9 @@ namespace garbeRex.Patient.Sections.Messages.ViewModels {
         }
 
         public override async void OnNavigatedTo(NavigationParameters parameters) {
-            if(parameters.ContainsKey("physician")) {
+            // The page sends this on every appearance, also when it returns from the file picker;
+            // a recipient already chosen is kept.
+            if(parameters.ContainsKey("physician") && SelectedPhysician == null) {
                 // A null physician in the parameters means none was preset, so the list is loaded
                 // and the first entry is preselected; a non-null physician skips loading, leaving
                 // Physicians null, so the filter cannot be opened.
