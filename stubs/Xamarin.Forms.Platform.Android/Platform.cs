@@ -45,7 +45,14 @@ namespace Xamarin.Forms.Platform.Android
         /// <summary>Raised on the main thread when another page comes on screen.</summary>
         public static event EventHandler ShownPageChanged;
 
-        public static IVisualElementRenderer GetRenderer(VisualElement bindable) => (IVisualElementRenderer)bindable.GetValue(RendererProperty);
+        /// <summary>The element's renderer. A view under a realized one that has none yet (a list row's view) gets it
+        /// now, as the list's adapter makes the renderers of the rows it shows; a page gets it when shown.</summary>
+        public static IVisualElementRenderer GetRenderer(VisualElement bindable)
+        {
+            if (bindable.GetValue(RendererProperty) == null && !(bindable is Page) && ParentView(bindable) is AViewGroup parent)
+                Realize(bindable, parent, parent.Context);
+            return (IVisualElementRenderer)bindable.GetValue(RendererProperty);
+        }
 
         public static void SetRenderer(VisualElement bindable, IVisualElementRenderer value) => bindable.SetValue(RendererProperty, value);
 
@@ -261,7 +268,7 @@ namespace Xamarin.Forms.Platform.Android
             var next = parent;
             if (element is VisualElement visual)
             {
-                var renderer = GetRenderer(visual);
+                var renderer = (IVisualElementRenderer)visual.GetValue(RendererProperty);
                 if (renderer == null)
                 {
                     renderer = CreateRendererWithContext(visual, context);
@@ -292,7 +299,7 @@ namespace Xamarin.Forms.Platform.Android
 
             if (element is VisualElement visual)
             {
-                var renderer = GetRenderer(visual);
+                var renderer = (IVisualElementRenderer)visual.GetValue(RendererProperty);
                 if (renderer != null)
                 {
                     SetRenderer(visual, null);

@@ -159,7 +159,7 @@ namespace Xamarin.Forms.Platform.Android
                     Element.PropertyChanged -= OnElementPropertyChanged;
                     if (Element.EffectControlProvider == this)
                         Element.EffectControlProvider = null;
-                    if (Platform.GetRenderer(Element) == this)
+                    if (Element.GetValue(Platform.RendererProperty) == this)
                         Platform.SetRenderer(Element, null);
                 }
                 Parent?.RemoveView(this);

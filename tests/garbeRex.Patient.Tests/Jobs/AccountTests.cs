@@ -104,7 +104,8 @@ namespace garbeRex.Patient.Tests.Jobs
             if (Isolation.Run(this)) return;
             using var phone = Phone.StartLoggedIn();
             OpenFromMenu(phone, typeof(Views.PasswordPage));
-            var send = phone.All<Button>().Single(b => b.Command == phone.Get("SendCommand"));
+            var sendCommand = phone.Get("SendCommand");
+            var send = phone.All<Button>().Single(b => b.Command == sendCommand);
             phone.Set("OldPassword", "Gresita1");
             foreach (var (password, confirmation) in new[] { ("Nou12", "Nou12"), ("Noooo123", "Noooo123"), ("Nou12345", "Nou12346") })
             {

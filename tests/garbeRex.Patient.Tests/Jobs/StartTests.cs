@@ -24,6 +24,7 @@ namespace garbeRex.Patient.Tests.Jobs
             Assert.Equal("ro-RO", TextResource.Culture.Name);
             Assert.Equal("1.8.1", AppStore.GetAppVersion());
             Assert.False(string.IsNullOrEmpty(AppStore.GetAppInstallId()));
+            Assert.Equal(0, PatientsRepository.CountAsync().Result);
 
             phone.Device.Stop();
             phone.Device.Start();
@@ -60,7 +61,10 @@ namespace garbeRex.Patient.Tests.Jobs
         public void S3_HomeShowsTheNameTheCountersAndTheFeedAndItsTilesOpenTheSections()
         {
             if (Isolation.Run(this)) return;
-            using var phone = Phone.StartLoggedIn();
+            using var phone = Phone.StartAtHome();
+            Assert.Equal(Section.Login, ((List<FeedItem>)phone.Get("FeedItems")).Last().Section);
+            phone.LogIn(Phone.User, Phone.Password);
+            phone.Shown<Views.MainPage>();
             int patientId = App.Patient.Id;
             var counts = new Dictionary<Type, int>
             {
@@ -90,6 +94,8 @@ namespace garbeRex.Patient.Tests.Jobs
                 phone.Back();
                 phone.Shown<Views.MainPage>();
             }
+            phone.Execute("HandleFeedCommand", feed[2]);
+            phone.Shown<Sections.Documents.Views.MainPage>();
         }
 
         [Fact]

@@ -1,0 +1,414 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Text.Json.Nodes;
+using Android.Content;
+using ApiServer;
+using garbeRex.Patient.Business.Models;
+using garbeRex.Patient.Business.Repositories;
+using garbeRex.Patient.Business.Translations;
+using garbeRex.Patient.ContentViews;
+using garbeRex.Patient.Sections.Documents.ContentViews;
+using garbeRex.Patient.Sections.Documents.Models;
+using garbeRex.Patient.Sections.Documents.Views;
+using garbeRex.Patient.Sections.Messages.ContentViews;
+using garbeRex.Patient.Sections.Messages.Views;
+using garbeRex.Patient.Services;
+using Syncfusion.SfImageEditor.XForms;
+using Xamarin.Forms;
+using Xunit;
+using CommunicationPage = garbeRex.Patient.Sections.Documents.Views.MainPage;
+
+namespace garbeRex.Patient.Tests.Jobs
+{
+    public class CommunicationTests
+    {
+        [Fact]
+        public void D1_CommunicationListsThreadsUnreadFirstAndRefreshSyncsBothWays()
+        {
+            if (Isolation.Run(this)) return;
+            using var phone = Phone.StartAtHome();
+            phone.Device.AnswerDialog(TextResource.Authentication);
+            TapDocumentsTile(phone);
+            phone.Shown<Views.LoginPage>();
+            Assert.Contains($"[alert] {TextResource.UnavailableFunctionality}: {TextResource.NotLoggedInDocument}", phone.Device.Dialogs);
+            phone.Set("Username", Phone.User);
+            phone.Set("Password", Phone.Password);
+            phone.Execute("LoginCommand");
+            phone.Shown<Views.MainPage>();
+
+            // Read thread with Dr. Stan, newer than the unread ones.
+            lock (phone.Store)
+                phone.Store.Messages.Add(new JsonObject { ["Id"] = 20, ["PatientId"] = 1, ["PhysicianId"] = 4, ["Subject"] = "Control", ["Content"] = "Va astept.", ["Date"] = DateTime.Now.AddHours(-1), ["Received"] = true, ["Status"] = 1, ["DocumentId"] = 0 });
+            OpenCommunication(phone);
+            var items = Items(phone);
+            Assert.Equal(new[] { "bilet_trimitere", "radiografie" }, items.Where(i => i.Document != null).Select(i => i.Document.Name).OrderBy(n => n));
+            var threads = items.Where(i => i.GroupedMessage != null).Select(i => i.GroupedMessage.LastMessage.Physician.Id).ToList();
+            Assert.Equal(new long[] { 1, 2, 4 }, threads.OrderBy(id => id));
+            Assert.Equal(4, threads.Last());
+
+            // Saved on the phone while offline: uploaded by the pull to refresh, which also brings the server's new ones.
+            int patientId = phone.Device.RunOnMain(() => App.Patient.Id);
+            byte[] pdf;
+            lock (phone.Store)
+            {
+                pdf = phone.Store.Files[1];
+                phone.Store.Documents.Add(new JsonObject { ["Id"] = 30, ["PatientId"] = 1, ["MessageId"] = 0, ["Name"] = "ecografie", ["FileName"] = "ecografie.pdf", ["Medical"] = true, ["IssuedDate"] = DateTime.Now, ["LastModified"] = DateTime.Now });
+                phone.Store.Files[30] = pdf;
+            }
+            DocumentsRepository.SaveAsync(new Document { Name = "scrisoare", FileName = Path.GetFileName(Storage.Save("scrisoare.pdf", pdf)), LastModified = DateTime.Now }, patientId).Wait();
+            MessagesRepository.SaveAsync(new Message { Physician = new Physician { Id = 3, FirstName = "Elena", LastName = "Dumitrescu" }, Subject = "Programare", Content = "Se poate joi?", Date = DateTime.Now }, patientId).Wait();
+            phone.Execute("RefreshCommand");
+            phone.Until(() => !(bool)Phone.Get(phone.Page.BindingContext, "IsRefreshing"), "the refresh done");
+            lock (phone.Store)
+            {
+                Assert.Contains(phone.Store.Documents, d => d.S("Name") == "scrisoare");
+                Assert.Contains(phone.Store.Messages, m => m.S("Subject") == "Programare" && m.L("PhysicianId") == 3);
+            }
+            Assert.Empty(DocumentsRepository.GetAllNotUploadedAsync(patientId).Result);
+            Assert.Empty(MessagesRepository.GetAllNotUploadedAsync(patientId).Result);
+            Assert.Contains(Items(phone), i => i.Document?.ServerId == 30);
+        }
+
+        [Fact]
+        public void D2_DocumentsOpenByTheirTypeAndAreSharedAndPrinted()
+        {
+            if (Isolation.Run(this)) return;
+            using var phone = Phone.StartLoggedIn();
+            lock (phone.Store)
+            {
+                phone.Store.Documents.Add(new JsonObject { ["Id"] = 30, ["PatientId"] = 1, ["MessageId"] = 0, ["Name"] = "ekg", ["FileName"] = "ekg.txt", ["Medical"] = true, ["IssuedDate"] = DateTime.Now, ["LastModified"] = DateTime.Now });
+                phone.Store.Files[30] = new byte[] { 1, 2, 3 };
+            }
+            OpenCommunication(phone);
+
+            var card = DocumentCard(phone, "bilet_trimitere.pdf");
+            var buttons = phone.Device.RunOnMain(() => card.FindByName<Grid>("ExpandableGrid"));
+            Tap(phone, phone.Device.RunOnMain(() => card.FindByName<Frame>("ExpandFrame")));
+            Assert.True(phone.Device.RunOnMain(() => buttons.IsVisible));
+            Tap(phone, Find<View>(phone, buttons).First(v => v.GestureRecognizers.Count > 0));
+            phone.Shown<PdfViewerPage>();
+            phone.Until(() => Phone.Get(phone.Page.BindingContext, "PdfStream") != null, "the PDF shown");
+            phone.Execute("ShareCommand");
+            phone.Execute("PrintCommand");
+            Assert.Matches(@"\[device\] share .*bilet_trimitere\.pdf \(application/pdf\)", phone.Output);
+            Assert.Matches(@"\[device\] print Print: document .*, \d+ bytes", phone.Output);
+
+            // Downloaded once: opened again without the server's copy, it is read from the phone.
+            lock (phone.Store)
+                phone.Store.Files.Remove(1);
+            phone.Back();
+            phone.Shown<CommunicationPage>();
+            phone.Execute((System.Windows.Input.ICommand)phone.Get("ViewCommand"), Items(phone).Single(i => i.Document?.Name == "bilet_trimitere"));
+            phone.Shown<PdfViewerPage>();
+            phone.Until(() => Phone.Get(phone.Page.BindingContext, "PdfStream") != null, "the PDF shown from the phone");
+
+            phone.Back();
+            phone.Shown<CommunicationPage>();
+            phone.Execute((System.Windows.Input.ICommand)phone.Get("ViewCommand"), Items(phone).Single(i => i.Document?.Name == "radiografie"));
+            phone.Shown<ImageViewerPage>();
+            phone.Until(() => Phone.Get(phone.Page.BindingContext, "ImageSource") != null, "the image shown");
+            phone.Execute("PrintCommand");
+            phone.Until(() => phone.Output.Contains("[device] print Print: image 16x16 (fit)"), "the image printed");
+
+            phone.Back();
+            phone.Shown<CommunicationPage>();
+            phone.Execute((System.Windows.Input.ICommand)phone.Get("ViewCommand"), Items(phone).Single(i => i.Document?.Name == "ekg"));
+            phone.Until(() => phone.Output.Contains("[device] open "), "the other app opened");
+            Assert.Matches(@"\[device\] open .*ekg\.txt .*""ekg""", phone.Output);
+        }
+
+        [Fact]
+        public void D3_DeletedDocumentLeavesTheListAndThePhone()
+        {
+            if (Isolation.Run(this)) return;
+            using var phone = Phone.StartLoggedIn();
+            OpenCommunication(phone);
+            var path = Path.Combine(Xamarin.Essentials.FileSystem.AppDataDirectory, "radiografie.png");
+            phone.Execute((System.Windows.Input.ICommand)phone.Get("ViewCommand"), Items(phone).Single(i => i.Document?.Name == "radiografie"));
+            phone.Shown<ImageViewerPage>();
+            phone.Until(() => File.Exists(path), "the image downloaded");
+            phone.Back();
+            phone.Shown<CommunicationPage>();
+
+            var card = DocumentCard(phone, "radiografie.png");
+            Tap(phone, phone.Device.RunOnMain(() => card.FindByName<Frame>("ExpandFrame")));
+            phone.Device.AnswerDialog(true);
+            Tap(phone, Find<View>(phone, phone.Device.RunOnMain(() => card.FindByName<Grid>("ExpandableGrid"))).Last(v => v.GestureRecognizers.Count > 0));
+            phone.Until(() => !((List<CommunicationItem>)Phone.Get(phone.Page.BindingContext, "Items")).Any(i => i.Document?.Name == "radiografie"), "the document gone");
+            Assert.Contains($"[alert] {TextResource.Warning}: {TextResource.ConfirmDeleteMessage}", phone.Device.Dialogs);
+            int patientId = phone.Device.RunOnMain(() => App.Patient.Id);
+            Assert.DoesNotContain(DocumentsRepository.GetAllAsync(patientId).Result, d => d.Name == "radiografie");
+            Assert.False(File.Exists(path));
+        }
+
+        [Fact]
+        public void D4_AddedDocumentIsOnePdfStoredAndUploaded()
+        {
+            if (Isolation.Run(this)) return;
+            using var phone = Phone.StartLoggedIn();
+            var picture = PickedFile(phone, "poza.png");
+            OpenCommunication(phone);
+            phone.Execute("NavigateToAddDocumentCommand");
+            phone.Shown<AddDocumentPage>();
+            foreach (var source in new[] { "AddFromCameraCommand", "AddFromLibraryCommand", "AddFromFilesCommand" })
+            {
+                Tap(phone, phone.All<Button>().Last(b => b.StyleId == "btnAdd"));
+                Assert.True((bool)phone.Get("AddDocumentButtonsVisible"));
+                phone.Execute(source);
+                phone.Device.WaitIdle();
+            }
+            // A file of another type is refused (picked a while later: a second pick within 2 s is ignored).
+            System.Threading.Thread.Sleep(2000);
+            File.WriteAllText(Path.ChangeExtension(picture, ".txt"), "x");
+            Environment.SetEnvironmentVariable("GARBEREX_DEVICE_PICK", Path.ChangeExtension(picture, ".txt"));
+            phone.Execute("AddFromFilesCommand");
+            Assert.Contains($"[alert] {TextResource.Warning}: {TextResource.AllowedMimeTypesWarning}", phone.Device.Dialogs);
+            Assert.Equal(3, ((IEnumerable<FileModel>)phone.Get("Files")).Count(f => f.Name != null));
+
+            Tap(phone, phone.Named<Button>("MedicalButton"));
+            Assert.True(phone.Device.RunOnMain(() => phone.Named<Grid>("MedicalGrid").IsVisible));
+            phone.Set("SelectedDocumentType", TextResource.LabResults);
+            phone.Set("IssuedDate", DateTime.Today.AddDays(-2));
+            phone.Set("Issuer", "Laborator Cluj");
+            phone.Set("MedicalObservations", "Hemoleucograma");
+            phone.Execute("SaveCommand");
+            phone.Shown<CommunicationPage>();
+            phone.Until(() => Items(phone).Any(i => i.Document?.Name == TextResource.LabResults && i.Document.ServerId > 0), "the document uploaded");
+
+            int patientId = phone.Device.RunOnMain(() => App.Patient.Id);
+            var saved = DocumentsRepository.GetAllAsync(patientId).Result.Single(d => d.Name == TextResource.LabResults);
+            Assert.Equal(".pdf", Path.GetExtension(saved.FileName));
+            Assert.Equal("%PDF", System.Text.Encoding.ASCII.GetString(Storage.Read(saved.FileName), 0, 4));
+            lock (phone.Store)
+            {
+                var uploaded = phone.Store.Documents.Single(d => d.L("Id") == saved.ServerId);
+                Assert.Equal("Laborator Cluj", uploaded.S("Issuer"));
+                Assert.Equal("Hemoleucograma", uploaded.S("Observations"));
+                Assert.True(uploaded.B("Medical"));
+                Assert.Equal(Storage.Read(saved.FileName), phone.Store.Files[saved.ServerId]);
+            }
+        }
+
+        [Fact]
+        public void D5_FilesSharedIntoTheAppFillTheAddDocumentPage()
+        {
+            if (Isolation.Run(this)) return;
+            using var phone = Phone.StartLoggedIn();
+            var picture = PickedFile(phone, "poza.png");
+            var pdf = Path.Combine(Path.GetDirectoryName(picture), "scan.pdf");
+            lock (phone.Store)
+                File.WriteAllBytes(pdf, phone.Store.Files[1]);
+            var intent = new Intent(Intent.ActionSendMultiple);
+            intent.PutParcelableArrayListExtra(Intent.ExtraStream, new List<Android.OS.IParcelable>
+            {
+                Android.Net.Uri.FromFile(new Java.IO.File(picture)),
+                Android.Net.Uri.FromFile(new Java.IO.File(pdf))
+            });
+            phone.Device.DeliverIntent(intent);
+
+            phone.Shown<AddDocumentPage>();
+            phone.Until(() => ((IEnumerable<FileModel>)Phone.Get(phone.Page.BindingContext, "Files")).Count() == 3, "the shared files");
+            var files = ((IEnumerable<FileModel>)phone.Get("Files")).ToList();
+            Assert.Equal(new[] { "poza.png", "scan.pdf", null }, files.Select(f => f.Name));
+            Assert.Equal(File.ReadAllBytes(pdf), files[1].Data);
+            phone.Back();
+            phone.Shown<CommunicationPage>();
+        }
+
+        [Fact]
+        public void D6_ThreadShowsMessagesMarksThemReadAndOpensAttachments()
+        {
+            if (Isolation.Run(this)) return;
+            using var phone = Phone.StartAtHome();
+            lock (phone.Store)
+            {
+                phone.Store.Messages.Add(new JsonObject { ["Id"] = 20, ["PatientId"] = 1, ["PhysicianId"] = 1, ["Subject"] = "Ecografie", ["Content"] = "Imaginea ecografiei.", ["Date"] = DateTime.Now.AddHours(-1), ["Received"] = true, ["Status"] = 0, ["DocumentId"] = 31 });
+                phone.Store.Documents.Add(new JsonObject { ["Id"] = 31, ["PatientId"] = 1, ["MessageId"] = 20, ["Name"] = "eco", ["FileName"] = "eco.png", ["Medical"] = false, ["IssuedDate"] = DateTime.Now, ["LastModified"] = DateTime.Now });
+                phone.Store.Files[31] = phone.Store.Files[2];
+            }
+            phone.LogIn(Phone.User, Phone.Password);
+            phone.Shown<Views.MainPage>();
+            OpenCommunication(phone);
+            var row = Find<MessageItemView>(phone).Single(v => phone.Device.RunOnMain(() => ((CommunicationItem)v.BindingContext).GroupedMessage.LastMessage.Physician.Id) == 1);
+            Tap(phone, Find<View>(phone, row).First(v => v.GestureRecognizers.Count > 0));
+            phone.Shown<MessagesPage>();
+            phone.Until(() => !(bool)Phone.Get(phone.Page.BindingContext, "IsRefreshing"), "the messages");
+            var messages = (List<Message>)phone.Get("Messages");
+            Assert.Equal(new long[] { 1, 2, 20 }, messages.Select(m => m.ServerId));
+            lock (phone.Store)
+                Assert.All(phone.Store.Messages.Where(m => m.L("PhysicianId") == 1), m => Assert.Equal(1, m.L("Status")));
+            int patientId = phone.Device.RunOnMain(() => App.Patient.Id);
+            Assert.All(MessagesRepository.GetAllAsync(patientId, 1).Result, m => Assert.Equal(MessageStatus.Read, m.Status));
+
+            Console.Error.WriteLine("PHYS " + ((Physician)phone.Get("Physician")).PhoneNo + "/" + ((Physician)phone.Get("Physician")).FullName);
+            phone.Execute("CallCommand");
+            Assert.Contains("[device] dial 0264100101", phone.Output);
+
+            // The PDF of the second message: opened, shared, closed; the second time from the phone.
+            var pdfView = phone.Named<PdfView>("pdfView");
+            OpenAttachment(phone, 2);
+            phone.Until(() => pdfView.IsVisible && Phone.Get(phone.Page.BindingContext, "PdfStream") != null, "the PDF open");
+            phone.Execute("ShareCommand");
+            Assert.Matches(@"\[device\] share .*recomandari\.pdf", phone.Output);
+            phone.Execute("CloseAttachmentCommand");
+            phone.Until(() => !pdfView.IsVisible, "the PDF closed");
+            lock (phone.Store)
+                phone.Store.Files.Remove(3);
+            OpenAttachment(phone, 2);
+            phone.Until(() => pdfView.IsVisible, "the PDF open from the phone");
+            phone.Execute("CloseAttachmentCommand");
+
+            // The image: opened, turned a quarter, closed.
+            var imageView = phone.Named<ImageView>("imageView");
+            OpenAttachment(phone, 20);
+            phone.Until(() => imageView.IsVisible && Phone.Get(phone.Page.BindingContext, "ImageSource") != null, "the image open");
+            var editor = phone.All<SfImageEditor>(imageView).Single();
+            Tap(phone, phone.All<ImageButton>(imageView).Single(b => b.Command == null));
+            Assert.Equal(90, typeof(SfImageEditor).GetField("_angle", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(editor));
+            phone.Execute("CloseAttachmentCommand");
+            phone.Until(() => !imageView.IsVisible, "the image closed");
+        }
+
+        [Fact]
+        public void D7_WrittenMessageIsSavedPostedWithItsAttachment()
+        {
+            if (Isolation.Run(this)) return;
+            using var phone = Phone.StartLoggedIn();
+            PickedFile(phone, "poza.png");
+            OpenCommunication(phone);
+            phone.Execute("NavigateToAddMessageCommand");
+            phone.Shown<AddMessagePage>();
+            phone.Until(() => Phone.Get(phone.Page.BindingContext, "SelectedPhysician") != null, "the physicians");
+            phone.Execute("ShowFilterCommand");
+            var filter = phone.Named<PhysiciansFilterView>("FilterView");
+            var name = phone.All<Entry>(filter).Single();
+            phone.Device.RunOnMain(() => name.Text = "pop");
+            var list = phone.All<ListView>(filter).Single();
+            var found = phone.Device.RunOnMain(() => ((IEnumerable<Physician>)list.ItemsSource).ToList());
+            Assert.Equal(new long[] { 2 }, found.Select(p => p.Id));
+            phone.Device.RunOnMain(() => list.SelectedItem = found[0]);
+            Assert.False(phone.Device.RunOnMain(() => filter.IsVisible));
+            phone.Set("Subject", "Analize");
+            phone.Set("Content", "Va trimit analizele.");
+            phone.Execute("AddAttachmentCommand");
+            phone.Until(() => Phone.Get(phone.Page.BindingContext, "Attachment") != null, "the attachment");
+            phone.Execute("SendCommand");
+            phone.Shown<CommunicationPage>();
+
+            int patientId = phone.Device.RunOnMain(() => App.Patient.Id);
+            var saved = MessagesRepository.GetAllAsync(patientId, 2).Result.Single(m => m.Subject == "Analize");
+            lock (phone.Store)
+            {
+                var posted = phone.Store.Messages.Single(m => m.L("Id") == saved.ServerId);
+                Assert.Equal(2, posted.L("PhysicianId"));
+                Assert.Equal("Va trimit analizele.", posted.S("Content"));
+                Assert.Equal(saved.Attachment.ServerId, posted.L("DocumentId"));
+                Assert.Equal(Storage.Read(saved.Attachment.FileNameWithExtension), phone.Store.Files[saved.Attachment.ServerId]);
+            }
+
+            // From a thread the recipient is its physician.
+            Tap(phone, Find<View>(phone, Find<MessageItemView>(phone).First()).First(v => v.GestureRecognizers.Count > 0));
+            phone.Shown<MessagesPage>();
+            var physician = (Physician)phone.Get("Physician");
+            phone.Execute("NavigateToAddMessagePageCommand");
+            phone.Shown<AddMessagePage>();
+            Assert.Equal(physician.Id, ((Physician)phone.Get("SelectedPhysician")).Id);
+            phone.Set("Subject", "Multumesc");
+            phone.Set("Content", "Multumesc.");
+            phone.Execute("SendCommand");
+            phone.Shown<MessagesPage>();
+            lock (phone.Store)
+                Assert.Contains(phone.Store.Messages, m => m.S("Subject") == "Multumesc" && m.L("PhysicianId") == physician.Id);
+        }
+
+        [Fact]
+        public void D8_MessagePushIsStoredOnceAndCountedOnHome()
+        {
+            if (Isolation.Run(this)) return;
+            using var phone = Phone.StartLoggedIn();
+            int patientId = phone.Device.RunOnMain(() => App.Patient.Id);
+            int before = DocumentsRepository.CountAsync(patientId).Result + MessagesRepository.CountAsync(patientId).Result;
+            var push = new Dictionary<string, string>
+            {
+                ["title"] = "Dr. Ionescu Maria",
+                ["body"] = "Rezultate",
+                ["MESSAGE_KEY"] = "{\"Id\":40,\"PatientId\":1,\"Subject\":\"Rezultate\",\"Content\":\"Sunt gata.\",\"Date\":\"" + DateTime.Now.ToString("s") + "\",\"Received\":true,\"Status\":0,\"Physician\":{\"Id\":1,\"FirstName\":\"Maria\",\"LastName\":\"Ionescu\"}}"
+            };
+            OpenCommunication(phone);
+            for (int i = 0; i < 2; i++)
+            {
+                // Received, then the user taps the notification: the app gets its data.
+                phone.Device.RunOnMain(() => new Plugin.FirebasePushNotification.PNFirebaseMessagingService().OnMessageReceived(push));
+                var tap = new Intent();
+                foreach (var pair in push)
+                    tap.PutExtra(pair.Key, pair.Value);
+                phone.Device.DeliverIntent(tap);
+                phone.Shown<Views.MainPage>();
+                phone.Until(() => (int)Phone.Get(phone.Page.BindingContext, "DocumentNotificationValue") == before + 1, "the message counted");
+                if (i == 0)
+                    OpenCommunication(phone);
+            }
+            Assert.Contains("[push] notification: Dr. Ionescu Maria Rezultate", phone.Output);
+            Assert.Single(MessagesRepository.GetAllAsync(patientId, 1).Result, m => m.ServerId == 40);
+        }
+
+        /// <summary>Writes the server's seeded image to a file of the phone's user and lets the camera, the
+        /// gallery and the file picker pick it.</summary>
+        static string PickedFile(Phone phone, string name)
+        {
+            var path = Path.Combine(Directory.CreateTempSubdirectory("garbeRex-pick").FullName, name);
+            lock (phone.Store)
+                File.WriteAllBytes(path, phone.Store.Files[2]);
+            Environment.SetEnvironmentVariable("GARBEREX_DEVICE_PICK", path);
+            return path;
+        }
+
+        static void TapDocumentsTile(Phone phone) =>
+            Tap(phone, Find<View>(phone, Find<DocumentsMenuItem>(phone).Single()).First(v => v.GestureRecognizers.Count > 0));
+
+        /// <summary>Home → the Communication tile; waits for the list to load.</summary>
+        static void OpenCommunication(Phone phone)
+        {
+            TapDocumentsTile(phone);
+            phone.Shown<CommunicationPage>();
+            phone.Until(() => !(bool)Phone.Get(phone.Page.BindingContext, "IsRefreshing"), "the communication loaded");
+        }
+
+        static List<CommunicationItem> Items(Phone phone) => (List<CommunicationItem>)phone.Get("Items");
+
+        static DocumentItemView DocumentCard(Phone phone, string fileName) =>
+            Find<DocumentItemView>(phone).Single(v => phone.Device.RunOnMain(() => ((CommunicationItem)v.BindingContext).Document.FileName) == fileName);
+
+        /// <summary>Taps the attachment of the message with that server id in the thread.</summary>
+        static void OpenAttachment(Phone phone, long serverId)
+        {
+            var frame = Find<Frame>(phone).Single(f => f.StyleId == "myFrame" && phone.Device.RunOnMain(() => (f.BindingContext as Message)?.ServerId) == serverId);
+            Tap(phone, frame);
+        }
+
+        /// <summary>The user taps the view: its tap gesture runs (event and command).</summary>
+        static void Tap(Phone phone, View view)
+        {
+            phone.Device.RunOnMain(() =>
+            {
+                if (view is Button button)
+                    ((IButtonController)button).SendClicked();
+                else if (view is ImageButton imageButton)
+                    ((IButtonController)imageButton).SendClicked();
+                else
+                    view.GestureRecognizers.OfType<TapGestureRecognizer>().First().SendTapped(view);
+            });
+            phone.Device.WaitIdle();
+        }
+
+        /// <summary>The elements of that type on the shown page (or under root), list rows included.</summary>
+        static List<T> Find<T>(Phone phone, Element root = null) where T : Element =>
+            phone.Device.RunOnMain(() => Descendants(root ?? phone.Page).OfType<T>().ToList());
+
+        static IEnumerable<Element> Descendants(Element element) =>
+            new[] { element }.Concat((element is ListView list ? ((ITemplatedItemsView<Cell>)list).TemplatedItems.Cast<Element>() : ((IElementController)element).LogicalChildren)
+                .SelectMany(Descendants));
+    }
+}
