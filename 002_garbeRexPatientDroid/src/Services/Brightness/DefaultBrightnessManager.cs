@@ -34,7 +34,7 @@ namespace garbeRex.Patient.Droid.Services.Brightness
             try
             {
                 WindowManagerLayoutParams layout = window.Attributes;
-                System.Console.WriteLine($"[dbg] window {window.GetHashCode()} brightness {windowBrightness} thread {System.Environment.CurrentManagedThreadId}"); layout.ScreenBrightness = windowBrightness;
+                layout.ScreenBrightness = windowBrightness;
                 // Window attributes only take effect when assigned back.
                 window.Attributes = layout;
             }

@@ -69,7 +69,7 @@ namespace garbeRex.Patient.Sections.Prescriptions.ViewModels
             {
                 IsBusy = true;
                 await Task.Delay(500);
-                System.Console.WriteLine("[dbg] set"); DependencyService.Get<IBrightness>().SetBrightness(100);
+                DependencyService.Get<IBrightness>().SetBrightness(100);
 
                 if (!await CheckNetworkConnection())
                     return;
@@ -118,7 +118,7 @@ namespace garbeRex.Patient.Sections.Prescriptions.ViewModels
         {
             try
             {
-                System.Console.WriteLine("[dbg] reset"); DependencyService.Get<IBrightness>().ResetBrightness();
+                DependencyService.Get<IBrightness>().ResetBrightness();
                 PdfStream?.Dispose();
                 // _pdfPath is only set by Share, so the temp file is deleted only if sharing wrote
                 // one.
