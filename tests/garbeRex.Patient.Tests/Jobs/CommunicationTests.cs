@@ -168,19 +168,20 @@ namespace garbeRex.Patient.Tests.Jobs
             Assert.Equal(3, ((IEnumerable<FileModel>)phone.Get("Files")).Count(f => f.Name != null));
 
             Tap(phone, phone.Named<Button>("MedicalButton"));
-            Assert.True(phone.Device.RunOnMain(() => phone.Named<Grid>("MedicalGrid").IsVisible));
+            var medical = phone.Named<Grid>("MedicalGrid");
+            Assert.True(phone.Device.RunOnMain(() => medical.IsVisible));
             phone.Set("SelectedDocumentType", TextResource.LabResults);
             phone.Set("IssuedDate", DateTime.Today.AddDays(-2));
             phone.Set("Issuer", "Laborator Cluj");
             phone.Set("MedicalObservations", "Hemoleucograma");
             phone.Execute("SaveCommand");
             phone.Shown<CommunicationPage>();
-            phone.Until(() => Items(phone).Any(i => i.Document?.Name == TextResource.LabResults && i.Document.ServerId > 0), "the document uploaded");
+            phone.Until(() => ((List<CommunicationItem>)Phone.Get(phone.Page.BindingContext, "Items")).Any(i => i.Document?.Name == TextResource.LabResults && i.Document.ServerId > 0), "the document uploaded");
 
             int patientId = phone.Device.RunOnMain(() => App.Patient.Id);
             var saved = DocumentsRepository.GetAllAsync(patientId).Result.Single(d => d.Name == TextResource.LabResults);
             Assert.Equal(".pdf", Path.GetExtension(saved.FileName));
-            Assert.Equal("%PDF", System.Text.Encoding.ASCII.GetString(Storage.Read(saved.FileName), 0, 4));
+            Assert.Equal(3, new Syncfusion.Pdf.Parsing.PdfLoadedDocument(new MemoryStream(Storage.Read(saved.FileName))).PageCount);
             lock (phone.Store)
             {
                 var uploaded = phone.Store.Documents.Single(d => d.L("Id") == saved.ServerId);
@@ -189,6 +190,19 @@ namespace garbeRex.Patient.Tests.Jobs
                 Assert.True(uploaded.B("Medical"));
                 Assert.Equal(Storage.Read(saved.FileName), phone.Store.Files[saved.ServerId]);
             }
+
+            // Not medical: a name and observations.
+            Environment.SetEnvironmentVariable("GARBEREX_DEVICE_PICK", picture);
+            phone.Execute("NavigateToAddDocumentCommand");
+            phone.Shown<AddDocumentPage>();
+            phone.Execute("AddFromFilesCommand");
+            phone.Set("Name", "Vaccin");
+            phone.Set("NonMedicalObservations", "Rapel");
+            phone.Execute("SaveCommand");
+            phone.Shown<CommunicationPage>();
+            phone.Until(() => ((List<CommunicationItem>)Phone.Get(phone.Page.BindingContext, "Items")).Any(i => i.Document?.Name == "Vaccin" && i.Document.ServerId > 0), "the second document uploaded");
+            lock (phone.Store)
+                Assert.Contains(phone.Store.Documents, d => d.S("Name") == "Vaccin" && d.S("Observations") == "Rapel" && !d.B("Medical"));
         }
 
         [Fact]
@@ -224,39 +238,41 @@ namespace garbeRex.Patient.Tests.Jobs
             using var phone = Phone.StartAtHome();
             lock (phone.Store)
             {
-                phone.Store.Messages.Add(new JsonObject { ["Id"] = 20, ["PatientId"] = 1, ["PhysicianId"] = 1, ["Subject"] = "Ecografie", ["Content"] = "Imaginea ecografiei.", ["Date"] = DateTime.Now.AddHours(-1), ["Received"] = true, ["Status"] = 0, ["DocumentId"] = 31 });
+                phone.Store.Messages.Add(new JsonObject { ["Id"] = 20, ["PatientId"] = 1, ["PhysicianId"] = 2, ["Subject"] = "Ecografie", ["Content"] = "Imaginea.", ["Date"] = DateTime.Now.AddHours(-2), ["Received"] = true, ["Status"] = 0, ["DocumentId"] = 31 });
+                phone.Store.Messages.Add(new JsonObject { ["Id"] = 21, ["PatientId"] = 1, ["PhysicianId"] = 2, ["Subject"] = "Ecografie", ["Content"] = "Raportul.", ["Date"] = DateTime.Now.AddHours(-1), ["Received"] = true, ["Status"] = 0, ["DocumentId"] = 32 });
                 phone.Store.Documents.Add(new JsonObject { ["Id"] = 31, ["PatientId"] = 1, ["MessageId"] = 20, ["Name"] = "eco", ["FileName"] = "eco.png", ["Medical"] = false, ["IssuedDate"] = DateTime.Now, ["LastModified"] = DateTime.Now });
+                phone.Store.Documents.Add(new JsonObject { ["Id"] = 32, ["PatientId"] = 1, ["MessageId"] = 21, ["Name"] = "raport", ["FileName"] = "raport.pdf", ["Medical"] = false, ["IssuedDate"] = DateTime.Now, ["LastModified"] = DateTime.Now });
                 phone.Store.Files[31] = phone.Store.Files[2];
+                phone.Store.Files[32] = phone.Store.Files[1];
             }
             phone.LogIn(Phone.User, Phone.Password);
             phone.Shown<Views.MainPage>();
             OpenCommunication(phone);
-            var row = Find<MessageItemView>(phone).Single(v => phone.Device.RunOnMain(() => ((CommunicationItem)v.BindingContext).GroupedMessage.LastMessage.Physician.Id) == 1);
+            var row = Find<MessageItemView>(phone).Single(v => phone.Device.RunOnMain(() => ((CommunicationItem)v.BindingContext).GroupedMessage.LastMessage.Physician.Id) == 2);
             Tap(phone, Find<View>(phone, row).First(v => v.GestureRecognizers.Count > 0));
             phone.Shown<MessagesPage>();
             phone.Until(() => !(bool)Phone.Get(phone.Page.BindingContext, "IsRefreshing"), "the messages");
             var messages = (List<Message>)phone.Get("Messages");
-            Assert.Equal(new long[] { 1, 2, 20 }, messages.Select(m => m.ServerId));
+            Assert.Equal(new long[] { 3, 4, 20, 21 }, messages.Select(m => m.ServerId));
             lock (phone.Store)
-                Assert.All(phone.Store.Messages.Where(m => m.L("PhysicianId") == 1), m => Assert.Equal(1, m.L("Status")));
+                Assert.All(phone.Store.Messages.Where(m => m.L("PhysicianId") == 2), m => Assert.Equal(1, m.L("Status")));
             int patientId = phone.Device.RunOnMain(() => App.Patient.Id);
-            Assert.All(MessagesRepository.GetAllAsync(patientId, 1).Result, m => Assert.Equal(MessageStatus.Read, m.Status));
+            Assert.All(MessagesRepository.GetAllAsync(patientId, 2).Result, m => Assert.Equal(MessageStatus.Read, m.Status));
 
-            Console.Error.WriteLine("PHYS " + ((Physician)phone.Get("Physician")).PhoneNo + "/" + ((Physician)phone.Get("Physician")).FullName);
             phone.Execute("CallCommand");
-            Assert.Contains("[device] dial 0264100101", phone.Output);
+            Assert.Contains("[device] dial 0264100102", phone.Output);
 
-            // The PDF of the second message: opened, shared, closed; the second time from the phone.
+            // The PDF: opened, shared, closed; the second time from the phone.
             var pdfView = phone.Named<PdfView>("pdfView");
-            OpenAttachment(phone, 2);
+            OpenAttachment(phone, 21);
             phone.Until(() => pdfView.IsVisible && Phone.Get(phone.Page.BindingContext, "PdfStream") != null, "the PDF open");
             phone.Execute("ShareCommand");
-            Assert.Matches(@"\[device\] share .*recomandari\.pdf", phone.Output);
+            Assert.Matches(@"\[device\] share .*raport\.pdf", phone.Output);
             phone.Execute("CloseAttachmentCommand");
             phone.Until(() => !pdfView.IsVisible, "the PDF closed");
             lock (phone.Store)
-                phone.Store.Files.Remove(3);
-            OpenAttachment(phone, 2);
+                phone.Store.Files.Remove(32);
+            OpenAttachment(phone, 21);
             phone.Until(() => pdfView.IsVisible, "the PDF open from the phone");
             phone.Execute("CloseAttachmentCommand");
 
