@@ -116,6 +116,7 @@ namespace garbeRex.Patient.Tests.Jobs
             using var phone = Phone.StartLoggedIn();
             OpenFilterPage(phone);
             Tap(phone, phone.Named<Label>("TabFavouritesHeader"));
+            phone.Until(() => Phone.Get(phone.Page.BindingContext, "Physicians") != null, "the favourites");
             var favourites = Find<ViewCell>(phone, phone.Named<ListView>("TabFavourites"));
             Assert.Equal(new long[] { 2, 1 }, favourites.Select(c => ((Physician)c.BindingContext).Id));
 
@@ -152,6 +153,7 @@ namespace garbeRex.Patient.Tests.Jobs
             Tap(phone, phone.All<Button>(phone.Named<FlexLayout>("lsSpecialities")).Single(b => b.Text == "ENDOCRINE"));
             phone.Execute("SearchCommand");
             phone.Shown<PhysiciansPage>();
+            phone.Until(() => !(bool)Phone.Get(phone.Page.BindingContext, "IsRefreshing"), "the physicians");
             var phoneLabel = Find<Label>(phone).Single(l => l.Text == "0264100107");
             Tap(phone, (View)phone.Device.RunOnMain(() => phoneLabel.Parent));
             Assert.Contains("[device] dial 0264100107", phone.Output);
@@ -201,6 +203,7 @@ namespace garbeRex.Patient.Tests.Jobs
             int port = new Uri(phone.Server.Urls.First()).Port;
             phone.Server.StopAsync().Wait();
             var offline = BookSlot(phone, skip: 1);
+            phone.Until(() => phone.Device.Dialogs.Contains($"[alert] {TextResource.Warning}: {TextResource.ServerError}"), "the server error");
             Assert.False(AppointmentsRepository.GetAllAsync(patientId).Result.Single(a => a.From == offline).Uploaded);
 
             var server = ApiServerHost.Start($"http://127.0.0.1:{port}");
