@@ -58,8 +58,6 @@ namespace Android.App
 
         public void StartActivityForResult(Intent intent, int requestCode) => ActivityThread.StartActivityForResult(this, intent, requestCode);
 
-        public void RunOnUiThread(Action action) => new Handler(Looper.MainLooper).Post(action);
-
         public void Finish() => ActivityThread.Finish(this);
 
         /// <summary>Shows the view; the views in it that have an id can be found by it.</summary>
@@ -339,8 +337,6 @@ namespace Android.App
 
         public string[] Categories { get; set; }
 
-        public string DataMimeType { get; set; }
-
         public string[] DataMimeTypes { get; set; }
     }
 
@@ -469,12 +465,6 @@ namespace Android.App
             lock (_active)
                 _active.Remove(id);
         }
-
-        public Android.Service.Notification.StatusBarNotification[] GetActiveNotifications()
-        {
-            lock (_active)
-                return _active.Select(n => new Android.Service.Notification.StatusBarNotification(n.Key, n.Value)).ToArray();
-        }
     }
 
     [Flags]
@@ -538,21 +528,5 @@ namespace Android.App
             else
                 _context.StartActivity(Intent);
         }
-    }
-}
-
-namespace Android.Service.Notification
-{
-    public class StatusBarNotification : Java.Lang.Object
-    {
-        internal StatusBarNotification(int id, Android.App.Notification notification)
-        {
-            Id = id;
-            Notification = notification;
-        }
-
-        public int Id { get; }
-
-        public Android.App.Notification Notification { get; }
     }
 }

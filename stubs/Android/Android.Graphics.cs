@@ -204,7 +204,6 @@ namespace Android.Graphics
         public sealed class Direction : Java.Lang.Object
         {
             public static readonly Direction Cw = new Direction();
-            public static readonly Direction Ccw = new Direction();
         }
     }
 

@@ -31,8 +31,6 @@ namespace Android.OS
 
         public void PutString(string key, string value) => _values[key] = value;
 
-        public void PutInt(string key, int value) => _values[key] = value;
-
         internal void Put(string key, object value) => _values[key] = value;
     }
 

@@ -88,33 +88,8 @@ namespace Android.Views
 
         public virtual WindowInsets DispatchApplyWindowInsets(WindowInsets insets) => OnApplyWindowInsets(insets);
 
-        /// <summary>A touch on the view (the user's finger); raises Touch.</summary>
-        public virtual bool DispatchTouchEvent(MotionEvent e)
-        {
-            var args = new TouchEventArgs(Touch != null, e);
-            Touch?.Invoke(this, args);
-            return args.Handled;
-        }
-
-        /// <summary>A tap on the view; raises Click.</summary>
-        public bool PerformClick()
-        {
-            Click?.Invoke(this, EventArgs.Empty);
-            return Click != null;
-        }
-
-        public void Invalidate() { }
-
         public class TouchEventArgs : EventArgs
         {
-            public TouchEventArgs(bool handled, MotionEvent e)
-            {
-                Handled = handled;
-                Event = e;
-            }
-
-            public bool Handled { get; set; }
-
             public MotionEvent Event { get; }
         }
     }
@@ -126,10 +101,6 @@ namespace Android.Views
         public ViewGroup(Context context) : base(context) { }
 
         public IReadOnlyList<View> Children => _children;
-
-        public int ChildCount => _children.Count;
-
-        public View GetChildAt(int index) => _children[index];
 
         public void AddView(View child)
         {
@@ -144,13 +115,6 @@ namespace Android.Views
                 view.Parent = null;
         }
 
-        public void RemoveAllViews()
-        {
-            foreach (var child in _children)
-                child.Parent = null;
-            _children.Clear();
-        }
-
         public override WindowInsets DispatchApplyWindowInsets(WindowInsets insets)
         {
             var result = OnApplyWindowInsets(insets);
@@ -160,31 +124,12 @@ namespace Android.Views
         }
     }
 
-    public enum MotionEventActions
-    {
-        Down = 0,
-        Up = 1,
-        Move = 2,
-        Cancel = 3
-    }
-
     public class MotionEvent : Java.Lang.Object
     {
-        MotionEvent(MotionEventActions action, float rawX, float rawY)
-        {
-            Action = action;
-            RawX = rawX;
-            RawY = rawY;
-        }
-
-        public MotionEventActions Action { get; }
-
         /// <summary>Screen coordinates in pixels.</summary>
         public float RawX { get; }
 
         public float RawY { get; }
-
-        public static MotionEvent Obtain(long downTime, long eventTime, MotionEventActions action, float x, float y, int metaState) => new MotionEvent(action, x, y);
     }
 
     public class WindowInsets : Java.Lang.Object

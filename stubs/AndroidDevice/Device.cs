@@ -18,7 +18,7 @@ using Page = Xamarin.Forms.Page;
 
 namespace AndroidDevice
 {
-    public sealed class Device : IDisposable
+    public sealed class Device
     {
         readonly string _appAssembly;
         readonly List<string> _dialogs = new List<string>();
@@ -42,9 +42,6 @@ namespace AndroidDevice
                     return _dialogs.ToList();
             }
         }
-
-        /// <summary>Raised on the main thread when another page is shown.</summary>
-        public event EventHandler<Page> ScreenChanged;
 
         /// <summary>The exception that ended the main loop (the app crashed), or null.</summary>
         public Exception Crash { get; private set; }
@@ -115,8 +112,6 @@ namespace AndroidDevice
             }
             _mainThread = null;
         }
-
-        public void Dispose() => Stop();
 
         /// <summary>Runs the action on the main thread and waits for it.</summary>
         public void RunOnMain(Action action) => Invoke(() =>
@@ -219,7 +214,6 @@ namespace AndroidDevice
         {
             var page = Platform.ShownPage;
             Console.WriteLine($"[screen] {page?.GetType().Name}: {page?.Title}");
-            ScreenChanged?.Invoke(this, page);
         }
 
         void OnDialogShown(string line)

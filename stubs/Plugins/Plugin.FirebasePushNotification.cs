@@ -15,8 +15,6 @@ namespace Plugin.FirebasePushNotification.Abstractions
 {
     public delegate void FirebasePushNotificationTokenEventHandler(object source, FirebasePushNotificationTokenEventArgs e);
 
-    public delegate void FirebasePushNotificationDataEventHandler(object source, FirebasePushNotificationDataEventArgs e);
-
     public delegate void FirebasePushNotificationResponseEventHandler(object source, FirebasePushNotificationResponseEventArgs e);
 
     public class FirebasePushNotificationTokenEventArgs : EventArgs
@@ -24,13 +22,6 @@ namespace Plugin.FirebasePushNotification.Abstractions
         public FirebasePushNotificationTokenEventArgs(string token) => Token = token;
 
         public string Token { get; }
-    }
-
-    public class FirebasePushNotificationDataEventArgs : EventArgs
-    {
-        public FirebasePushNotificationDataEventArgs(IDictionary<string, object> data) => Data = data;
-
-        public IDictionary<string, object> Data { get; }
     }
 
     public class FirebasePushNotificationResponseEventArgs : EventArgs
@@ -150,8 +141,6 @@ namespace Plugin.FirebasePushNotification
 
         public event FirebasePushNotificationTokenEventHandler OnTokenRefresh;
 
-        public event FirebasePushNotificationDataEventHandler OnNotificationReceived;
-
         /// <summary>
         /// A notification tapped before anyone listens (the app started by the tap) is raised to the
         /// first listener.
@@ -212,9 +201,6 @@ namespace Plugin.FirebasePushNotification
             File.WriteAllText(TokenPath, token);
             OnTokenRefresh?.Invoke(this, new FirebasePushNotificationTokenEventArgs(token));
         }
-
-        internal void RegisterData(IDictionary<string, object> data)
-            => OnNotificationReceived?.Invoke(this, new FirebasePushNotificationDataEventArgs(data));
     }
 
     /// <summary>
@@ -224,13 +210,12 @@ namespace Plugin.FirebasePushNotification
     public class PNFirebaseMessagingService
     {
         /// <summary>
-        /// A push with this data arrived: OnNotificationReceived is raised, then the handler shows it.
+        /// A push with this data arrived: the handler shows it.
         /// </summary>
         public void OnMessageReceived(IDictionary<string, string> data)
         {
             var parameters = data.ToDictionary(pair => pair.Key, pair => (object)pair.Value);
             var current = CrossFirebasePushNotification.Current;
-            current.RegisterData(parameters);
             current.NotificationHandler?.OnReceived(parameters);
         }
 

@@ -37,15 +37,6 @@ namespace Syncfusion.SfImageEditor.XForms
         public ObservableCollection<ToolbarItem> ToolbarItems { get; } = new ObservableCollection<ToolbarItem>();
 
         public event EventHandler<ToolbarItemSelectedEventArgs> ToolbarItemSelected;
-
-        /// <summary>
-        /// The user taps the item: a visible toolbar's shown item raises ToolbarItemSelected.
-        /// </summary>
-        public void SendToolbarItemSelected(ToolbarItem toolbarItem)
-        {
-            if (IsVisible && !HiddenItemNames.Contains(toolbarItem.Name))
-                ToolbarItemSelected?.Invoke(this, new ToolbarItemSelectedEventArgs(toolbarItem));
-        }
     }
 
     public class SfImageEditor : View

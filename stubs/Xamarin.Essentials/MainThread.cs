@@ -19,35 +19,6 @@ namespace Xamarin.Essentials
                 new Handler(Looper.MainLooper).Post(action);
         }
 
-        public static Task InvokeOnMainThreadAsync(Action action)
-        {
-            return InvokeOnMainThreadAsync(() =>
-            {
-                action();
-                return true;
-            });
-        }
-
-        public static Task<T> InvokeOnMainThreadAsync<T>(Func<T> func)
-        {
-            if (IsMainThread)
-                return Task.FromResult(func());
-
-            var tcs = new TaskCompletionSource<T>();
-            BeginInvokeOnMainThread(() =>
-            {
-                try
-                {
-                    tcs.TrySetResult(func());
-                }
-                catch (Exception ex)
-                {
-                    tcs.TrySetException(ex);
-                }
-            });
-            return tcs.Task;
-        }
-
         public static Task InvokeOnMainThreadAsync(Func<Task> funcTask) =>
             InvokeOnMainThreadAsync(async () =>
             {

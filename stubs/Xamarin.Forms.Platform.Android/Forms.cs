@@ -38,9 +38,7 @@ namespace Xamarin.Forms
                 Registrar.RegisterAll(new[]
                 {
                     typeof(ExportRendererAttribute),
-                    typeof(ExportCellAttribute),
-                    typeof(ExportImageSourceHandlerAttribute),
-                    typeof(ExportFontAttribute)
+                    typeof(ExportCellAttribute)
                 });
             }
 

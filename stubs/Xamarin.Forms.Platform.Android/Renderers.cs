@@ -25,12 +25,6 @@ namespace Xamarin.Forms
     {
         public ExportCellAttribute(Type handler, Type target) : base(handler, target) { }
     }
-
-    [AttributeUsage(AttributeTargets.Assembly, AllowMultiple = true)]
-    public sealed class ExportImageSourceHandlerAttribute : HandlerAttribute
-    {
-        public ExportImageSourceHandlerAttribute(Type handler, Type target) : base(handler, target) { }
-    }
 }
 
 namespace Xamarin.Forms.Platform.Android
@@ -40,8 +34,6 @@ namespace Xamarin.Forms.Platform.Android
         VisualElement Element { get; }
 
         AView View { get; }
-
-        event EventHandler<VisualElementChangedEventArgs> ElementChanged;
 
         void SetElement(VisualElement element);
 
@@ -61,11 +53,6 @@ namespace Xamarin.Forms.Platform.Android
         public TElement OldElement { get; }
     }
 
-    public class VisualElementChangedEventArgs : ElementChangedEventArgs<VisualElement>
-    {
-        public VisualElementChangedEventArgs(VisualElement oldElement, VisualElement newElement) : base(oldElement, newElement) { }
-    }
-
     public abstract class VisualElementRenderer<TElement> : AViewGroup, IVisualElementRenderer, IEffectControlProvider where TElement : VisualElement
     {
         bool _disposed;
@@ -77,16 +64,6 @@ namespace Xamarin.Forms.Platform.Android
         VisualElement IVisualElementRenderer.Element => Element;
 
         public AView View => this;
-
-        event EventHandler<VisualElementChangedEventArgs> IVisualElementRenderer.ElementChanged
-        {
-            add => _elementChanged += value;
-            remove => _elementChanged -= value;
-        }
-
-        event EventHandler<VisualElementChangedEventArgs> _elementChanged;
-
-        public event EventHandler<ElementChangedEventArgs<TElement>> ElementChanged;
 
         void IVisualElementRenderer.SetElement(VisualElement element)
         {
@@ -128,8 +105,6 @@ namespace Xamarin.Forms.Platform.Android
 
         protected virtual void OnElementChanged(ElementChangedEventArgs<TElement> e)
         {
-            ElementChanged?.Invoke(this, e);
-            _elementChanged?.Invoke(this, new VisualElementChangedEventArgs(e.OldElement, e.NewElement));
         }
 
         protected virtual void OnElementPropertyChanged(object sender, PropertyChangedEventArgs e)
@@ -221,7 +196,5 @@ namespace Xamarin.Forms.Platform.Android
     public static class ContextExtensions
     {
         public static float ToPixels(this Context self, double dp) => (float)Math.Round(dp * self.Resources.DisplayMetrics.Density);
-
-        public static double FromPixels(this Context self, double pixels) => pixels / self.Resources.DisplayMetrics.Density;
     }
 }
