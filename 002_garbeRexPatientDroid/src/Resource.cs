@@ -1,7 +1,7 @@
 namespace garbeRex.Patient.Droid
 {
     /// <summary>
-    /// The ids of the app's Android resources (drawables, launcher icon, views of the call screen).
+    /// The ids of the app's Android resources (drawables, launcher icon).
     /// </summary>
     public partial class Resource
     {
@@ -15,13 +15,6 @@ namespace garbeRex.Patient.Droid
         public static class Mipmap
         {
             public const int ic_launcher = 0x7f030000;
-        }
-
-        public static class Id
-        {
-            public const int caller_name = 0x7f040000;
-            public const int answer_button = 0x7f040001;
-            public const int reject_button = 0x7f040002;
         }
     }
 }

@@ -33,7 +33,7 @@ namespace garbeRex.Patient.Models
         /// </summary>
         public void ReloadSource()
         {
-            Source = new HtmlWebViewSource { Html = Source?.Html };
+            Source = new HtmlWebViewSource { Html = Source.Html };
         }
     }
 }

@@ -24,16 +24,16 @@ namespace garbeRex.Patient.Droid.Services
             base.OnCreate(savedInstanceState);
 
             var callFrom = Intent.GetStringExtra(VoipConfig.CALL_FROM_KEY);
-            var physician = callFrom == null ? null : JsonConvert.DeserializeObject<Physician>(callFrom);
+            var physician = JsonConvert.DeserializeObject<Physician>(callFrom);
 
             var layout = new LinearLayout(this);
-            layout.AddView(new TextView(this) { Id = Resource.Id.caller_name, Text = physician?.FullName });
+            layout.AddView(new TextView(this) { Text = physician.FullName });
 
-            var answerButton = new Button(this) { Id = Resource.Id.answer_button, Text = TextResource.Answer };
+            var answerButton = new Button(this) { Text = TextResource.Answer };
             answerButton.Click += (sender, e) => Answer();
             layout.AddView(answerButton);
 
-            var rejectButton = new Button(this) { Id = Resource.Id.reject_button, Text = TextResource.Reject };
+            var rejectButton = new Button(this) { Text = TextResource.Reject };
             rejectButton.Click += (sender, e) => CloseCall();
             layout.AddView(rejectButton);
 
@@ -57,7 +57,7 @@ namespace garbeRex.Patient.Droid.Services
         void CloseCall()
         {
             var manager = (NotificationManager)GetSystemService(NotificationService);
-            manager.Cancel(Intent.Extras?.GetInt("notificationId") ?? 0);
+            manager.Cancel(Intent.Extras.GetInt("notificationId"));
             Finish();
         }
     }
