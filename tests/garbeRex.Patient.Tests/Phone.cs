@@ -89,10 +89,25 @@ namespace garbeRex.Patient.Tests
         public void Until(Func<bool> condition, string what, int seconds = 30) =>
             Assert.True(Device.WaitUntil(condition, TimeSpan.FromSeconds(seconds)), $"Not seen: {what}.\n{Output}");
 
-        /// <summary>The elements of the shown page (or of the given root) of that type, in tree order.</summary>
+        /// <summary>The elements of the shown page (or of the given root) of that type, in tree order, list rows included.</summary>
         public List<T> All<T>(Element root = null) where T : Element => Device.RunOnMain(() => Descendants(root ?? Page).OfType<T>().ToList());
 
         public T Named<T>(string name) where T : Element => Device.RunOnMain(() => Page.FindByName<T>(name));
+
+        /// <summary>The user taps the view: a button's click, else its tap gesture (event and command).</summary>
+        public void Tap(View view)
+        {
+            Device.RunOnMain(() =>
+            {
+                if (view is Button button)
+                    ((IButtonController)button).SendClicked();
+                else if (view is ImageButton imageButton)
+                    ((IButtonController)imageButton).SendClicked();
+                else
+                    view.GestureRecognizers.OfType<TapGestureRecognizer>().First().SendTapped(view);
+            });
+            Device.WaitIdle();
+        }
 
         /// <summary>Runs a bound command as a tap does (taps on one command at least 1 s apart), then waits for the looper.</summary>
         public void Execute(ICommand command, object parameter = null)
@@ -139,12 +154,9 @@ namespace garbeRex.Patient.Tests
             Device.WaitIdle();
         }
 
-        static IEnumerable<Element> Descendants(Element element)
-        {
-            yield return element;
-            foreach (var child in ((IElementController)element).LogicalChildren.SelectMany(Descendants))
-                yield return child;
-        }
+        static IEnumerable<Element> Descendants(Element element) =>
+            new[] { element }.Concat((element is ListView list ? ((ITemplatedItemsView<Cell>)list).TemplatedItems.Cast<Element>() : ((IElementController)element).LogicalChildren)
+                .SelectMany(Descendants));
 
         public void Dispose()
         {

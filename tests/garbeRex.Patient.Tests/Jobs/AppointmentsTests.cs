@@ -65,9 +65,9 @@ namespace garbeRex.Patient.Tests.Jobs
             AppointmentsRepository.SaveAsync(new Appointment { PhysicianId = 3, From = from, To = from.AddMinutes(20), ServerId = 70, Uploaded = true, Status = 2 }, physician, patientId).Wait();
 
             OpenAppointments(phone);
-            var card = Find<AppointmentItemView>(phone).Single(v => phone.Device.RunOnMain(() => ((MainListItem)v.BindingContext).Appointment.ServerId) == 70);
+            var card = phone.All<AppointmentItemView>().Single(v => phone.Device.RunOnMain(() => ((MainListItem)v.BindingContext).Appointment.ServerId) == 70);
             var details = phone.Device.RunOnMain(() => card.FindByName<Grid>("ExpandableGrid"));
-            Tap(phone, phone.Device.RunOnMain(() => card.FindByName<Frame>("ExpandFrame")));
+            phone.Tap(phone.Device.RunOnMain(() => card.FindByName<Frame>("ExpandFrame")));
             Assert.True(phone.Device.RunOnMain(() => details.IsVisible));
             var texts = phone.All<Label>(details).Select(l => l.Text).ToList();
             Assert.Contains("Bulevardul Magheru 8, Bucuresti", texts);
@@ -82,7 +82,7 @@ namespace garbeRex.Patient.Tests.Jobs
             using var phone = Phone.StartLoggedIn();
             OpenFilterPage(phone);
             foreach (var code in new[] { "CARDIO", "DERMATO", "ENDOCRINE", "FAMILIE" })
-                Tap(phone, phone.All<Button>(phone.Named<FlexLayout>("lsSpecialities")).Single(b => b.Text == code));
+                phone.Tap(phone.All<Button>(phone.Named<FlexLayout>("lsSpecialities")).Single(b => b.Text == code));
             var cas = phone.All<Switch>().Single();
             phone.Device.RunOnMain(() => cas.IsToggled = true);
             phone.Execute("ChangeAppointmentTypeCommand");
@@ -97,7 +97,7 @@ namespace garbeRex.Patient.Tests.Jobs
             Assert.Equal(new long[] { 1, 7, 2 }, rows.Select(r => r.Physician.Id));
             Assert.NotNull(rows[0].Appointment3);
             Assert.Null(rows[1].Appointment1);
-            var labels = Find<Label>(phone).Select(l => l.Text).ToList();
+            var labels = phone.All<Label>().Select(l => l.Text).ToList();
             Assert.Contains("0264100107", labels);
             Assert.Contains(rows[0].Appointment1.From.ToString("HH:mm"), labels);
 
@@ -115,12 +115,12 @@ namespace garbeRex.Patient.Tests.Jobs
             Environment.SetEnvironmentVariable("GARBEREX_DEVICE_LOCATION", Cluj);
             using var phone = Phone.StartLoggedIn();
             OpenFilterPage(phone);
-            Tap(phone, phone.Named<Label>("TabFavouritesHeader"));
+            phone.Tap(phone.Named<Label>("TabFavouritesHeader"));
             phone.Until(() => Phone.Get(phone.Page.BindingContext, "Physicians") != null, "the favourites");
-            var favourites = Find<ViewCell>(phone, phone.Named<ListView>("TabFavourites"));
+            var favourites = phone.All<ViewCell>(phone.Named<ListView>("TabFavourites"));
             Assert.Equal(new long[] { 2, 1 }, favourites.Select(c => ((Physician)c.BindingContext).Id));
 
-            Tap(phone, favourites[1].View);
+            phone.Tap(favourites[1].View);
             phone.Shown<PhysiciansPage>();
             phone.Until(() => !(bool)Phone.Get(phone.Page.BindingContext, "IsRefreshing"), "the physician");
             Assert.Equal(1, ((List<PhysiciansListItem>)phone.Get("ListViewPhysicians")).Single().Physician.Id);
@@ -150,12 +150,12 @@ namespace garbeRex.Patient.Tests.Jobs
             Environment.SetEnvironmentVariable("GARBEREX_DEVICE_LOCATION", Cluj);
             using var phone = Phone.StartLoggedIn();
             OpenFilterPage(phone);
-            Tap(phone, phone.All<Button>(phone.Named<FlexLayout>("lsSpecialities")).Single(b => b.Text == "ENDOCRINE"));
+            phone.Tap(phone.All<Button>(phone.Named<FlexLayout>("lsSpecialities")).Single(b => b.Text == "ENDOCRINE"));
             phone.Execute("SearchCommand");
             phone.Shown<PhysiciansPage>();
             phone.Until(() => !(bool)Phone.Get(phone.Page.BindingContext, "IsRefreshing"), "the physicians");
-            var phoneLabel = Find<Label>(phone).Single(l => l.Text == "0264100107");
-            Tap(phone, (View)phone.Device.RunOnMain(() => phoneLabel.Parent));
+            var phoneLabel = phone.All<Label>().Single(l => l.Text == "0264100107");
+            phone.Tap((View)phone.Device.RunOnMain(() => phoneLabel.Parent));
             Assert.Contains("[device] dial 0264100107", phone.Output);
         }
 
@@ -269,7 +269,7 @@ namespace garbeRex.Patient.Tests.Jobs
         }
 
         static void TapAppointmentsTile(Phone phone) =>
-            Tap(phone, Find<View>(phone, Find<AppointmentsMenuItem>(phone).Single()).First(v => v.GestureRecognizers.Count > 0));
+            phone.Tap(phone.All<View>(phone.All<AppointmentsMenuItem>().Single()).First(v => v.GestureRecognizers.Count > 0));
 
         /// <summary>Home → the Appointments tile; waits for the list to load.</summary>
         static void OpenAppointments(Phone phone)
@@ -289,7 +289,7 @@ namespace garbeRex.Patient.Tests.Jobs
         static void SearchCardiology(Phone phone)
         {
             OpenFilterPage(phone);
-            Tap(phone, phone.All<Button>(phone.Named<FlexLayout>("lsSpecialities")).Single(b => b.Text == "CARDIO"));
+            phone.Tap(phone.All<Button>(phone.Named<FlexLayout>("lsSpecialities")).Single(b => b.Text == "CARDIO"));
             phone.Execute("SearchCommand");
             phone.Shown<PhysiciansPage>();
             phone.Until(() => !(bool)Phone.Get(phone.Page.BindingContext, "IsRefreshing"), "the physicians");
@@ -299,10 +299,10 @@ namespace garbeRex.Patient.Tests.Jobs
         /// add-appointment page and saves; returns the slot's start.</summary>
         static DateTime BookSlot(Phone phone, int skip = 0, Action<DateTime> before = null)
         {
-            var card = Find<Frame>(phone).Where(f => f.BindingContext is Appointment).Skip(skip).First();
+            var card = phone.All<Frame>().Where(f => f.BindingContext is Appointment).Skip(skip).First();
             var from = phone.Device.RunOnMain(() => ((Appointment)card.BindingContext).From);
             before?.Invoke(from);
-            Tap(phone, card);
+            phone.Tap(card);
             phone.Shown<AddAppointmentPage>();
             var entries = phone.All<Entry>();
             var reason = phone.All<Editor>().Single();
@@ -315,26 +315,5 @@ namespace garbeRex.Patient.Tests.Jobs
             phone.Execute("SaveCommand");
             return from;
         }
-
-        /// <summary>The user taps the view: its tap gesture runs (event and command).</summary>
-        static void Tap(Phone phone, View view)
-        {
-            phone.Device.RunOnMain(() =>
-            {
-                if (view is Button button)
-                    ((IButtonController)button).SendClicked();
-                else
-                    view.GestureRecognizers.OfType<TapGestureRecognizer>().First().SendTapped(view);
-            });
-            phone.Device.WaitIdle();
-        }
-
-        /// <summary>The elements of that type on the shown page (or under root), list rows included.</summary>
-        static List<T> Find<T>(Phone phone, Element root = null) where T : Element =>
-            phone.Device.RunOnMain(() => Descendants(root ?? phone.Page).OfType<T>().ToList());
-
-        static IEnumerable<Element> Descendants(Element element) =>
-            new[] { element }.Concat((element is ListView list ? ((ITemplatedItemsView<Cell>)list).TemplatedItems.Cast<Element>() : ((IElementController)element).LogicalChildren)
-                .SelectMany(Descendants));
     }
 }

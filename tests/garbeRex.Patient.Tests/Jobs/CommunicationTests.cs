@@ -85,9 +85,9 @@ namespace garbeRex.Patient.Tests.Jobs
 
             var card = DocumentCard(phone, "bilet_trimitere.pdf");
             var buttons = phone.Device.RunOnMain(() => card.FindByName<Grid>("ExpandableGrid"));
-            Tap(phone, phone.Device.RunOnMain(() => card.FindByName<Frame>("ExpandFrame")));
+            phone.Tap(phone.Device.RunOnMain(() => card.FindByName<Frame>("ExpandFrame")));
             Assert.True(phone.Device.RunOnMain(() => buttons.IsVisible));
-            Tap(phone, Find<View>(phone, buttons).First(v => v.GestureRecognizers.Count > 0));
+            phone.Tap(phone.All<View>(buttons).First(v => v.GestureRecognizers.Count > 0));
             phone.Shown<PdfViewerPage>();
             phone.Until(() => Phone.Get(phone.Page.BindingContext, "PdfStream") != null, "the PDF shown");
             phone.Execute("ShareCommand");
@@ -133,9 +133,9 @@ namespace garbeRex.Patient.Tests.Jobs
             phone.Shown<CommunicationPage>();
 
             var card = DocumentCard(phone, "radiografie.png");
-            Tap(phone, phone.Device.RunOnMain(() => card.FindByName<Frame>("ExpandFrame")));
+            phone.Tap(phone.Device.RunOnMain(() => card.FindByName<Frame>("ExpandFrame")));
             phone.Device.AnswerDialog(true);
-            Tap(phone, Find<View>(phone, phone.Device.RunOnMain(() => card.FindByName<Grid>("ExpandableGrid"))).Last(v => v.GestureRecognizers.Count > 0));
+            phone.Tap(phone.All<View>(phone.Device.RunOnMain(() => card.FindByName<Grid>("ExpandableGrid"))).Last(v => v.GestureRecognizers.Count > 0));
             phone.Until(() => !((List<CommunicationItem>)Phone.Get(phone.Page.BindingContext, "Items")).Any(i => i.Document?.Name == "radiografie"), "the document gone");
             Assert.Contains($"[alert] {TextResource.Warning}: {TextResource.ConfirmDeleteMessage}", phone.Device.Dialogs);
             int patientId = phone.Device.RunOnMain(() => App.Patient.Id);
@@ -154,7 +154,7 @@ namespace garbeRex.Patient.Tests.Jobs
             phone.Shown<AddDocumentPage>();
             foreach (var source in new[] { "AddFromCameraCommand", "AddFromLibraryCommand", "AddFromFilesCommand" })
             {
-                Tap(phone, phone.All<Button>().Last(b => b.StyleId == "btnAdd"));
+                phone.Tap(phone.All<Button>().Last(b => b.StyleId == "btnAdd"));
                 Assert.True((bool)phone.Get("AddDocumentButtonsVisible"));
                 phone.Execute(source);
                 phone.Device.WaitIdle();
@@ -167,7 +167,7 @@ namespace garbeRex.Patient.Tests.Jobs
             Assert.Contains($"[alert] {TextResource.Warning}: {TextResource.AllowedMimeTypesWarning}", phone.Device.Dialogs);
             Assert.Equal(3, ((IEnumerable<FileModel>)phone.Get("Files")).Count(f => f.Name != null));
 
-            Tap(phone, phone.Named<Button>("MedicalButton"));
+            phone.Tap(phone.Named<Button>("MedicalButton"));
             var medical = phone.Named<Grid>("MedicalGrid");
             Assert.True(phone.Device.RunOnMain(() => medical.IsVisible));
             phone.Set("SelectedDocumentType", TextResource.LabResults);
@@ -248,8 +248,8 @@ namespace garbeRex.Patient.Tests.Jobs
             phone.LogIn(Phone.User, Phone.Password);
             phone.Shown<Views.MainPage>();
             OpenCommunication(phone);
-            var row = Find<MessageItemView>(phone).Single(v => phone.Device.RunOnMain(() => ((CommunicationItem)v.BindingContext).GroupedMessage.LastMessage.Physician.Id) == 2);
-            Tap(phone, Find<View>(phone, row).First(v => v.GestureRecognizers.Count > 0));
+            var row = phone.All<MessageItemView>().Single(v => phone.Device.RunOnMain(() => ((CommunicationItem)v.BindingContext).GroupedMessage.LastMessage.Physician.Id) == 2);
+            phone.Tap(phone.All<View>(row).First(v => v.GestureRecognizers.Count > 0));
             phone.Shown<MessagesPage>();
             phone.Until(() => !(bool)Phone.Get(phone.Page.BindingContext, "IsRefreshing"), "the messages");
             var messages = (List<Message>)phone.Get("Messages");
@@ -281,7 +281,7 @@ namespace garbeRex.Patient.Tests.Jobs
             OpenAttachment(phone, 20);
             phone.Until(() => imageView.IsVisible && Phone.Get(phone.Page.BindingContext, "ImageSource") != null, "the image open");
             var editor = phone.All<SfImageEditor>(imageView).Single();
-            Tap(phone, phone.All<ImageButton>(imageView).Single(b => b.Command == null));
+            phone.Tap(phone.All<ImageButton>(imageView).Single(b => b.Command == null));
             Assert.Equal(90, typeof(SfImageEditor).GetField("_angle", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(editor));
             phone.Execute("CloseAttachmentCommand");
             phone.Until(() => !imageView.IsVisible, "the image closed");
@@ -325,7 +325,7 @@ namespace garbeRex.Patient.Tests.Jobs
             }
 
             // From a thread the recipient is its physician.
-            Tap(phone, Find<View>(phone, Find<MessageItemView>(phone).First()).First(v => v.GestureRecognizers.Count > 0));
+            phone.Tap(phone.All<View>(phone.All<MessageItemView>().First()).First(v => v.GestureRecognizers.Count > 0));
             phone.Shown<MessagesPage>();
             var physician = (Physician)phone.Get("Physician");
             phone.Execute("NavigateToAddMessagePageCommand");
@@ -382,7 +382,7 @@ namespace garbeRex.Patient.Tests.Jobs
         }
 
         static void TapDocumentsTile(Phone phone) =>
-            Tap(phone, Find<View>(phone, Find<DocumentsMenuItem>(phone).Single()).First(v => v.GestureRecognizers.Count > 0));
+            phone.Tap(phone.All<View>(phone.All<DocumentsMenuItem>().Single()).First(v => v.GestureRecognizers.Count > 0));
 
         /// <summary>Home → the Communication tile; waits for the list to load.</summary>
         static void OpenCommunication(Phone phone)
@@ -395,36 +395,13 @@ namespace garbeRex.Patient.Tests.Jobs
         static List<CommunicationItem> Items(Phone phone) => (List<CommunicationItem>)phone.Get("Items");
 
         static DocumentItemView DocumentCard(Phone phone, string fileName) =>
-            Find<DocumentItemView>(phone).Single(v => phone.Device.RunOnMain(() => ((CommunicationItem)v.BindingContext).Document.FileName) == fileName);
+            phone.All<DocumentItemView>().Single(v => phone.Device.RunOnMain(() => ((CommunicationItem)v.BindingContext).Document.FileName) == fileName);
 
         /// <summary>Taps the attachment of the message with that server id in the thread.</summary>
         static void OpenAttachment(Phone phone, long serverId)
         {
-            var frame = Find<Frame>(phone).Single(f => f.StyleId == "myFrame" && phone.Device.RunOnMain(() => (f.BindingContext as Message)?.ServerId) == serverId);
-            Tap(phone, frame);
+            var frame = phone.All<Frame>().Single(f => f.StyleId == "myFrame" && phone.Device.RunOnMain(() => (f.BindingContext as Message)?.ServerId) == serverId);
+            phone.Tap(frame);
         }
-
-        /// <summary>The user taps the view: its tap gesture runs (event and command).</summary>
-        static void Tap(Phone phone, View view)
-        {
-            phone.Device.RunOnMain(() =>
-            {
-                if (view is Button button)
-                    ((IButtonController)button).SendClicked();
-                else if (view is ImageButton imageButton)
-                    ((IButtonController)imageButton).SendClicked();
-                else
-                    view.GestureRecognizers.OfType<TapGestureRecognizer>().First().SendTapped(view);
-            });
-            phone.Device.WaitIdle();
-        }
-
-        /// <summary>The elements of that type on the shown page (or under root), list rows included.</summary>
-        static List<T> Find<T>(Phone phone, Element root = null) where T : Element =>
-            phone.Device.RunOnMain(() => Descendants(root ?? phone.Page).OfType<T>().ToList());
-
-        static IEnumerable<Element> Descendants(Element element) =>
-            new[] { element }.Concat((element is ListView list ? ((ITemplatedItemsView<Cell>)list).TemplatedItems.Cast<Element>() : ((IElementController)element).LogicalChildren)
-                .SelectMany(Descendants));
     }
 }
