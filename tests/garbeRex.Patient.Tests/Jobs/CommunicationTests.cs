@@ -38,15 +38,15 @@ namespace garbeRex.Patient.Tests.Jobs
             phone.Execute("LoginCommand");
             phone.Shown<Views.MainPage>();
 
-            // Read thread with Dr. Stan, newer than the unread ones.
+            // Read thread with Dr. Stan and a document, both newer than the unread threads.
             lock (phone.Store)
+            {
                 phone.Store.Messages.Add(new JsonObject { ["Id"] = 20, ["PatientId"] = 1, ["PhysicianId"] = 4, ["Subject"] = "Control", ["Content"] = "Va astept.", ["Date"] = DateTime.Now.AddHours(-1), ["Received"] = true, ["Status"] = 1, ["DocumentId"] = 0 });
+                phone.Store.Documents.Add(new JsonObject { ["Id"] = 31, ["PatientId"] = 1, ["MessageId"] = 0, ["Name"] = "analize", ["FileName"] = "analize.pdf", ["Medical"] = true, ["IssuedDate"] = DateTime.Now.AddHours(-2), ["LastModified"] = DateTime.Now.AddHours(-2) });
+            }
             OpenCommunication(phone);
-            var items = Items(phone);
-            Assert.Equal(new[] { "bilet_trimitere", "radiografie" }, items.Where(i => i.Document != null).Select(i => i.Document.Name).OrderBy(n => n));
-            var threads = items.Where(i => i.GroupedMessage != null).Select(i => i.GroupedMessage.LastMessage.Physician.Id).ToList();
-            Assert.Equal(new long[] { 1, 2, 4 }, threads.OrderBy(id => id));
-            Assert.Equal(4, threads.Last());
+            Assert.Equal(new[] { "thread 1", "thread 2", "thread 4", "analize", "bilet_trimitere", "radiografie" },
+                Items(phone).Select(i => i.Document?.Name ?? $"thread {i.GroupedMessage.LastMessage.Physician.Id}"));
 
             // Saved on the phone while offline: uploaded by the pull to refresh, which also brings the server's new ones.
             int patientId = phone.Device.RunOnMain(() => App.Patient.Id);

@@ -26,24 +26,17 @@ namespace garbeRex.Patient.Sections.Documents.Helpers
                 return -1;
             }
 
-            // When either item is a document, only the dates are compared and unread counts are
-            // ignored.
-            if (x.GroupedMessage == null || y.GroupedMessage == null)
-            {
-                return x.Date > y.Date ? -1 : 1;
-            }
-
             //1. have unread messages
-            if (x.GroupedMessage.Count > 0)
+            if (x.GroupedMessage?.Count > 0)
             {
-                if (y.GroupedMessage.Count > 0)
+                if (y.GroupedMessage?.Count > 0)
                 {
                     return x.Date > y.Date ? -1 : 1;
                 }
                 return -1;
             }
 
-            if (y.GroupedMessage.Count > 0)
+            if (y.GroupedMessage?.Count > 0)
             {
                 return 1;
             }
