@@ -6,7 +6,6 @@ using garbeRex.Patient.Droid.Services;
 using garbeRex.Patient.Droid.Services.Telecom;
 using garbeRex.Patient.Models;
 using garbeRex.Patient.Services;
-using Plugin.FirebasePushNotification;
 using Xamarin.Forms;
 
 [assembly: Dependency(typeof(CrossVoipService))]
@@ -15,7 +14,8 @@ namespace garbeRex.Patient.Droid.Services
 {
     /// <summary>
     /// Android side of the video calls: an answered call reaches MainActivity as intent extras and
-    /// is raised as OnCallReceived; on Android the VoIP token is the Firebase token.
+    /// is raised as OnCallReceived. On Android the VoIP token is the Firebase token, which
+    /// FirebaseNotifications stores and posts, so OnTokenRefresh is not raised here.
     /// </summary>
     public class CrossVoipService : ICrossVoip
     {
@@ -26,11 +26,6 @@ namespace garbeRex.Patient.Droid.Services
         static CrossVoipEventArgs _delayedCall;
 
         static EventHandler<CrossVoipEventArgs> _onCallReceived;
-
-        public CrossVoipService()
-        {
-            CrossFirebasePushNotification.Current.OnTokenRefresh += (source, e) => OnTokenRefresh?.Invoke(this, e.Token);
-        }
 
         public event EventHandler<CrossVoipEventArgs> OnCallReceived
         {

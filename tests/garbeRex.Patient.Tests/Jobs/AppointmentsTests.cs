@@ -1,7 +1,9 @@
 using System;
 using System.Collections.Generic;
+using System.Diagnostics;
 using System.Linq;
 using System.Text.Json.Nodes;
+using System.Threading;
 using ApiServer;
 using garbeRex.Patient.Business.Models;
 using garbeRex.Patient.Business.Repositories;
@@ -16,6 +18,7 @@ using Xamarin.Forms.Internals;
 using Xamarin.Forms.Maps;
 using Xunit;
 using AppointmentsPage = garbeRex.Patient.Sections.Appointments.Views.MainPage;
+using Switch = Xamarin.Forms.Switch;
 
 namespace garbeRex.Patient.Tests.Jobs
 {
@@ -198,6 +201,9 @@ namespace garbeRex.Patient.Tests.Jobs
             phone.Shown<PhysiciansPage>();
             Assert.Contains($"[alert] {TextResource.Warning}: {TextResource.AppointmentConflictMessage}", phone.Device.Dialogs);
             Assert.DoesNotContain(AppointmentsRepository.GetAllAsync(patientId).Result, a => a.From == taken);
+            phone.Until(() => !(bool)Phone.Get(phone.Page.BindingContext, "IsRefreshing")
+                && ((List<PhysiciansListItem>)Phone.Get(phone.Page.BindingContext, "ListViewPhysicians")).Single(r => r.Physician.Id == 1) is var row
+                && row.Appointment1.From != taken && row.Appointment2?.From != taken && row.Appointment3?.From != taken, "the physicians reloaded without the taken slot");
 
             // Offline: kept locally, then uploaded by the next refresh.
             int port = new Uri(phone.Server.Urls.First()).Port;
@@ -262,8 +268,22 @@ namespace garbeRex.Patient.Tests.Jobs
         {
             if (Isolation.Run(this)) return;
             using var phone = Phone.StartLoggedIn();
+            // Counts the app's answered posts of the tokens to this phone's server.
+            string alerts = phone.Server.Urls.First() + "/api/patient/alerts";
+            int posts = 0;
+            using var listener = new ActivityListener
+            {
+                ShouldListenTo = source => source.Name == "System.Net.Http",
+                Sample = (ref ActivityCreationOptions<ActivityContext> _) => ActivitySamplingResult.AllData,
+                ActivityStopped = a => { if ((string)a.GetTagItem("url.full") == alerts) Interlocked.Increment(ref posts); }
+            };
+            ActivitySource.AddActivityListener(listener);
             phone.Device.RunOnMain(() => new Plugin.FirebasePushNotification.PNFirebaseMessagingService().OnNewToken("x"));
             phone.Until(() => { lock (phone.Store) return phone.Store.PushTokens.TryGetValue(1, out var t) && t["token"] == "x"; }, "the new token posted");
+            phone.Until(() => posts > 0, "the post answered");
+            // A second post for the same refresh would have been answered by now.
+            Thread.Sleep(1000);
+            Assert.Equal(1, posts);
             lock (phone.Store)
                 Assert.Equal("x", phone.Store.PushTokens[1]["voip_token"]);
         }

@@ -21,7 +21,6 @@ namespace garbeRex.Patient.Sections.Appointments.ViewModels
     /// </summary>
     public class PhysiciansPageViewModel : ViewModelBase
     {
-        private bool _isInitialized;
         private bool _isRefreshing;
         private bool _noResultsFrameVisible;
         private List<Physician> _physicians;
@@ -66,17 +65,11 @@ namespace garbeRex.Patient.Sections.Appointments.ViewModels
         #endregion
 
         /// <summary>
-        /// The page calls this on every appearance; the physicians are loaded only on the first, so
-        /// returning from the map or the booking page keeps the list.
+        /// The page calls this on every appearance, so returning from the map or the booking page
+        /// loads the physicians again.
         /// </summary>
         public override async void OnNavigatedTo(NavigationParameters parameters)
         {
-            if (_isInitialized)
-            {
-                return;
-            }
-            _isInitialized = true;
-
             IsRefreshing = true;
 
             // A favourite physician is shown as passed; otherwise the filter goes to the server.

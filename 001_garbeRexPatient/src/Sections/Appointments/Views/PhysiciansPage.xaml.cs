@@ -39,6 +39,10 @@ namespace garbeRex.Patient.Sections.Appointments.Views
 
         protected override void OnAppearing()
         {
+            // Skip reloading while IsRefreshing is set, so appearing during a refresh does not
+            // start another.
+            if (!_vm.IsRefreshing) Refresh();
+
             base.OnAppearing();
             // Runs on every reappearance, not just the first push; parameters are null if the
             // parameterless constructor built the page.
