@@ -24,8 +24,6 @@ namespace Android.App
 
     public class Activity : Context
     {
-        readonly Dictionary<int, View> _views = new Dictionary<int, View>();
-
         public Activity() => Window = new Window(this);
 
         public Intent Intent { get; set; } = new Intent();
@@ -60,23 +58,8 @@ namespace Android.App
 
         public void Finish() => ActivityThread.Finish(this);
 
-        /// <summary>Shows the view; the views in it that have an id can be found by it.</summary>
-        public void SetContentView(View view)
-        {
-            _views.Clear();
-            Collect(view);
-        }
-
-        public T FindViewById<T>(int id) where T : View => _views.TryGetValue(id, out var view) ? view as T : null;
-
-        void Collect(View view)
-        {
-            if (view.Id != 0)
-                _views[view.Id] = view;
-            if (view is ViewGroup group)
-                foreach (var child in group.Children)
-                    Collect(child);
-        }
+        /// <summary>The headless phone draws no views.</summary>
+        public void SetContentView(View view) { }
     }
 
     public class Application : Context

@@ -20,12 +20,9 @@ namespace AndroidDevice
 {
     public sealed class Device
     {
-        readonly string _appAssembly;
         readonly List<string> _dialogs = new List<string>();
         Thread _mainThread;
         Looper _looper;
-
-        public Device(string appAssembly = "garbeRex.Patient.Droid") => _appAssembly = appAssembly;
 
         /// <summary>The activity on screen.</summary>
         public Activity Activity => RunOnMain(() => ActivityThread.Front);
@@ -207,7 +204,7 @@ namespace AndroidDevice
         public void Foreground() => RunOnMain(ActivityThread.Foreground);
 
         Type LauncherActivity() =>
-            Assembly.Load(_appAssembly).GetTypes()
+            Assembly.Load("garbeRex.Patient.Droid").GetTypes()
                 .First(t => t.GetCustomAttribute<ActivityAttribute>()?.MainLauncher == true);
 
         void OnShownPageChanged(object sender, EventArgs e)

@@ -111,10 +111,8 @@ namespace Plugin.FirebasePushNotification
     {
         const string TokenFileName = "firebase.token";
 
-        static NotificationUserCategory[] _categories = new NotificationUserCategory[0];
         static FirebasePushNotificationResponseEventArgs _delayedResponse;
 
-        readonly HashSet<string> _topics = new HashSet<string>();
         FirebasePushNotificationResponseEventHandler _onNotificationOpened;
 
         internal FirebasePushNotificationManager()
@@ -160,7 +158,7 @@ namespace Plugin.FirebasePushNotification
 
         static string TokenPath => Path.Combine(FileSystem.AppDataDirectory, TokenFileName);
 
-        public void Subscribe(string topic) => _topics.Add(topic);
+        public void Subscribe(string topic) { }
 
         /// <summary>
         /// With autoRegistration the device registers: Firebase makes a token when it has none, or
@@ -168,8 +166,6 @@ namespace Plugin.FirebasePushNotification
         /// </summary>
         public static void Initialize(Context context, NotificationUserCategory[] notificationCategories, bool resetToken, bool createDefaultNotificationChannel = true, bool autoRegistration = true)
         {
-            _categories = notificationCategories ?? new NotificationUserCategory[0];
-
             if (autoRegistration && (resetToken || string.IsNullOrEmpty(CrossFirebasePushNotification.Current.Token)))
                 new PNFirebaseMessagingService().OnNewToken(Guid.NewGuid().ToString("N"));
         }

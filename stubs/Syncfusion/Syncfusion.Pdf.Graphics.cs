@@ -1,7 +1,6 @@
 // Stand-in for Syncfusion.Pdf.Graphics: page graphics that draw images and page templates, images read
 // from a stream, and templates made of a page of a loaded document, all through PDFsharp.
 using System;
-using System.Collections.Generic;
 using System.IO;
 using PdfSharp.Drawing;
 using Syncfusion.Drawing;
@@ -11,12 +10,11 @@ namespace Syncfusion.Pdf.Graphics
     public class PdfGraphics
     {
         readonly Func<XGraphics> _open;
-        readonly List<Action<XGraphics>> _transforms = new List<Action<XGraphics>>();
         XGraphics _graphics;
 
         /// <summary>
-        /// open creates the drawing surface on first use; without it (a loaded page) drawing keeps
-        /// only the graphics state.
+        /// open creates the drawing surface on first use; without it (a loaded page) drawing does
+        /// nothing.
         /// </summary>
         internal PdfGraphics(Func<XGraphics> open) => _open = open;
 
@@ -52,16 +50,10 @@ namespace Syncfusion.Pdf.Graphics
         void Apply(Action<XGraphics> operation)
         {
             if (_graphics == null && _open != null)
-            {
                 _graphics = _open();
-                foreach (var transform in _transforms)
-                    transform(_graphics);
-            }
 
             if (_graphics != null)
                 operation(_graphics);
-            else
-                _transforms.Add(operation);
         }
     }
 

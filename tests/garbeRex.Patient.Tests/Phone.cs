@@ -94,28 +94,33 @@ namespace garbeRex.Patient.Tests
 
         public T Named<T>(string name) where T : Element => Device.RunOnMain(() => Page.FindByName<T>(name));
 
-        /// <summary>The user taps the view: a button's click, else its tap gesture (event and command).</summary>
+        /// <summary>The user taps the view: a button's click, else the first tap gesture in it (event and command).</summary>
         public void Tap(View view)
         {
-            Device.RunOnMain(() =>
+            var (target, gesture) = Device.RunOnMain(() => Descendants(view).OfType<View>()
+                .Select(v => (v, v.GestureRecognizers.OfType<TapGestureRecognizer>().FirstOrDefault())).FirstOrDefault(t => t.Item2 != null));
+            Spaced(gesture?.Command, () =>
             {
                 if (view is Button button)
                     ((IButtonController)button).SendClicked();
                 else if (view is ImageButton imageButton)
                     ((IButtonController)imageButton).SendClicked();
                 else
-                    view.GestureRecognizers.OfType<TapGestureRecognizer>().First().SendTapped(view);
+                    gesture.SendTapped(target);
             });
-            Device.WaitIdle();
         }
 
-        /// <summary>Runs a bound command as a tap does (taps on one command at least 1 s apart), then waits for the looper.</summary>
-        public void Execute(ICommand command, object parameter = null)
+        /// <summary>Runs a bound command as a tap does, then waits for the looper.</summary>
+        public void Execute(ICommand command, object parameter = null) => Spaced(command, () => command.Execute(parameter));
+
+        /// <summary>Runs the user's action on the main thread (actions on one command at least 1 s apart), then waits for the looper.</summary>
+        void Spaced(ICommand command, Action action)
         {
-            if (_executed.TryGetValue(command, out var last) && DateTime.UtcNow - last < TimeSpan.FromMilliseconds(1100))
+            if (command != null && _executed.TryGetValue(command, out var last) && DateTime.UtcNow - last < TimeSpan.FromMilliseconds(1100))
                 Thread.Sleep(TimeSpan.FromMilliseconds(1100) - (DateTime.UtcNow - last));
-            Device.RunOnMain(() => command.Execute(parameter));
-            _executed[command] = DateTime.UtcNow;
+            Device.RunOnMain(action);
+            if (command != null)
+                _executed[command] = DateTime.UtcNow;
             Device.WaitIdle();
         }
 

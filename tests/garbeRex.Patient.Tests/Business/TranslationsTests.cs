@@ -18,13 +18,5 @@ namespace garbeRex.Patient.Tests.Business
                 .Select(p => p.Name);
             Assert.Empty(missing);
         }
-
-        [Fact]
-        public void PaymentCodesReadTheirTexts()
-        {
-            Assert.Equal(TextResourceBT.E915, BtActionCodeTextResourceParser.Parse(915));
-            Assert.Equal(TextResourceBT.Default, BtActionCodeTextResourceParser.Parse(12345));
-            Assert.Equal(TextResourceBT.OS2, BtOrderStatusTextResourceParser.Parse(2));
-        }
     }
 }

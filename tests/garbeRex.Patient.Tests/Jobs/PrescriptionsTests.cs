@@ -61,7 +61,7 @@ namespace garbeRex.Patient.Tests.Jobs
             if (Isolation.Run(this)) return;
             using var phone = Phone.StartLoggedIn();
             Open<PrescriptionsPage>(phone, Section.Prescriptions);
-            Tap(phone, Rows(phone, phone.All<ListView>().Single())[0].View);
+            phone.Tap(phone.All<ViewCell>(phone.All<ListView>().Single())[0].View);
 
             phone.Shown<PrescriptionPage>();
             var labels = phone.All<Label>().Select(l => l.Text).ToList();
@@ -71,7 +71,7 @@ namespace garbeRex.Patient.Tests.Jobs
             foreach (var text in new[] { "Popa Andrei", "0264100102", "CAS Cluj", "C-1023", "1234567", "A12345", "Medic de familie" })
                 Assert.Contains(text, labels);
 
-            var drugs = Rows(phone, phone.All<ListView>().Single());
+            var drugs = phone.All<ViewCell>(phone.All<ListView>().Single());
             Assert.Equal(new[] { "Amoxicilina", "Paracetamol" }, drugs.Select(d => phone.Device.RunOnMain(() => ((PrescriptionDrug)d.BindingContext).ComercialName)));
             var frames = phone.All<Frame>(drugs[0].View);
             var drugLabels = phone.All<Label>(drugs[0].View);
@@ -105,7 +105,7 @@ namespace garbeRex.Patient.Tests.Jobs
             Assert.NotNull(phone.Device.RunOnMain(() => viewer.InputFileStream));
             var buttons = phone.All<Button>().Where(b => b.Text == TextResource.Share || b.Text == TextResource.Print).ToList();
             foreach (var button in buttons)
-                Tap(phone, button);
+                phone.Tap(button);
             Assert.Contains("[device] share ", phone.Output);
             Assert.Contains("prescription.pdf (application/pdf)", phone.Output);
             Assert.Contains("[device] print Print: document", phone.Output);
@@ -160,10 +160,10 @@ namespace garbeRex.Patient.Tests.Jobs
             phone.LogIn(Phone.User, Phone.Password);
             phone.Shown<Views.MainPage>();
             Open<InvestigationsPage>(phone, Section.Investigations);
-            Tap(phone, Rows(phone, phone.All<ListView>().Single())[0].View);
+            phone.Tap(phone.All<ViewCell>(phone.All<ListView>().Single())[0].View);
 
             phone.Shown<InvestigationPage>();
-            var tests = Rows(phone, phone.All<ListView>().Single()).Select(c => c.View).ToList();
+            var tests = phone.All<ViewCell>(phone.All<ListView>().Single()).Select(c => c.View).ToList();
             Assert.IsType<InvestigationParametersDetailItemView>(tests[0]);
             Assert.IsType<InvestigationDetailItemView>(tests[1]);
             Assert.Contains("99", phone.All<Label>(tests[1]).Select(l => l.Text));
@@ -191,23 +191,5 @@ namespace garbeRex.Patient.Tests.Jobs
             phone.Shown<TPage>();
             phone.Until(() => !(bool)Phone.Get(phone.Page.BindingContext, "IsRefreshing"), $"the {section} loaded");
         }
-
-        /// <summary>The user taps the view: a button's click or its first tap gesture.</summary>
-        static void Tap(Phone phone, View view)
-        {
-            var views = phone.All<View>(view);
-            phone.Device.RunOnMain(() =>
-            {
-                if (view is Button button)
-                    ((IButtonController)button).SendClicked();
-                else
-                    views.SelectMany(v => v.GestureRecognizers).OfType<TapGestureRecognizer>().First().SendTapped(view);
-            });
-            phone.Device.WaitIdle();
-        }
-
-        /// <summary>The rows a list shows, made from its template and bound to its items.</summary>
-        static List<ViewCell> Rows(Phone phone, ListView list) =>
-            phone.Device.RunOnMain(() => ((ITemplatedItemsView<Cell>)list).TemplatedItems.Cast<ViewCell>().ToList());
     }
 }

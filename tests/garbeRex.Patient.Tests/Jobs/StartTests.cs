@@ -89,7 +89,7 @@ namespace garbeRex.Patient.Tests.Jobs
             foreach (var tile in phone.All<ContentView>().Where(view => pages.ContainsKey(view.GetType())))
             {
                 Assert.Contains(phone.All<Label>(tile), label => phone.Device.RunOnMain(() => label.Text) == counts[tile.GetType()].ToString());
-                Tap(phone, tile);
+                phone.Tap(tile);
                 phone.Until(() => phone.Page.GetType() == pages[tile.GetType()], pages[tile.GetType()].Name);
                 phone.Back();
                 phone.Shown<Views.MainPage>();
@@ -105,7 +105,7 @@ namespace garbeRex.Patient.Tests.Jobs
             using var phone = Phone.StartLoggedIn();
             phone.Execute("NavigateToMenuPageCommand");
             var menu = phone.Shown<Views.MenuPage>();
-            var taps = Taps(phone, menu);
+            var taps = phone.All<View>(menu).SelectMany(view => view.GestureRecognizers.OfType<TapGestureRecognizer>()).ToList();
             Assert.Equal(new[] { typeof(Views.AccountPage), typeof(Views.SettingsPage), typeof(Views.PasswordPage), typeof(Views.FeedbackPage),
                 typeof(Views.DataPrivacyPage), typeof(Views.HelpPage), typeof(Views.LoginPage) }, taps.Select(tap => tap.CommandParameter));
             foreach (var tap in taps)
@@ -118,20 +118,6 @@ namespace garbeRex.Patient.Tests.Jobs
 
             phone.Execute("CallCommand");
             Assert.Contains("[device] dial ", phone.Output);
-        }
-
-        /// <summary>The tap gestures under an element, in tree order.</summary>
-        static List<TapGestureRecognizer> Taps(Phone phone, Element root)
-        {
-            var views = phone.All<View>(root);
-            return phone.Device.RunOnMain(() => views.SelectMany(view => view.GestureRecognizers.OfType<TapGestureRecognizer>()).ToList());
-        }
-
-        /// <summary>The user taps the element: its first tap gesture runs.</summary>
-        static void Tap(Phone phone, Element element)
-        {
-            var tap = Taps(phone, element).First();
-            phone.Execute(tap.Command, tap.CommandParameter);
         }
     }
 }

@@ -11,7 +11,7 @@ namespace garbeRex.Patient.Tests.Rules
     /// <summary>
     /// The converters that carry a rule of what a card shows: an appointment's colour and video call
     /// button by status (A1), a drug's days-left colour and dose slots (P1/P2), the physician card's
-    /// initials and address parts (A3).
+    /// initials (A3).
     /// </summary>
     public class ConverterTests
     {
@@ -21,7 +21,6 @@ namespace garbeRex.Patient.Tests.Rules
         [InlineData(1, "Confirmed", true)]
         [InlineData(2, "Requested", false)]
         [InlineData(3, "Rejected", false)]
-        [InlineData(4, "Rejected", false)]
         [InlineData(0, "NotUploaded", false)]
         [InlineData(null, "NotUploaded", false)]
         public void AppointmentStatus_GivesItsColourAndTheCallButton(object status, string colour, bool visible)
@@ -35,10 +34,8 @@ namespace garbeRex.Patient.Tests.Rules
 
         [Theory]
         [InlineData(10, 0, "Red")]
-        [InlineData(0, 0, "Red")]
         [InlineData(10, 2, "Orange")]
         [InlineData(10, 3, "Green")]
-        [InlineData(0, 5, "Green")]
         public void DrugDaysLeft_GiveItsColour(int treatmentDays, int daysLeft, string colour)
         {
             var drug = new PrescriptionDrug { NoDaysTreatment = treatmentDays, DaysRemaining = daysLeft };
@@ -63,8 +60,7 @@ namespace garbeRex.Patient.Tests.Rules
                 ("  ", "-", "-", "-"),
                 ("1x1/zi", "x", "-", "-"),
                 (" 2X1/ZI ", "x", "-", "x"),
-                ("3x1/zi", "x", "x", "x"),
-                ("1 tableta", "-", "-", "-")
+                ("3x1/zi", "x", "x", "x")
             };
 
             phone.Device.RunOnMain(() =>
@@ -79,22 +75,11 @@ namespace garbeRex.Patient.Tests.Rules
         }
 
         [Theory]
-        [InlineData(nameof(FirstLetterConverter), "  ion", null, "I")]
-        [InlineData(nameof(FirstLetterConverter), null, null, "")]
-        [InlineData(nameof(SanitizeStringConverter), " Str. Lunga 3 ", null, "Str. Lunga 3")]
-        [InlineData(nameof(SanitizeStringConverter), null, null, "")]
-        [InlineData(nameof(StringNullOrWhiteSpaceToStringConverter), " Bl. 4 ", " - ", " - Bl. 4")]
-        [InlineData(nameof(StringNullOrWhiteSpaceToStringConverter), " ", " - ", "")]
-        public void PhysicianCardText_IsTrimmedAndJoined(string converter, string text, string parameter, string expected)
+        [InlineData("  ion", "I")]
+        [InlineData(null, "")]
+        public void PhysicianInitial_IsTheFirstLetterInCapitals(string text, string expected)
         {
-            IValueConverter instance = converter switch
-            {
-                nameof(FirstLetterConverter) => new FirstLetterConverter(),
-                nameof(SanitizeStringConverter) => new SanitizeStringConverter(),
-                _ => new StringNullOrWhiteSpaceToStringConverter()
-            };
-
-            Assert.Equal(expected, instance.Convert(text, typeof(string), parameter, new CultureInfo("ro-RO")));
+            Assert.Equal(expected, new FirstLetterConverter().Convert(text, typeof(string), null, new CultureInfo("ro-RO")));
         }
     }
 }

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using System.IO.Compression;
 using System.Linq;
 using garbeRex.Patient.Sections.Documents.Models;
 using garbeRex.Patient.Services;
@@ -17,15 +16,20 @@ namespace garbeRex.Patient.Tests.Rules
     /// </summary>
     public class PdfGeneratorTests
     {
+        /// <summary>
+        /// A PNG of one pixel.
+        /// </summary>
+        static readonly byte[] Png = Convert.FromBase64String("iVBORw0KGgoAAAANSUhEUgAAAAEAAAABCAYAAAAfFcSJAAAADUlEQVR42mP8z8BQDwAEhQGAhKmMIQAAAABJRU5ErkJggg==");
+
         [Fact]
         public void CreatePdf_JoinsImagesAndPdfPagesInOrderUnderAFreeName()
         {
             if (Isolation.Run(this)) return;
             var files = new List<FileModel>
             {
-                new FileModel { Name = "photo.png", Data = Png(20, 40) },
+                new FileModel { Name = "photo.png", Data = Png },
                 new FileModel { Name = "letter.pdf", Data = Pdf(2) },
-                new FileModel { Name = "scan.png", Data = Png(40, 20) }
+                new FileModel { Name = "scan.png", Data = Png }
             };
 
             var first = PdfGenerator.CreatePdf("Bilet trimitere", files);
@@ -57,50 +61,6 @@ namespace garbeRex.Patient.Tests.Rules
             using var stream = new MemoryStream();
             document.Save(stream, false);
             return stream.ToArray();
-        }
-
-        /// <summary>
-        /// A grey RGB PNG of the given size.
-        /// </summary>
-        static byte[] Png(int width, int height)
-        {
-            var raw = new MemoryStream();
-            for (int y = 0; y < height; y++)
-            {
-                raw.WriteByte(0);
-                raw.Write(Enumerable.Repeat((byte)128, width * 3).ToArray());
-            }
-            var data = new MemoryStream();
-            using (var zlib = new ZLibStream(data, CompressionLevel.Optimal, true))
-                raw.WriteTo(zlib);
-
-            var png = new MemoryStream();
-            png.Write(new byte[] { 137, 80, 78, 71, 13, 10, 26, 10 });
-            void Chunk(string type, byte[] body)
-            {
-                var typed = System.Text.Encoding.ASCII.GetBytes(type).Concat(body).ToArray();
-                png.Write(BigEndian((uint)body.Length));
-                png.Write(typed);
-                png.Write(BigEndian(Crc32(typed)));
-            }
-            Chunk("IHDR", BigEndian((uint)width).Concat(BigEndian((uint)height)).Concat(new byte[] { 8, 2, 0, 0, 0 }).ToArray());
-            Chunk("IDAT", data.ToArray());
-            Chunk("IEND", Array.Empty<byte>());
-            return png.ToArray();
-        }
-
-        static byte[] BigEndian(uint value) => BitConverter.GetBytes(value).Reverse().ToArray();
-
-        static uint Crc32(byte[] bytes)
-        {
-            uint crc = 0xFFFFFFFF;
-            foreach (var b in bytes)
-            {
-                crc ^= b;
-                for (int k = 0; k < 8; k++)
-                    crc = (crc & 1) != 0 ? (crc >> 1) ^ 0xEDB88320 : crc >> 1;
-            }
-            return ~crc;
         }
     }
 }
