@@ -13,8 +13,6 @@ namespace Android.Views
 
         public Context Context { get; }
 
-        public int Id { get; set; }
-
         public ViewGroup Parent { get; internal set; }
 
         public Drawable Background { get; set; }

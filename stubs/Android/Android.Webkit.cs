@@ -1,6 +1,6 @@
-// Stand-in for Android.Webkit: a WebView that keeps its settings, JavaScript bridges and loaded
-// url and tells its client when a page starts and finishes loading (no page content is fetched
-// or run); MimeTypeMap maps file extensions to MIME types.
+// Stand-in for Android.Webkit: a WebView that keeps its settings and loaded url and tells its
+// client when a page starts and finishes loading (no page content is fetched or run);
+// MimeTypeMap maps file extensions to MIME types.
 using System;
 using System.Collections.Generic;
 using Android.Content;
@@ -41,8 +41,6 @@ namespace Android.Webkit
 
     public class WebView : Android.Views.View
     {
-        readonly Dictionary<string, Java.Lang.Object> _javascriptInterfaces = new Dictionary<string, Java.Lang.Object>();
-        readonly List<string> _evaluated = new List<string>();
         WebViewClient _client = new WebViewClient();
 
         public WebView(Context context) : base(context) { }
@@ -51,17 +49,14 @@ namespace Android.Webkit
 
         public string Url { get; private set; }
 
-        public IReadOnlyDictionary<string, Java.Lang.Object> JavascriptInterfaces => _javascriptInterfaces;
-
-        public IReadOnlyList<string> EvaluatedJavascript => _evaluated;
-
         public void SetWebViewClient(WebViewClient client) => _client = client;
 
-        public void AddJavascriptInterface(Java.Lang.Object obj, string interfaceName) => _javascriptInterfaces[interfaceName] = obj;
+        // The headless phone runs no JavaScript: the bridge and the scripts go nowhere.
+        public void AddJavascriptInterface(Java.Lang.Object obj, string interfaceName) { }
 
-        public void RemoveJavascriptInterface(string name) => _javascriptInterfaces.Remove(name);
+        public void RemoveJavascriptInterface(string name) { }
 
-        public void EvaluateJavascript(string script, IValueCallback resultCallback) => _evaluated.Add(script);
+        public void EvaluateJavascript(string script, IValueCallback resultCallback) { }
 
         public void LoadUrl(string url)
         {
