@@ -52,7 +52,8 @@ namespace garbeRex.Patient.Business.Repositories
                     Status = dbAppointment.Status
                 };
 
-                var dbPhysician = dbPhysicians.FirstOrDefault(ph => ph.Id == dbAppointment.PhysicianId);
+                // A physician row that is missing (e.g. its insert failed) leaves only the id known.
+                var dbPhysician = dbPhysicians.FirstOrDefault(ph => ph.Id == dbAppointment.PhysicianId) ?? new DbPhysician { Id = dbAppointment.PhysicianId };
 
                 appointment.Physician = DbPhysicianToPhysician.Map(dbPhysician);
                 appointment.PhysicianId = dbPhysician.Id;
@@ -89,7 +90,8 @@ namespace garbeRex.Patient.Business.Repositories
                     Status = dbAppointment.Status
                 };
 
-                var dbPhysician = dbPhysicians.FirstOrDefault(ph => ph.Id == dbAppointment.PhysicianId);
+                // A physician row that is missing (e.g. its insert failed) leaves only the id known.
+                var dbPhysician = dbPhysicians.FirstOrDefault(ph => ph.Id == dbAppointment.PhysicianId) ?? new DbPhysician { Id = dbAppointment.PhysicianId };
 
                 appointment.Physician = DbPhysicianToPhysician.Map(dbPhysician);
                 appointment.PhysicianId = dbPhysician.Id;
@@ -177,9 +179,8 @@ namespace garbeRex.Patient.Business.Repositories
 
                 if (serverAppointment != null)
                 {
-                    // A change in status or start time triggers the update. To is copied along
-                    // with them, but a change in To alone is not written.
-                    if (dbRequestedAppointment.Status != serverAppointment.Status || dbRequestedAppointment.From != serverAppointment.From)
+                    // A change in status, start or end time triggers the update.
+                    if (dbRequestedAppointment.Status != serverAppointment.Status || dbRequestedAppointment.From != serverAppointment.From || dbRequestedAppointment.To != serverAppointment.To)
                     {
                         dbRequestedAppointment.Status = serverAppointment.Status;
                         dbRequestedAppointment.From = serverAppointment.From;

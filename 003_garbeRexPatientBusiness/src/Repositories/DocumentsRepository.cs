@@ -108,10 +108,9 @@ namespace garbeRex.Patient.Business.Repositories
 				return true;
 			}
 
-			// Locally created documents that were uploaded carry a SyncDate but still have
-			// ServerId 0. This query does not filter by patient, so the pass covers every
-			// patient's rows.
-			List<DbDocument> oldDbDocuments = await DatabaseConnection.Table<DbDocument>().Where(d => d.ServerId == 0 && d.SyncDate != null).ToListAsync();
+			// Locally created documents of this patient that were uploaded carry a SyncDate but
+			// still have ServerId 0.
+			List<DbDocument> oldDbDocuments = await DatabaseConnection.Table<DbDocument>().Where(d => d.PatientId == patientId && d.ServerId == 0 && d.SyncDate != null).ToListAsync();
 			List<DbDocument> updatedDbDocuments = new List<DbDocument>();
 
 			foreach (DbDocument oldDbDocument in oldDbDocuments)
@@ -143,7 +142,7 @@ namespace garbeRex.Patient.Business.Repositories
 				var dbDocument = new DbDocument
 				{
 					PatientId = patientId,
-					LastModified = newDocument.IssuedDate.Value,
+					LastModified = newDocument.IssuedDate ?? newDocument.LastModified,
 					SyncDate = DateTime.Now,
 					FileNameWithExtension = newDocument.FileName,
 					Name = System.IO.Path.GetFileNameWithoutExtension(newDocument.FileName),

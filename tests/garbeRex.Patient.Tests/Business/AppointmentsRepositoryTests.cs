@@ -4,6 +4,8 @@ using System.Linq;
 using System.Threading.Tasks;
 using garbeRex.Patient.Business.Models;
 using garbeRex.Patient.Business.Repositories;
+using garbeRex.Patient.Data;
+using garbeRex.Patient.Data.Models;
 using Xunit;
 
 namespace garbeRex.Patient.Tests.Business
@@ -57,6 +59,20 @@ namespace garbeRex.Patient.Tests.Business
 
             await AppointmentsRepository.DeleteAsync(all[0].Id);
             Assert.Equal(1, await AppointmentsRepository.CountAsync(patientId));
+        }
+
+        [Fact]
+        public async Task AppointmentWhosePhysicianRowIsMissingIsStillListedAndCollectedForUpload()
+        {
+            const int patientId = 103;
+            var from = DateTime.Now.AddDays(2);
+            var appointment = new Appointment { From = from, To = from.AddMinutes(20), PhysicianId = 10301 };
+            Assert.True(await AppointmentsRepository.SaveAsync(appointment, new Physician { Id = 10301, FirstName = "Dan", LastName = "Pop" }, patientId));
+            // The physician row is gone, as when its insert failed.
+            await BaseDatabase.DatabaseConnection.DeleteAsync<DbPhysician>(10301L);
+
+            Assert.Equal(10301, Assert.Single(await AppointmentsRepository.GetAllAsync(patientId)).PhysicianId);
+            Assert.Equal(10301, Assert.Single(await AppointmentsRepository.GetAllNotUploadedAsync(patientId)).PhysicianId);
         }
 
         [Fact]

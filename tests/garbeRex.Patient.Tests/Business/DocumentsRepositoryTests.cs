@@ -42,5 +42,27 @@ namespace garbeRex.Patient.Tests.Business
             Assert.True(await DocumentsRepository.DeleteAsync(stored[1].Id));
             Assert.Equal(1, await DocumentsRepository.CountAsync(patientId));
         }
+
+        [Fact]
+        public async Task SyncMatchesOnlyThisPatientsUploadsAndStoresDocumentsWithoutAnIssuedDate()
+        {
+            // Another patient on this phone uploaded a file of the same name.
+            var other = new Document { Name = "scan", FileName = "scan-402.pdf", LastModified = DateTime.Now, SyncDate = DateTime.Now };
+            Assert.True(await DocumentsRepository.SaveAsync(other, 403));
+            Assert.True(await DocumentsRepository.UpdateAsync(other));
+
+            var modified = DateTime.Today.AddDays(-1);
+            var server = new List<Document>
+            {
+                new Document { Id = 40250, FileName = "scan-402.pdf", IssuedDate = DateTime.Today },
+                new Document { Id = 40251, FileName = "note-402.pdf", LastModified = modified }
+            };
+            Assert.True(await DocumentsRepository.SaveAllAsync(server, 402));
+
+            Assert.Equal(0, Assert.Single(await DocumentsRepository.GetAllAsync(403)).ServerId);
+            var stored = (await DocumentsRepository.GetAllAsync(402)).OrderBy(d => d.ServerId).ToList();
+            Assert.Equal(new long[] { 40250, 40251 }, stored.Select(d => d.ServerId));
+            Assert.Equal(modified, stored[1].LastModified);
+        }
     }
 }
