@@ -83,7 +83,8 @@ namespace garbeRex.Patient.Droid.Effects
 
         protected override void OnDetached()
         {
-            Control.Touch -= Control_Touch;
+            if (Control != null)
+                Control.Touch -= Control_Touch;
         }
     }
 }

@@ -62,18 +62,18 @@ namespace garbeRex.Patient.Droid.Renderers
             base.OnElementPropertyChanged(sender, e);
         }
         /// <summary>
-        /// Base disposal runs first; the flag keeps a second call from disposing Background again.
+        /// Background is disposed before the base disposal releases the view; the flag keeps a
+        /// second call from disposing Background again.
         /// </summary>
         protected override void Dispose(bool disposing)
         {
+            if (disposing && !_disposed)
+            {
+                Background?.Dispose();
+                _disposed = true;
+            }
+
             base.Dispose(disposing);
-
-            if (!disposing || _disposed)
-                return;
-
-            Background.Dispose();
-
-            _disposed = true;
         }
 
         #endregion Methods
@@ -262,7 +262,7 @@ namespace garbeRex.Patient.Droid.Renderers
                 using (var direction = Path.Direction.Cw)
                 {
                     using (var blurStyle = Paint.Style.Fill)
-                    using (var defaultStyle = Paint.Style.Fill)
+                    using (var defaultStyle = Paint.Style.Stroke)
                     using (var blurFilter = new BlurMaskFilter(radius * 1.25f, BlurMaskFilter.Blur.Normal))
                     using (var rectF = new RectF(
                         (radius * 2) + offsetX,
@@ -323,9 +323,9 @@ namespace garbeRex.Patient.Droid.Renderers
                         endY = height - (newValueOfShadowRadius1*2);
                         break;
                     case GradientDirection.Horizontal:
-                        startX = width - (newValueOfShadowRadius1*2);
+                        startX = (newValueOfShadowRadius1*2);
                         startY = (height - (newValueOfShadowRadius1*2))/2;
-                        endX = height - (newValueOfShadowRadius1*2);
+                        endX = width - (newValueOfShadowRadius1*2);
                         endY = (height - (newValueOfShadowRadius1*2))/2;
                         break;
                     case GradientDirection.Vertical:

@@ -84,9 +84,8 @@ namespace garbeRex.Patient.Droid.Services
 
             if (intent == null || intent.Data == null)
             {
-                // SetResult throws if the task is already completed. This relies on each pick
-                // having a fresh source.
-                _taskCompletionSource.SetResult(null);
+                // A result for a pick that is already completed changes nothing.
+                _taskCompletionSource.TrySetResult(null);
                 return;
             }
 
@@ -95,7 +94,7 @@ namespace garbeRex.Patient.Droid.Services
             crossFilePickerFile.FileData = StreamUtils.ReadFully(activity.ContentResolver.OpenInputStream(intent.Data));
             crossFilePickerFile.FileName = GetFileName(activity, intent.Data);
 
-            _taskCompletionSource.SetResult(crossFilePickerFile);
+            _taskCompletionSource.TrySetResult(crossFilePickerFile);
         }
 
         /// <summary>

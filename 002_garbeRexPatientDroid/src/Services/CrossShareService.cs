@@ -95,7 +95,8 @@ namespace garbeRex.Patient.Droid.Services
                 foreach (var uri in uris)
                 {
                     var crossShareFile = new CrossShareFile();
-                    crossShareFile.FileData = ReadFully(activity.ContentResolver.OpenInputStream(uri));
+                    using (var stream = activity.ContentResolver.OpenInputStream(uri))
+                        crossShareFile.FileData = ReadFully(stream);
                     crossShareFile.FileName = GetFileName(activity, uri);
 
                     crossShareEventArgs.Files.Add(crossShareFile);

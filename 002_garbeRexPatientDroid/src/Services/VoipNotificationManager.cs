@@ -78,10 +78,10 @@ namespace garbeRex.Patient.Droid.Services
             rejectCallIntent.PutExtra("notificationId", notificationId);
             rejectCallIntent.SetAction(ACTION_REJECT_CALL);
 
-            // The request codes are fixed and UpdateCurrent is set, so a newer call overwrites the
-            // extras of any earlier pending intents.
-            var receivePendingIntent = PendingIntent.GetBroadcast(AndroidApp.Context, 1200, receiveCallIntent, PendingIntentFlags.UpdateCurrent);
-            var rejectPendingIntent = PendingIntent.GetBroadcast(AndroidApp.Context, 1201, rejectCallIntent, PendingIntentFlags.UpdateCurrent);
+            // The request codes are the notification id, so each call's pending intents keep its
+            // own extras.
+            var receivePendingIntent = PendingIntent.GetBroadcast(AndroidApp.Context, notificationId, receiveCallIntent, PendingIntentFlags.UpdateCurrent);
+            var rejectPendingIntent = PendingIntent.GetBroadcast(AndroidApp.Context, notificationId, rejectCallIntent, PendingIntentFlags.UpdateCurrent);
 
             builder.AddAction(Resource.Drawable.ic_call_white_24dp, TextResource.Answer, receivePendingIntent);
             builder.AddAction(Resource.Drawable.ic_call_end_white_24dp, TextResource.Reject, rejectPendingIntent);
@@ -97,7 +97,7 @@ namespace garbeRex.Patient.Droid.Services
             fullScreeIntent.PutExtra(VoipConfig.SESSION_KEY, session);
             fullScreeIntent.PutExtra(VoipConfig.TOKEN_KEY, token);
 
-            var fullScreenPendingIntent = PendingIntent.GetActivity(AndroidApp.Context, 113, fullScreeIntent, PendingIntentFlags.UpdateCurrent);
+            var fullScreenPendingIntent = PendingIntent.GetActivity(AndroidApp.Context, notificationId, fullScreeIntent, PendingIntentFlags.UpdateCurrent);
             builder.SetContentIntent(fullScreenPendingIntent);
             builder.SetFullScreenIntent(fullScreenPendingIntent, true); // full screen intent
 

@@ -22,22 +22,22 @@ namespace garbeRex.Patient.Droid.Services.Telecom
         {
             // The account is unregistered after every call, so RegisterPhoneAccount must run again
             // before the next one.
-            UnregisterPhoneAccountAndDestryConnection();
+            UnregisterPhoneAccountAndDestryConnection(Causes.Local);
             StartMainActivity();
         }
 
         public override void OnReject()
         {
-            UnregisterPhoneAccountAndDestryConnection();
+            UnregisterPhoneAccountAndDestryConnection(Causes.Rejected);
         }
 
-        private void UnregisterPhoneAccountAndDestryConnection()
+        private void UnregisterPhoneAccountAndDestryConnection(Causes cause)
         {
             TelecomRegistrationService.UnregisterPhoneAccount();
 
-            // Both answer and reject end the Telecom connection. The video call itself runs in the
-            // app.
-            SetDisconnected(new DisconnectCause(Causes.Rejected));
+            // Both answer and reject end the Telecom connection, an answer as a local hand-over. The
+            // video call itself runs in the app.
+            SetDisconnected(new DisconnectCause(cause));
             Destroy();
         }
 
