@@ -36,11 +36,11 @@ namespace garbeRex.Patient.Services
                     float width;
                     float height = image.Height;
                     float rwidth = image.Width;
-                    // Portrait images are limited by page height and landscape ones by width,
-                    // keeping aspect ratio; an image within bounds keeps its size. Example: a
-                    // 1000x2000 image on an 800 high client area has a factor of 2.5 and is drawn
-                    // at 400x800.
-                    if (height > rwidth)
+                    // Images taller than the client area's shape are limited by its height and
+                    // the others by its width, keeping aspect ratio; an image within bounds keeps
+                    // its size. Example: a 1000x2000 image on an 800 high client area has a
+                    // factor of 2.5 and is drawn at 400x800.
+                    if (height * n_Page.GetClientSize().Width > rwidth * n_Page.GetClientSize().Height)
                     {
                         if (image.Height > n_Page.GetClientSize().Height)
                         {
@@ -58,8 +58,7 @@ namespace garbeRex.Patient.Services
                             height = image.Height / width;
                         }
                     }
-                    // Centres the image; an oversized image is only scaled along its longer side,
-                    // so its other side can still overflow and x or y becomes negative.
+                    // Centres the image; a scaled image fits the client area on both sides.
                     float x = (n_Page.GetClientSize().Width - rwidth) / 2;
                     float y = (n_Page.GetClientSize().Height - height) / 2;
                     n_Page.Graphics.DrawImage(image, x, y, rwidth, height);
@@ -127,7 +126,7 @@ namespace garbeRex.Patient.Services
                         float width;
                         float height = image.Height;
                         float rwidth = image.Width;
-                        if (height > rwidth)
+                        if (height * page.GetClientSize().Width > rwidth * page.GetClientSize().Height)
                         {
                             if (image.Height > page.GetClientSize().Height)
                             {
@@ -210,21 +209,21 @@ namespace garbeRex.Patient.Services
                             PdfPage page = doc.Pages.Add();
                             PdfPageBase sourcePage = loadDocument.Pages[pageIndex];
 
-                            // For source pages, height and rwidth hold the scale factor, not
-                            // sizes; both stay 0 unless the page is larger than the client area.
+                            // For source pages, height and rwidth hold the scale, not sizes;
+                            // both stay 1 unless the page is larger than the client area.
                             float width;
-                            float height = 0;
-                            float rwidth = 0;
+                            float height = 1;
+                            float rwidth = 1;
                             float pageHeight = sourcePage.Size.Height;
                             float pageWidth = sourcePage.Size.Width;
                             // Same fitting as for images. Example: a 1190 high portrait page on an
                             // 800 high client area gives a factor of 1.4875.
-                            if (pageHeight > pageWidth)
+                            if (pageHeight * page.GetClientSize().Width > pageWidth * page.GetClientSize().Height)
                             {
                                 if (sourcePage.Size.Height > page.GetClientSize().Height)
                                 {
                                     width = sourcePage.Size.Height / page.GetClientSize().Height;
-                                    rwidth = width;
+                                    rwidth = height = 1 / width;
                                     pageHeight = page.GetClientSize().Height;
                                     pageWidth = sourcePage.Size.Width / width;
                                 }
@@ -234,7 +233,7 @@ namespace garbeRex.Patient.Services
                                 if (sourcePage.Size.Width > page.GetClientSize().Width)
                                 {
                                     width = sourcePage.Size.Width / page.GetClientSize().Width;
-                                    height = width;
+                                    height = rwidth = 1 / width;
                                     pageWidth = page.GetClientSize().Width;
                                     pageHeight = sourcePage.Size.Height / width;
                                 }
@@ -242,8 +241,8 @@ namespace garbeRex.Patient.Services
                             float x = (page.GetClientSize().Width - pageWidth) / 2;
                             float y = (page.GetClientSize().Height - pageHeight) / 2;
 
-                            // Applied to the source page before its template is taken; with a
-                            // factor of 0 it passes zeros.
+                            // Applied to the source page before its template is taken, shrinking
+                            // it by the factor.
                             sourcePage.Graphics.ScaleTransform(height, rwidth);
                             PdfTemplate template = sourcePage.CreateTemplate();
                             page.Graphics.DrawPdfTemplate(template, new PointF(x, y),
@@ -259,7 +258,7 @@ namespace garbeRex.Patient.Services
                         float width;
                         float height = image.Height;
                         float rwidth = image.Width;
-                        if (height > rwidth)
+                        if (height * page.GetClientSize().Width > rwidth * page.GetClientSize().Height)
                         {
                             if (image.Height > page.GetClientSize().Height)
                             {

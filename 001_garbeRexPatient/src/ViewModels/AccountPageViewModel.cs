@@ -637,10 +637,11 @@ namespace garbeRex.Patient.ViewModels
 
                 MediaFile mediaFile = await CrossMedia.Current.PickPhotoAsync(options);
 
-                //cancel selection
+                // null when the user cancels the selection; the photo stays as it was
                 if (mediaFile != null)
                 {
                     byte[] byteData = StreamUtils.ReadFully(mediaFile.GetStream());
+                    mediaFile.Dispose();
                     string extension = Path.GetExtension(mediaFile.Path);
                     // Builds a data URI from the file extension without its dot, e.g. "photo.jpg"
                     // gives "data:image/jpg;base64,...". A path with no extension makes Substring
@@ -648,8 +649,6 @@ namespace garbeRex.Patient.ViewModels
                     var imageData = $"data:image/{extension.Substring(1)};base64,{Convert.ToBase64String(byteData)}";
                     Photo = imageData;
                 }
-                else
-                    Photo = null;
             }
             catch (Exception ex)
             {

@@ -266,7 +266,7 @@ namespace garbeRex.Patient.ViewModels
                                 SecurityGridVisible = true;
                                 break;
                             case (int)SecurityCode2FAType.MultipleWrongCode:
-                                SecurityMessage = TextResource.LoginErrorMessageWrongCode;
+                                SecurityMessage = TextResource.LoginErrorMessageMultipleWrongCode;
                                 SecurityCodeVisible = false;
                                 SecurityGridVisible = true;
                                 break;
@@ -346,7 +346,7 @@ namespace garbeRex.Patient.ViewModels
             await Task.WhenAll(getAppTask, getInvTask, getPreTask, getMesTask, getDocTask);
 
             //appointments
-            var respApp = getAppTask.Result;
+            using var respApp = getAppTask.Result;
             // A failed status skips only that section, leaving its existing local data untouched.
             if (respApp.IsSuccessStatusCode)
             {
@@ -355,7 +355,7 @@ namespace garbeRex.Patient.ViewModels
             }
 
             //investigations
-            var respInv = getInvTask.Result;
+            using var respInv = getInvTask.Result;
             if (respInv.IsSuccessStatusCode)
             {
                 var invests = await respInv.ReadAsAsync<List<InvestigationConsult>>();
@@ -363,7 +363,7 @@ namespace garbeRex.Patient.ViewModels
             }
 
             //Prescriptions
-            var respPre = getPreTask.Result;
+            using var respPre = getPreTask.Result;
             if (respPre.IsSuccessStatusCode)
             {
                 var prescriptions = await respPre.ReadAsAsync<List<Business.Models.Prescription.Prescription>>();
@@ -371,7 +371,7 @@ namespace garbeRex.Patient.ViewModels
             }
 
             //Messages
-            var respMes = getMesTask.Result;
+            using var respMes = getMesTask.Result;
             if (respMes.IsSuccessStatusCode)
             {
                 var messages = await respMes.ReadAsAsync<List<Message>>();
@@ -379,7 +379,7 @@ namespace garbeRex.Patient.ViewModels
             }
 
             //Documents
-            var respDoc = getDocTask.Result;
+            using var respDoc = getDocTask.Result;
             if (respDoc.IsSuccessStatusCode)
             {
                 var documents = await respDoc.ReadAsAsync<List<Document>>();

@@ -88,6 +88,12 @@ namespace garbeRex.Patient.Tests.Jobs
             Pick(phone, 2, "săc", "Săcele");
             phone.Execute("SelectPhotoCommand");
             phone.Until(() => Phone.Get(phone.Page.BindingContext, "Photo") is string photo && photo.StartsWith("data:image/png;base64,"), "the photo");
+            // Picked again a while later (a second pick within 2 s is ignored) and cancelled: the photo stays.
+            System.Threading.Thread.Sleep(2000);
+            Environment.SetEnvironmentVariable("GARBEREX_DEVICE_PICK", null);
+            phone.Execute("SelectPhotoCommand");
+            phone.Until(() => !(bool)Phone.Get(phone.Page.BindingContext, "IsBusy"), "the pick done");
+            Assert.StartsWith("data:image/png;base64,", (string)phone.Get("Photo"));
             phone.Execute("SaveCommand");
             phone.Shown<Views.MainPage>();
 

@@ -10,6 +10,7 @@ using garbeRex.Patient.Business.Repositories;
 using garbeRex.Patient.Business.Translations;
 using garbeRex.Patient.ContentViews;
 using garbeRex.Patient.Sections.Appointments.ContentViews;
+using garbeRex.Patient.Sections.Appointments.Controls;
 using garbeRex.Patient.Sections.Appointments.Models;
 using garbeRex.Patient.Sections.Appointments.Views;
 using Microsoft.Extensions.DependencyInjection;
@@ -84,6 +85,11 @@ namespace garbeRex.Patient.Tests.Jobs
             Environment.SetEnvironmentVariable("GARBEREX_DEVICE_LOCATION", Cluj);
             using var phone = Phone.StartLoggedIn();
             OpenFilterPage(phone);
+            // The distance slider's tick markers stand on its steps, inside it.
+            var distance = phone.All<SteppedSlider>().Single();
+            var markers = phone.Device.RunOnMain(() => distance.FindByName<AbsoluteLayout>("AbsoluteLayoutMarkes"));
+            phone.Until(() => markers.Children.Count == 8 && markers.Children[0].Bounds.X > 0, "the tick markers");
+            Assert.All(phone.Device.RunOnMain(() => markers.Children.Select(m => m.Bounds.Right).ToList()), right => Assert.InRange(right, 0, markers.Width));
             foreach (var code in new[] { "CARDIO", "DERMATO", "ENDOCRINE", "FAMILIE" })
                 phone.Tap(phone.All<Button>(phone.Named<FlexLayout>("lsSpecialities")).Single(b => b.Text == code));
             var cas = phone.All<Switch>().Single();
@@ -210,6 +216,9 @@ namespace garbeRex.Patient.Tests.Jobs
             phone.Server.StopAsync().Wait();
             var offline = BookSlot(phone, skip: 1);
             phone.Until(() => phone.Device.Dialogs.Contains($"[alert] {TextResource.Warning}: {TextResource.ServerError}"), "the server error");
+            // Saved again while still offline: the same local booking.
+            phone.Execute("SaveCommand");
+            phone.Until(() => phone.Device.Dialogs.Count(d => d == $"[alert] {TextResource.Warning}: {TextResource.ServerError}") == 2, "the second server error");
             Assert.False(AppointmentsRepository.GetAllAsync(patientId).Result.Single(a => a.From == offline).Uploaded);
 
             var server = ApiServerHost.Start($"http://127.0.0.1:{port}");

@@ -1,7 +1,9 @@
 using System;
 using System.Collections.Generic;
+using System.Diagnostics;
 using System.IO;
 using System.Linq;
+using System.Net.Http;
 using System.Text.Json.Nodes;
 using Android.Content;
 using ApiServer;
@@ -166,6 +168,9 @@ namespace garbeRex.Patient.Tests.Jobs
             phone.Execute("AddFromFilesCommand");
             Assert.Contains($"[alert] {TextResource.Warning}: {TextResource.AllowedMimeTypesWarning}", phone.Device.Dialogs);
             Assert.Equal(3, ((IEnumerable<FileModel>)phone.Get("Files")).Count(f => f.Name != null));
+            // A late second result for the finished pick changes nothing.
+            var activity = phone.Device.Activity;
+            phone.Device.RunOnMain(() => garbeRex.Patient.Droid.Services.CrossFilePickerService.ProcessIntent(activity, null));
 
             phone.Tap(phone.Named<Button>("MedicalButton"));
             var medical = phone.Named<Grid>("MedicalGrid");
@@ -229,6 +234,17 @@ namespace garbeRex.Patient.Tests.Jobs
             Assert.Equal(File.ReadAllBytes(pdf), files[1].Data);
             phone.Back();
             phone.Shown<CommunicationPage>();
+
+            // Only refused files shared: the page keeps its Add slot.
+            var text = Path.ChangeExtension(picture, ".txt");
+            File.WriteAllText(text, "x");
+            var refused = new Intent(Intent.ActionSendMultiple);
+            refused.PutParcelableArrayListExtra(Intent.ExtraStream, new List<Android.OS.IParcelable> { Android.Net.Uri.FromFile(new Java.IO.File(text)) });
+            phone.Device.DeliverIntent(refused);
+            phone.Shown<AddDocumentPage>();
+            phone.Until(() => phone.Device.Dialogs.Contains($"[alert] {TextResource.Warning}: {TextResource.AllowedMimeTypesWarning}"), "the file refused");
+            System.Threading.Thread.Sleep(500);
+            Assert.Null(Assert.Single((IEnumerable<FileModel>)phone.Get("Files")).Name);
         }
 
         [Fact]
@@ -285,6 +301,29 @@ namespace garbeRex.Patient.Tests.Jobs
             Assert.Equal(90, typeof(SfImageEditor).GetField("_angle", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(editor));
             phone.Execute("CloseAttachmentCommand");
             phone.Until(() => !imageView.IsVisible, "the image closed");
+
+            // A new message that the server no longer has: marking it read fails; its attachment is still kept.
+            lock (phone.Store)
+            {
+                phone.Store.Messages.Add(new JsonObject { ["Id"] = 22, ["PatientId"] = 1, ["PhysicianId"] = 2, ["Subject"] = "Ecografie", ["Content"] = "Alta imagine.", ["Date"] = DateTime.Now.AddMinutes(-30), ["Received"] = true, ["Status"] = 0, ["DocumentId"] = 33 });
+                phone.Store.Documents.Add(new JsonObject { ["Id"] = 33, ["PatientId"] = 1, ["MessageId"] = 22, ["Name"] = "eco2", ["FileName"] = "eco2.png", ["Medical"] = false, ["IssuedDate"] = DateTime.Now, ["LastModified"] = DateTime.Now });
+                phone.Store.Files[33] = phone.Store.Files[2];
+            }
+            phone.Back();
+            phone.Shown<CommunicationPage>();
+            phone.Execute("RefreshCommand");
+            phone.Until(() => !(bool)Phone.Get(phone.Page.BindingContext, "IsRefreshing"), "the refresh done");
+            lock (phone.Store)
+                phone.Store.Messages.RemoveAll(m => m.L("Id") == 22);
+            row = phone.All<MessageItemView>().Single(v => phone.Device.RunOnMain(() => ((CommunicationItem)v.BindingContext).GroupedMessage.LastMessage.Physician.Id) == 2);
+            phone.Tap(phone.All<View>(row).First(v => v.GestureRecognizers.Count > 0));
+            phone.Shown<MessagesPage>();
+            phone.Until(() => !(bool)Phone.Get(phone.Page.BindingContext, "IsRefreshing"), "the messages");
+            Assert.Contains($"[alert] {TextResource.Warning}: {TextResource.ServerError} {TextResource.WarningLocalMessagesUpdate}", phone.Device.Dialogs);
+            imageView = phone.Named<ImageView>("imageView");
+            OpenAttachment(phone, 22);
+            phone.Until(() => imageView.IsVisible, "the image open");
+            Assert.Equal("eco2.png", MessagesRepository.GetAllAsync(patientId, 2).Result.Single(m => m.ServerId == 22).Attachment.FileNameWithExtension);
         }
 
         [Fact]
@@ -310,6 +349,17 @@ namespace garbeRex.Patient.Tests.Jobs
             phone.Set("Content", "Va trimit analizele.");
             phone.Execute("AddAttachmentCommand");
             phone.Until(() => Phone.Get(phone.Page.BindingContext, "Attachment") != null, "the attachment");
+
+            // The network is lost for the message, then for its attachment; each send again posts what the server lacks.
+            string serverError = $"[alert] {TextResource.Warning}: {TextResource.ServerError}";
+            using (var network = new Network { Lost = "/api/patient/messages" })
+            {
+                phone.Execute("SendCommand");
+                phone.Until(() => phone.Device.Dialogs.Count(d => d == serverError) == 1, "the message not sent");
+                network.Lost = "/api/patient/documents";
+                phone.Execute("SendCommand");
+                phone.Until(() => phone.Device.Dialogs.Count(d => d == serverError) == 2, "the attachment not sent");
+            }
             phone.Execute("SendCommand");
             phone.Shown<CommunicationPage>();
 
@@ -317,7 +367,8 @@ namespace garbeRex.Patient.Tests.Jobs
             var saved = MessagesRepository.GetAllAsync(patientId, 2).Result.Single(m => m.Subject == "Analize");
             lock (phone.Store)
             {
-                var posted = phone.Store.Messages.Single(m => m.L("Id") == saved.ServerId);
+                var posted = phone.Store.Messages.Single(m => m.S("Subject") == "Analize");
+                Assert.Equal(saved.ServerId, posted.L("Id"));
                 Assert.Equal(2, posted.L("PhysicianId"));
                 Assert.Equal("Va trimit analizele.", posted.S("Content"));
                 Assert.Equal(saved.Attachment.ServerId, posted.L("DocumentId"));
@@ -368,6 +419,34 @@ namespace garbeRex.Patient.Tests.Jobs
             }
             Assert.Contains("[push] notification: Dr. Ionescu Maria Rezultate", phone.Output);
             Assert.Single(MessagesRepository.GetAllAsync(patientId, 1).Result, m => m.ServerId == 40);
+        }
+
+        /// <summary>Takes the network away from the app's requests to the path Lost, as a lost connection does.</summary>
+        sealed class Network : IObserver<DiagnosticListener>, IObserver<KeyValuePair<string, object>>, IDisposable
+        {
+            readonly List<IDisposable> _subscriptions = new List<IDisposable>();
+
+            public Network() => _subscriptions.Add(DiagnosticListener.AllListeners.Subscribe(this));
+
+            public string Lost { get; set; }
+
+            public void OnNext(DiagnosticListener listener)
+            {
+                if (listener.Name == "HttpHandlerDiagnosticListener")
+                    _subscriptions.Add(listener.Subscribe(this));
+            }
+
+            public void OnNext(KeyValuePair<string, object> e)
+            {
+                if (e.Key == "System.Net.Http.HttpRequestOut.Start" && ((HttpRequestMessage)e.Value.GetType().GetProperty("Request").GetValue(e.Value)).RequestUri.AbsolutePath == Lost)
+                    throw new HttpRequestException("No network.");
+            }
+
+            public void OnError(Exception error) { }
+
+            public void OnCompleted() { }
+
+            public void Dispose() => _subscriptions.ForEach(s => s.Dispose());
         }
 
         /// <summary>Writes the server's seeded image to a file of the phone's user and lets the camera, the

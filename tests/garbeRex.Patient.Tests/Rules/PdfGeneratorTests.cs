@@ -4,6 +4,8 @@ using System.IO;
 using System.Linq;
 using garbeRex.Patient.Sections.Documents.Models;
 using garbeRex.Patient.Services;
+using PdfSharp.Pdf.Content;
+using PdfSharp.Pdf.Content.Objects;
 using PdfSharp.Pdf.IO;
 using Xamarin.Essentials;
 using Xunit;
@@ -44,6 +46,45 @@ namespace garbeRex.Patient.Tests.Rules
             var broken = new List<FileModel> { new FileModel { Name = "photo.jpg", Data = new byte[] { 1, 2, 3 } } };
             Assert.Null(PdfGenerator.CreatePdf("Broken", broken));
             Assert.False(File.Exists(Path.Combine(FileSystem.AppDataDirectory, "Broken.pdf")));
+        }
+
+        [Fact]
+        public void CreatePdf_FitsALargeImageOnItsPageOnBothSides()
+        {
+            if (Isolation.Run(this)) return;
+            // A little taller than wide, wider than the page's client area but not taller.
+            var files = new List<FileModel> { new FileModel { Name = "scan.bmp", Data = Bmp(700, 710) } };
+
+            using var document = PdfReader.Open(PdfGenerator.CreatePdf("Scan", files), PdfDocumentOpenMode.Import);
+            var page = document.Pages[0];
+            // The matrices (width, 0, 0, height, x, y): the client area's at the margin, then the image's inside it.
+            var content = ContentReader.ReadContent(page).OfType<COperator>().ToList();
+            var margin = Operands(content.First(o => o.Name == "cm"))[4];
+            var image = Operands(content[content.FindIndex(o => o.Name == "Do") - 1]);
+            Assert.InRange(image[0], 1, page.Width.Point - 2 * margin);
+            Assert.True(image[4] >= 0);
+        }
+
+        static List<double> Operands(COperator matrix) => matrix.Operands.Select(o => o is CInteger i ? i.Value : ((CReal)o).Value).ToList();
+
+        /// <summary>
+        /// A white 24-bit BMP of that size.
+        /// </summary>
+        static byte[] Bmp(int width, int height)
+        {
+            int row = (width * 3 + 3) & ~3;
+            var bmp = new byte[54 + row * height];
+            bmp[0] = (byte)'B';
+            bmp[1] = (byte)'M';
+            BitConverter.GetBytes(bmp.Length).CopyTo(bmp, 2);
+            BitConverter.GetBytes(54).CopyTo(bmp, 10);
+            BitConverter.GetBytes(40).CopyTo(bmp, 14);
+            BitConverter.GetBytes(width).CopyTo(bmp, 18);
+            BitConverter.GetBytes(height).CopyTo(bmp, 22);
+            BitConverter.GetBytes((short)1).CopyTo(bmp, 26);
+            BitConverter.GetBytes((short)24).CopyTo(bmp, 28);
+            Array.Fill(bmp, (byte)255, 54, bmp.Length - 54);
+            return bmp;
         }
 
         /// <summary>

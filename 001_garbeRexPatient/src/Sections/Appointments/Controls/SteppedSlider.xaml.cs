@@ -100,9 +100,9 @@ namespace garbeRex.Patient.Sections.Appointments.Controls
                 CornerRadius = markerSize / 2,
             };
 
-            // Centres the marker on x; the 0.5 is a proportional Y, centring it vertically.
+            // Centres the marker on x, in units; the 0.5 is a proportional Y, centring it vertically.
             AbsoluteLayout.SetLayoutBounds(marker, new Rectangle(x - (markerSize / 2), 0.5, markerSize, markerSize));
-            AbsoluteLayout.SetLayoutFlags(marker, AbsoluteLayoutFlags.PositionProportional);
+            AbsoluteLayout.SetLayoutFlags(marker, AbsoluteLayoutFlags.YProportional);
 
             return marker;
         }
@@ -118,7 +118,7 @@ namespace garbeRex.Patient.Sections.Appointments.Controls
             };
 
             AbsoluteLayout.SetLayoutBounds(label, new Rectangle(x - 15, 0.5, 30, 15));
-            AbsoluteLayout.SetLayoutFlags(label, AbsoluteLayoutFlags.PositionProportional);
+            AbsoluteLayout.SetLayoutFlags(label, AbsoluteLayoutFlags.YProportional);
 
             return label;
         }

@@ -147,8 +147,8 @@ namespace garbeRex.Patient.Sections.Appointments.ViewModels
                 IsBusy = true;
 
                 // The local save comes first so the booking survives a failed or offline upload
-                // and can be sent later by the main page refresh.
-                if (!await AppointmentsRepository.SaveAsync(_selectedAppointment, _selectedPhysician, App.Patient.Id))
+                // and can be sent later by the main page refresh; a retry keeps the stored row.
+                if (_selectedAppointment.Id == 0 && !await AppointmentsRepository.SaveAsync(_selectedAppointment, _selectedPhysician, App.Patient.Id))
                 {
                     await Shell.Current.DisplayAlert(TextResource.Error, TextResource.SaveErrorMessage, TextResource.Close);
                     return;
@@ -161,15 +161,23 @@ namespace garbeRex.Patient.Sections.Appointments.ViewModels
                 }
 
                 // The upload is sent with Id 0 so the server creates a new record; the local key
-                // is restored afterwards and the server's key goes into ServerId.
+                // is restored afterwards, whatever the result, and the server's key goes into
+                // ServerId.
                 long localId = _selectedAppointment.Id;
                 _selectedAppointment.Id = 0;
 
-                var result = await ApiService.Current.PostAppointment(_selectedAppointment);
+                System.Net.Http.HttpResponseMessage result;
+                try
+                {
+                    result = await ApiService.Current.PostAppointment(_selectedAppointment);
+                }
+                finally
+                {
+                    _selectedAppointment.Id = localId;
+                }
                 if (result.IsSuccessStatusCode)
                 {
                     var serverAppointment = await result.ReadAsAsync<Appointment>();
-                    _selectedAppointment.Id = localId;
                     _selectedAppointment.ServerId = serverAppointment.Id;
                     _selectedAppointment.Status = serverAppointment.Status;
                     await AppointmentsRepository.UpdateAsync(_selectedAppointment);

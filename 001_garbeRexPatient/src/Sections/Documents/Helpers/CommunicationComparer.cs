@@ -4,8 +4,8 @@ using garbeRex.Patient.Sections.Documents.Models;
 namespace garbeRex.Patient.Sections.Documents.Helpers
 {
     /// <summary>
-    /// Orders threads with unread messages first, then everything newest first. Equal dates never
-    /// return 0, so ties give no stable order.
+    /// Orders threads with unread messages first, then everything newest first; equal dates are
+    /// equal.
     /// </summary>
     public class CommunicationComparer : IComparer<CommunicationItem>
     {
@@ -31,7 +31,7 @@ namespace garbeRex.Patient.Sections.Documents.Helpers
             {
                 if (y.GroupedMessage?.Count > 0)
                 {
-                    return x.Date > y.Date ? -1 : 1;
+                    return y.Date.CompareTo(x.Date);
                 }
                 return -1;
             }
@@ -41,7 +41,7 @@ namespace garbeRex.Patient.Sections.Documents.Helpers
                 return 1;
             }
 
-            return x.Date > y.Date ? -1 : 1;
+            return y.Date.CompareTo(x.Date);
         }
     }
 }

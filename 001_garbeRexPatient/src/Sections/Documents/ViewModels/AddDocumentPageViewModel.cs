@@ -169,8 +169,8 @@ namespace garbeRex.Patient.Sections.Documents.ViewModels {
         }
 
 		/// <summary>
-		/// Runs off the UI thread. Alerts are therefore marshalled with MainThread, and Files is
-		/// replaced as a whole rather than changed item by item.
+		/// Runs off the UI thread. Alerts and the new Files are therefore marshalled with
+		/// MainThread, and Files is replaced as a whole rather than changed item by item.
 		/// </summary>
 		public override async void OnNavigatedTo(NavigationParameters parameters) {
 			await Task.Run(async () => {
@@ -212,14 +212,12 @@ namespace garbeRex.Patient.Sections.Documents.ViewModels {
 							newFiles.Add(fm);
 						}
 
-						// The Add slot is appended only when at least one file was accepted. If
-						// every file is rejected, the list ends up empty and has no Add slot.
+						// Files is replaced only when at least one file was accepted, with the Add
+						// slot appended. If every file is rejected, Files keeps its Add slot.
 						if (newFiles.Count > 0) {
 							newFiles.Add(new FileModel());
+							MainThread.BeginInvokeOnMainThread(() => Files = newFiles);
 						}
-						// This replaces whatever was already in Files, so shared files overwrite
-						// earlier picks instead of being added to them.
-						Files = newFiles;
 					}
 				} catch (Exception ex) {
 					AppCenter.Current.LogException(ex);
@@ -278,6 +276,7 @@ namespace garbeRex.Patient.Sections.Documents.ViewModels {
 				MediaFile file = await CrossMedia.Current.PickPhotoAsync(options);
                 if (file != null) {
                     HandleMediaFile(file);
+                    file.Dispose();
                 }
             } catch (Exception ex) {
                 AppCenter.Current.LogException(ex);
@@ -317,6 +316,7 @@ namespace garbeRex.Patient.Sections.Documents.ViewModels {
 								TextResource.Close);
 						}
 					}
+					file.Dispose();
 				}
             } catch (Exception ex) {
                 AppCenter.Current.LogException(ex);

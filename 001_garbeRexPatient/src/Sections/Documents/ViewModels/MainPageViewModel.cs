@@ -81,9 +81,9 @@ namespace garbeRex.Patient.Sections.Documents.ViewModels
 		{
 			var documents = await DocumentsRepository.GetAllAsync(App.Patient.Id);
 			var groupedMessages = await MessagesRepository.GetAllGroupedAsync(App.Patient.Id);
-			// Items is assigned from a pool thread here, so the PropertyChanged notification is
-			// raised off the UI thread.
-			await Task.Run(() =>
+			// The list is built on a pool thread and Items is assigned back on the caller's
+			// thread, so the PropertyChanged notification is raised there.
+			this.Items = await Task.Run(() =>
 			{
 				var list = new List<CommunicationItem>();
 				foreach (var document in documents)
@@ -107,7 +107,7 @@ namespace garbeRex.Patient.Sections.Documents.ViewModels
 				}
 
 				list.Sort(new CommunicationComparer());
-				this.Items = list.ToList();
+				return list.ToList();
 			});
 		}
 

@@ -31,9 +31,9 @@ namespace garbeRex.Patient.Sections.Documents.Views {
             _vm.OnNavigatedTo();
         }
         private void ToolbarSettings_ToolbarItemSelected(object sender, ToolbarItemSelectedEventArgs e) {
-            // This fires for any toolbar item, not only rotate_cw, so every selection rotates the
-            // image.
-            imageEditor.Rotate();
+            // This fires for any toolbar item; only rotate_cw rotates the image.
+            if (e.ToolbarItem?.Name == "rotate_cw")
+                imageEditor.Rotate();
         }
 
         protected override void OnPropertyChanged([CallerMemberName] string propertyName = null)

@@ -314,8 +314,9 @@ namespace garbeRex.Patient.Sections.Messages.ViewModels {
 
             try {
                 // The page is popped only when every needed upload succeeds; otherwise it stays
-                // open so the user can tap send again, which resends the same stored message.
-                if(await SendMessageToApi(_message)) {
+                // open so the user can tap send again, which sends what the server still lacks of
+                // the same stored message.
+                if(_message.ServerId != 0 || await SendMessageToApi(_message)) {
                     if(Attachment != null) {
                         if(await SendAttachmentToApi(_message)) {
                             await Shell.Current.Navigation.PopAsync();
@@ -348,18 +349,23 @@ namespace garbeRex.Patient.Sections.Messages.ViewModels {
         private async Task<bool> SendMessageToApi(Message message) {
             var idMessage = message.Id;
             // The server must receive Id 0 and the server-side patient id; the local Id is put
-            // back and PatientId returns to the local patient id after success, so the stored row
-            // keeps its local keys. On a failed response both stay at the server values.
+            // back and PatientId returns to the local patient id once the post is done, whatever
+            // its result, so the stored row keeps its local keys.
             message.Id = 0;
             message.PatientId = App.Patient.ServerId;
-            var response = await ApiService.Current.PostMessage(message);
+            System.Net.Http.HttpResponseMessage response;
+            try {
+                response = await ApiService.Current.PostMessage(message);
+            }
+            finally {
+                message.Id = idMessage;
+                message.PatientId = App.Patient.Id;
+            }
             if(response.IsSuccessStatusCode) {
                 var m = await JsonUtils.DeserializeAsync<Message>(await response.Content.ReadAsStringAsync());
-                message.Id = idMessage;
                 // ServerId links the local row to the server copy and is what the attachment
                 // upload passes as MessageId, so this must be set before SendAttachmentToApi runs.
                 message.ServerId = m.Id;
-                message.PatientId = App.Patient.Id;
                 message.SyncDate = DateTime.Now;
                 await MessagesRepository.UpdateAsync(message);
                 return true;

@@ -141,16 +141,23 @@ namespace garbeRex.Patient.Sections.Messages.ViewModels
                         unreadMessage.Status = MessageStatus.Read;
                         unreadMessage.PatientId = App.Patient.ServerId;
                         // The server expects its own ids, so the local Id and PatientId are
-                        // swapped out for the post. They are restored only on success, before the
-                        // local update; on failure the object keeps the server ids in memory.
+                        // swapped out for the post. They are restored once the post is done,
+                        // whatever its result, so the object keeps its local keys.
                         unreadMessage.Id = unreadMessage.ServerId;
 
-                        var response = await ApiService.Current.PostMessage(unreadMessage);
-
-                        if (response.IsSuccessStatusCode)
+                        System.Net.Http.HttpResponseMessage response;
+                        try
+                        {
+                            response = await ApiService.Current.PostMessage(unreadMessage);
+                        }
+                        finally
                         {
                             unreadMessage.Id = id;
                             unreadMessage.PatientId = App.Patient.Id;
+                        }
+
+                        if (response.IsSuccessStatusCode)
+                        {
                             unreadMessage.SyncDate = DateTime.Now;
 
                             await MessagesRepository.UpdateAsync(unreadMessage);
@@ -385,6 +392,7 @@ namespace garbeRex.Patient.Sections.Messages.ViewModels
             catch (Exception e)
             {
                 AppCenter.Current.LogException(e);
+                await Shell.Current.DisplayAlert(TextResource.Warning, TextResource.ViewAttachmentErrorMessage, TextResource.Close);
                 return null;
             }
         }

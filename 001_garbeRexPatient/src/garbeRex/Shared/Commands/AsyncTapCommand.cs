@@ -53,7 +53,7 @@ namespace garbeRex.Shared.Commands
                 {
                     _synchronizationContext.Post((o) =>
                     {
-                        CanExecuteChanged.Invoke(this, EventArgs.Empty);
+                        CanExecuteChanged?.Invoke(this, EventArgs.Empty);
                     }, null);
                 }
                 else
