@@ -42,15 +42,14 @@ namespace Plugin.Media.Abstractions
 
     public class MediaFile : IDisposable
     {
-        bool _disposed;
-
         public MediaFile(string path) => Path = path;
 
         public string Path { get; }
 
-        public Stream GetStream() => _disposed ? throw new ObjectDisposedException(nameof(MediaFile)) : File.OpenRead(Path);
+        public Stream GetStream() => File.OpenRead(Path);
 
-        public void Dispose() => _disposed = true;
+        /// <summary>Holds nothing open: each stream is the caller's to close.</summary>
+        public void Dispose() { }
     }
 }
 

@@ -32,7 +32,7 @@ namespace garbeRex.Patient.Sections.Documents.Views {
         }
         private void ToolbarSettings_ToolbarItemSelected(object sender, ToolbarItemSelectedEventArgs e) {
             // This fires for any toolbar item; only rotate_cw rotates the image.
-            if (e.ToolbarItem?.Name == "rotate_cw")
+            if (e.ToolbarItem.Name == "rotate_cw")
                 imageEditor.Rotate();
         }
 
