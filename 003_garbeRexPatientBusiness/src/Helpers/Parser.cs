@@ -49,9 +49,7 @@ namespace garbeRex.Patient.Business.Helpers
         /// </summary>
         internal static string ParseBooleanText(string text)
         {
-            text = text.Trim().ToLower();
-
-            return text;
+            return text.Trim().ToLower();
         }
     }
 }

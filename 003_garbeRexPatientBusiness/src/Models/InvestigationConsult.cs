@@ -18,16 +18,16 @@ namespace garbeRex.Patient.Business.Models
                 switch (ConsultationType)
                 {
                     case 1:
-                        return $"{InvestigationType.Imagistics.Name}";
+                        return InvestigationType.Imagistics.Name;
                         
                     case 2:
-                        return $"{InvestigationType.OtherInvestigationType.Name}";
+                        return InvestigationType.OtherInvestigationType.Name;
 
                     case 4:
-                        return $"{InvestigationType.Laboratory.Name}";
+                        return InvestigationType.Laboratory.Name;
 
                     default:
-                        return $"{InvestigationType.Laboratory.Name}";
+                        return InvestigationType.Laboratory.Name;
                 }
             } 
         }
@@ -45,8 +45,8 @@ namespace garbeRex.Patient.Business.Models
         {
             var results = "";
             if (Investigations == null) return "No results";
-            foreach (var t in Investigations)
-                results += t.Name + "; ";
+            foreach (var investigation in Investigations)
+                results += investigation.Name + "; ";
 
             return results;
         }

@@ -1,6 +1,6 @@
 using System;
 using Xamarin.Essentials;
-using D = System.IO;
+using IO = System.IO;
 
 namespace garbeRex.Patient.Business.Models
 {
@@ -17,7 +17,7 @@ namespace garbeRex.Patient.Business.Models
         /// <summary>
         /// A null file name gives the data folder itself.
         /// </summary>
-        public string Path => D.Path.Combine(FileSystem.AppDataDirectory, FileNameWithExtension ?? string.Empty);
+        public string Path => IO.Path.Combine(FileSystem.AppDataDirectory, FileNameWithExtension ?? string.Empty);
       
         /// <summary>
         /// Icon name without a file, a pdf icon for pdfs, else the image path.
@@ -28,8 +28,8 @@ namespace garbeRex.Patient.Business.Models
             {
                 if (string.IsNullOrWhiteSpace(FileNameWithExtension)) return "paper_clip.png";
 
-                if (D.Path.GetExtension(FileNameWithExtension).ToLower() == ".pdf") return "pdf.png";
-                return D.Path.Combine(FileSystem.AppDataDirectory, FileNameWithExtension);
+                if (IO.Path.GetExtension(FileNameWithExtension).ToLower() == ".pdf") return "pdf.png";
+                return IO.Path.Combine(FileSystem.AppDataDirectory, FileNameWithExtension);
             }
             
         }

@@ -167,10 +167,10 @@ namespace garbeRex.Patient.Business.Repositories
                 return true;
             }
 
-            // Only future rows that already have a server id and a status of 0, 1 or 2 can take
-            // server changes. The query is not filtered by patient, so any stored patient's rows
-            // can match a server id.
-            var dbRequestedAppointments = await DatabaseConnection.Table<DbAppointment>().Where(a => a.From > DateTime.Now && a.ServerId > 0 && (a.Status == 2 || a.Status == 0 || a.Status == 1)).ToListAsync();
+            // Only future rows that already have a server id and are unconfirmed, confirmed or
+            // requested can take server changes. The query is not filtered by patient, so any
+            // stored patient's rows can match a server id.
+            var dbRequestedAppointments = await DatabaseConnection.Table<DbAppointment>().Where(a => a.From > DateTime.Now && a.ServerId > 0 && (a.Status == (int)AppointmentStatus.Requested || a.Status == (int)AppointmentStatus.Unconfirmed || a.Status == (int)AppointmentStatus.Confirmed)).ToListAsync();
             var dbAppointmentsToUpdate = new List<DbAppointment>();
             
             foreach (var dbRequestedAppointment in dbRequestedAppointments)
@@ -197,9 +197,9 @@ namespace garbeRex.Patient.Business.Repositories
             // Server ids come from every stored row, past or present, of any status. So a server
             // appointment already held locally is never inserted a second time. The Select is lazy
             // and is walked again on each Contains call.
-            var dbAppointmentsServerIds = dbAppointments.Select(ic => ic.ServerId);
+            var dbAppointmentsServerIds = dbAppointments.Select(a => a.ServerId);
             var dbPhysicians = await DatabaseConnection.Table<DbPhysician>().ToListAsync();
-            var dbPhysiciansIds = dbPhysicians.Select(ic => ic.Id);
+            var dbPhysiciansIds = dbPhysicians.Select(ph => ph.Id);
             
             // Only future server appointments whose id is not yet stored are added. Past ones are
             // dropped even if they are missing locally.
@@ -217,8 +217,8 @@ namespace garbeRex.Patient.Business.Repositories
                 // physician Id.
                 if (!PhysicianExistsInDatabase(dbPhysiciansIds, appointmentToSave.PhysicianId) && !PhysicianExistInNewlyCreated(dbPhysiciansToSave, appointmentToSave.PhysicianId))
                 {
-                    var physician = AppointmentServerToDbPhysician.Map(appointmentToSave);
-                    dbPhysiciansToSave.Add(physician);
+                    var dbPhysician = AppointmentServerToDbPhysician.Map(appointmentToSave);
+                    dbPhysiciansToSave.Add(dbPhysician);
                 }
             }
            

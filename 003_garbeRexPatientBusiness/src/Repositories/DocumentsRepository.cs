@@ -132,7 +132,7 @@ namespace garbeRex.Patient.Business.Repositories
 			// Reads all patients' rows. A server id already stored for any patient keeps that
 			// server document from being inserted here.
 			List<DbDocument> existingDbDocuments = await DatabaseConnection.Table<DbDocument>().ToListAsync();
-			var dbDocumentsServerIds = existingDbDocuments.Select(ic => ic.ServerId).ToList();
+			var dbDocumentsServerIds = existingDbDocuments.Select(d => d.ServerId).ToList();
 
 			List<Document> newDocuments = documents.Where(n => !dbDocumentsServerIds.Contains(n.Id)).ToList();
 			var dbDocuments = new List<DbDocument>();

@@ -50,7 +50,7 @@ namespace garbeRex.Patient.Business.Repositories
 
         public static async Task<List<InvestigationConsult>> GetAllAsync(int patientId)
         {
-            var dbInvestigationsConsult = await DatabaseConnection
+            var dbInvestigationConsults = await DatabaseConnection
                 .Table<DbInvestigationConsult>()
                 .Where(d => d.PatientId == patientId)
                 .OrderByDescending(
@@ -68,7 +68,7 @@ namespace garbeRex.Patient.Business.Repositories
 
             var investigationConsults = new List<InvestigationConsult>();
 
-            foreach (var dbInvestigationConsult in dbInvestigationsConsult)
+            foreach (var dbInvestigationConsult in dbInvestigationConsults)
             {
                 var investigationConsult = new InvestigationConsult
                 {
@@ -163,12 +163,12 @@ namespace garbeRex.Patient.Business.Repositories
             // Ids of all stored consults, of every patient, are read once. A consult whose Id is
             // already stored is skipped whole, along with its tests and sub-values, so re-saving a
             // list inserts only what is new.
-            var dbInvestigationsConsultIds = (await DatabaseConnection.Table<DbInvestigationConsult>().ToListAsync()).Select(ic => ic.Id);
+            var dbInvestigationConsultIds = (await DatabaseConnection.Table<DbInvestigationConsult>().ToListAsync()).Select(ic => ic.Id);
             // Lazy query. It is evaluated inside the loop below, where each Contains runs over the
             // materialised id list.
-            var newInvestigationConsults = orderedInvestigationConsults.Where(n => !dbInvestigationsConsultIds.Contains(n.Id));
+            var newInvestigationConsults = orderedInvestigationConsults.Where(n => !dbInvestigationConsultIds.Contains(n.Id));
 
-            var dbOsInvestigations = new List<DbInvestigationConsult>();
+            var dbInvestigationConsults = new List<DbInvestigationConsult>();
             var dbInvestigations = new List<DbInvestigation>();
             var dbInvestigationValues = new List<DbInvestigationValue>();
             foreach (var investigationConsult in newInvestigationConsults)
@@ -184,7 +184,7 @@ namespace garbeRex.Patient.Business.Repositories
                     MedicalUnit = investigationConsult.MedicalUnit
                 };
 
-                dbOsInvestigations.Add(dbInvestigationConsult);
+                dbInvestigationConsults.Add(dbInvestigationConsult);
 
                 foreach (var investigation in investigationConsult.Investigations)
                 {
@@ -258,7 +258,7 @@ namespace garbeRex.Patient.Business.Repositories
 
             // Consults go in before their tests, and tests before their sub-values, so each row's
             // parent Id is already stored. The true argument wraps each batch in a transaction.
-            await DatabaseConnection.InsertAllAsync(dbOsInvestigations, true);
+            await DatabaseConnection.InsertAllAsync(dbInvestigationConsults, true);
             await DatabaseConnection.InsertAllAsync(dbInvestigations, true);
             await DatabaseConnection.InsertAllAsync(dbInvestigationValues, true);
 

@@ -21,7 +21,7 @@ namespace garbeRex.Patient.Business.Repositories
         {
             var dbPrescription = await DatabaseConnection.Table<DbPrescription>()
                 .Where(d => d.PatientId == patientId)
-                .OrderByDescending(inv => inv.Date)
+                .OrderByDescending(p => p.Date)
                 .FirstOrDefaultAsync();
 
             return dbPrescription == null ? null : new Models.Prescription.Prescription
@@ -112,20 +112,20 @@ namespace garbeRex.Patient.Business.Repositories
                     // Days left until the prescription date plus the treatment length, counted
                     // from today. TimeSpan.Days truncates, so a prescription dated 2 days ago with
                     // a 10-day treatment gives 8, and one whose end has passed gives zero or less.
-                    var forecastDate = prescription.Date.AddDays(drug.NoDaysTreatment)
+                    var daysLeft = prescription.Date.AddDays(drug.NoDaysTreatment)
                         .Subtract(DateTime.Today).Days;
 
-                    if (forecastDate > 0)
+                    if (daysLeft > 0)
                     {
                         // Only set while days remain, so it is never negative and never divides by
                         // a zero treatment length. With 8 of 10 days left it is 0.8, the share
                         // still to go rather than the share done.
-                        drug.TreatmentProgress = (float) forecastDate / drug.NoDaysTreatment;
+                        drug.TreatmentProgress = (float) daysLeft / drug.NoDaysTreatment;
                     }
 
                     // Clamped at zero so finished treatments report no days left instead of a
                     // negative count.
-                    drug.DaysRemaining = forecastDate > 0 ? forecastDate : 0;
+                    drug.DaysRemaining = daysLeft > 0 ? daysLeft : 0;
 
                     prescription.Drugs.Add(drug);
                     // The separator is left off the last drug, so three drugs read "A, B, C" with
@@ -159,17 +159,17 @@ namespace garbeRex.Patient.Business.Repositories
             
             // Existing ids are taken from every stored prescription of any patient, so an id
             // already saved under another patient is skipped too.
-            var list = await DatabaseConnection.Table<DbPrescription>().ToListAsync();
-            var dbPrescriptionsIds = list.Select(ic => ic.Id);
+            var dbPrescriptions = await DatabaseConnection.Table<DbPrescription>().ToListAsync();
+            var dbPrescriptionsIds = dbPrescriptions.Select(p => p.Id);
             // The query is lazy and runs again for each incoming prescription against
-            // dbPrescriptionsIds, which is itself a deferred projection over list. Duplicates
-            // inside the incoming list are not filtered out.
-            var notCached = prescriptions.Where(n => !dbPrescriptionsIds.Contains(n.Id));
+            // dbPrescriptionsIds, which is itself a deferred projection over dbPrescriptions.
+            // Duplicates inside the incoming list are not filtered out.
+            var newPrescriptions = prescriptions.Where(n => !dbPrescriptionsIds.Contains(n.Id));
 
             var prescriptionToInsert = new List<DbPrescription>();
             var prescriptionDrugsToInsert = new List<DbPrescriptionDrug>();
 
-            foreach (var prescription in notCached)
+            foreach (var prescription in newPrescriptions)
             {
                 var dbPrescription = new DbPrescription
                 {

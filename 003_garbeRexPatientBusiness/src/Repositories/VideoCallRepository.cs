@@ -23,8 +23,7 @@ namespace garbeRex.Patient.Business.Repositories
         /// </summary>
         public static async Task<int> CountAsync(int patientId)
         {
-            var count = await DatabaseConnection.Table<DbVideoCall>().CountAsync(d=>d.PatientId==(long)patientId);
-            return count;
+            return await DatabaseConnection.Table<DbVideoCall>().CountAsync(d=>d.PatientId==patientId);
         }
 
         /// <summary>
@@ -32,14 +31,14 @@ namespace garbeRex.Patient.Business.Repositories
         /// </summary>
         public static async Task<List<VideoCall>> GetAllAsync(int patientId)
         {
-            var dbViodeCall = await DatabaseConnection.Table<DbVideoCall>().Where(a=>a.PatientId==patientId).OrderByDescending(a=>a.Date).ToListAsync();
+            var dbVideoCalls = await DatabaseConnection.Table<DbVideoCall>().Where(a=>a.PatientId==patientId).OrderByDescending(a=>a.Date).ToListAsync();
             // All physicians are loaded once and matched in memory, so each call needs no query of
             // its own.
             var dbPhysicians = await DatabaseConnection.Table<DbPhysician>().ToListAsync();
             var videoCalls = new List<VideoCall>();
-            if (dbViodeCall.Count > 0)
+            if (dbVideoCalls.Count > 0)
             {
-                foreach (var dbVideoCall in dbViodeCall)
+                foreach (var dbVideoCall in dbVideoCalls)
                 {
                     var videoCall = new VideoCall();
                     videoCall.Id = dbVideoCall.Id;
@@ -48,12 +47,12 @@ namespace garbeRex.Patient.Business.Repositories
                     videoCall.Date = dbVideoCall.Date;
                     videoCall.Duration = dbVideoCall.Duration;
 
-                    var dbphysician = dbPhysicians.FirstOrDefault(ph => ph.Id == dbVideoCall.PhysicianId);
+                    var dbPhysician = dbPhysicians.FirstOrDefault(ph => ph.Id == dbVideoCall.PhysicianId);
                     // A call whose physician row is missing is still returned, with Physician left
                     // unset.
-                    if (dbphysician != null)
+                    if (dbPhysician != null)
                     {
-                        videoCall.Physician = dbphysician.Map();
+                        videoCall.Physician = dbPhysician.Map();
                     }
                     videoCalls.Add(videoCall);
                 }
@@ -69,11 +68,11 @@ namespace garbeRex.Patient.Business.Repositories
         /// </summary>
         public static async Task<bool> SaveAsync(VideoCall videoCall, int patientId)
         {
-            var dbmedicalum = await DatabaseConnection.Table<DbPhysician>().FirstOrDefaultAsync(ph => ph.Id == videoCall.Physician.Id);
-            if (null == dbmedicalum)
+            var dbPhysician = await DatabaseConnection.Table<DbPhysician>().FirstOrDefaultAsync(ph => ph.Id == videoCall.Physician.Id);
+            if (null == dbPhysician)
             {
-                dbmedicalum = videoCall.Physician.Map();
-                await DatabaseConnection.InsertAsync(dbmedicalum);
+                dbPhysician = videoCall.Physician.Map();
+                await DatabaseConnection.InsertAsync(dbPhysician);
             }
             var dbVideoCall = new DbVideoCall();
             dbVideoCall.PatientId = patientId;
@@ -81,11 +80,11 @@ namespace garbeRex.Patient.Business.Repositories
             dbVideoCall.SessionId = videoCall.SessionId;
             dbVideoCall.Date = videoCall.Date;
             dbVideoCall.Duration = videoCall.Duration;
-            int r = await DatabaseConnection.InsertAsync(dbVideoCall);
+            int result = await DatabaseConnection.InsertAsync(dbVideoCall);
             // Id is copied back after insert so the caller's object refers to the stored row.
             videoCall.Id = dbVideoCall.Id;
             // True when the insert reported at least one row added.
-            return r > 0;
+            return result > 0;
         }
     }
 }
