@@ -24,9 +24,9 @@ namespace garbeRex.Patient.Droid
     public class MainActivity : FormsAppCompatActivity
     {
         /// <summary>
-        /// The file picker's request code (CrossFilePickerService starts it with 0).
+        /// The request code CrossFilePickerService starts the file picker with.
         /// </summary>
-        const int PickFileRequestCode = 0;
+        internal const int PickFileRequestCode = 0;
 
         protected override void OnCreate(Bundle savedInstanceState)
         {

@@ -16,6 +16,6 @@ namespace garbeRex.Patient.Configs
         /// service that shows incoming video calls.
         /// </summary>
         public const string ApplicationName = "garbeRex Patient";
-        public const string TelecomConnectionServicename = "garbeRex.patient.droid.telecom.TelecomConnectionService";
+        public const string TelecomConnectionServiceName = "garbeRex.patient.droid.telecom.TelecomConnectionService";
     }
 }

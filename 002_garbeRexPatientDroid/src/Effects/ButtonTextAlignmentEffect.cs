@@ -14,7 +14,7 @@ namespace garbeRex.Patient.Droid.Effects
     {
         protected override void OnAttached()
         {
-            if (Control is Android.Widget.Button androidDatePicker)
+            if (Control is Android.Widget.Button button)
             {
                 var effect =
                     (garbeRex.Patient.Effects.ButtonTextAlignmentEffect)Element.Effects.FirstOrDefault(
@@ -24,11 +24,11 @@ namespace garbeRex.Patient.Droid.Effects
                     // Start and End also centre the text vertically. Any other alignment leaves
                     // the gravity unchanged.
                     if (effect.TextAlignment == TextAlignment.Start)
-                        androidDatePicker.Gravity = Android.Views.GravityFlags.Start | Android.Views.GravityFlags.CenterVertical;
+                        button.Gravity = Android.Views.GravityFlags.Start | Android.Views.GravityFlags.CenterVertical;
                     else if (effect.TextAlignment == TextAlignment.Center)
-                        androidDatePicker.Gravity = Android.Views.GravityFlags.Center;
+                        button.Gravity = Android.Views.GravityFlags.Center;
                     else if (effect.TextAlignment == TextAlignment.End)
-                        androidDatePicker.Gravity = Android.Views.GravityFlags.End | Android.Views.GravityFlags.CenterVertical;
+                        button.Gravity = Android.Views.GravityFlags.End | Android.Views.GravityFlags.CenterVertical;
                 }
             }
         }

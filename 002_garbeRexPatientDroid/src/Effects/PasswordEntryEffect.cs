@@ -20,7 +20,7 @@ namespace garbeRex.Patient.Droid.Effects
     {
         protected override void OnAttached()
         {
-            if (Control is FormsEditText androidEditText)
+            if (Control is FormsEditText)
             {
                 (Element as Entry).PropertyChanged += PasswordEntryEffect_PropertyChanged;
             }
@@ -35,9 +35,8 @@ namespace garbeRex.Patient.Droid.Effects
                     // Only the part of FontFamily before '#' is used as the asset path. A missing
                     // font or a load failure is ignored.
                     string fontName = (Element as Entry).FontFamily.Split('#')[0];
-                    Typeface x = Typeface.CreateFromAsset(Android.App.Application.Context.Assets, fontName);
-                    (Control as FormsEditText).Typeface = x;
-                    return;
+                    Typeface typeface = Typeface.CreateFromAsset(Android.App.Application.Context.Assets, fontName);
+                    (Control as FormsEditText).Typeface = typeface;
                 }
                 catch
                 {

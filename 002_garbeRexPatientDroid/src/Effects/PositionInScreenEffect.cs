@@ -58,7 +58,7 @@ namespace garbeRex.Patient.Droid.Effects
             var density = Control.Context.Resources.DisplayMetrics.Density;
             // Raw screen coordinates are divided by density so they match the Forms units used for
             // the rectangle.
-            Point TouchPoint = new Point(x / density, y / density);
+            Point touchPoint = new Point(x / density, y / density);
 
             //Calculate position on screen
             int[] location = new int[2];
@@ -69,7 +69,7 @@ namespace garbeRex.Patient.Droid.Effects
             if (command != null)
             {
                 var positionInScreenParameters = new garbeRex.Patient.Models.PositionInScreenParameters();
-                positionInScreenParameters.TouchPoint = TouchPoint;
+                positionInScreenParameters.TouchPoint = touchPoint;
                 positionInScreenParameters.TouchRectangle = new Rectangle(
                     location[0] / density, 
                     location[1] / density, 

@@ -24,23 +24,23 @@ namespace garbeRex.Patient.Droid.Effects
                     var gradientColors = effect.GradientColors.Select(c => c.ToAndroid().ToArgb()).ToArray();
                     // Top-left to bottom-right is the default when the direction is none of the
                     // four handled values.
-                    var asa = GradientDrawable.Orientation.TlBr;
+                    var orientation = GradientDrawable.Orientation.TlBr;
                     switch (effect.GradientDirection)
                     {
                         case garbeRex.Patient.Effects.GradientDirection.LeftToRightDiagonal:
-                            asa = GradientDrawable.Orientation.TlBr;
+                            orientation = GradientDrawable.Orientation.TlBr;
                             break;
                         case garbeRex.Patient.Effects.GradientDirection.RigthToLeftDiagonal:
-                            asa = GradientDrawable.Orientation.TrBl;
+                            orientation = GradientDrawable.Orientation.TrBl;
                             break;
                         case garbeRex.Patient.Effects.GradientDirection.Horizontal:
-                            asa = GradientDrawable.Orientation.LeftRight;
+                            orientation = GradientDrawable.Orientation.LeftRight;
                             break;
                         case garbeRex.Patient.Effects.GradientDirection.Vertical:
-                            asa = GradientDrawable.Orientation.TopBottom;
+                            orientation = GradientDrawable.Orientation.TopBottom;
                             break;
                     }
-                    var gradient = new GradientDrawable(asa, gradientColors);
+                    var gradient = new GradientDrawable(orientation, gradientColors);
                     // Opacity is expected in the range 0 to 1; for example, 0.5 gives an alpha of
                     // 127.
                     gradient.SetAlpha((int)(255 * effect.Opacity)); // 0 - 255

@@ -1,7 +1,7 @@
 using Android.App;
 using Android.Graphics;
+using Android.OS;
 using Android.Views;
-using Build = Android.OS.Build;
 
 namespace garbeRex.Patient.Droid.Helpers
 {
@@ -13,7 +13,7 @@ namespace garbeRex.Patient.Droid.Helpers
         /// </summary>
         public static void SetVisibility(Activity activity)
         {
-            if ((int)Build.VERSION.SdkInt >= 21)
+            if (Build.VERSION.SdkInt >= BuildVersionCodes.Lollipop)
             {
                 activity.Window.ClearFlags(WindowManagerFlags.TranslucentStatus);
                 activity.Window.AddFlags(WindowManagerFlags.DrawsSystemBarBackgrounds);
@@ -21,7 +21,7 @@ namespace garbeRex.Patient.Droid.Helpers
                 activity.Window.DecorView.SystemUiVisibility = (StatusBarVisibility)SystemUiFlags.LayoutStable | (StatusBarVisibility)SystemUiFlags.LayoutFullscreen; // disable translucide
             }
 
-            if ((int)Build.VERSION.SdkInt >= 23)
+            if (Build.VERSION.SdkInt >= BuildVersionCodes.M)
             {
                 // This assignment replaces the one made for API 21 and keeps the layout flags
                 // while adding the light status bar flag.

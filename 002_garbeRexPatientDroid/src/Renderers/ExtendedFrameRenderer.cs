@@ -131,15 +131,15 @@ namespace garbeRex.Patient.Droid.Renderers
             /// </summary>
             public override void Draw(Canvas canvas)
             {
-                var cornerRadius = (int) _convertToPixels.Invoke(_frame.ShadowRadius);
+                var shadowRadius = (int) _convertToPixels.Invoke(_frame.ShadowRadius);
 
                 var width = Bounds.Width();
                 var height = Bounds.Height();
 
-                using (var bitmap = CreateBitmap(width + (cornerRadius * 4), height + (cornerRadius * 4)))
+                using (var bitmap = CreateBitmap(width + (shadowRadius * 4), height + (shadowRadius * 4)))
                 using (var paint = new Paint())
                 {
-                    canvas.DrawBitmap(bitmap, -cornerRadius * 2, -cornerRadius * 2, paint);
+                    canvas.DrawBitmap(bitmap, -shadowRadius * 2, -shadowRadius * 2, paint);
 
                     //Explicit disposing
                     bitmap.Recycle();
@@ -205,7 +205,7 @@ namespace garbeRex.Patient.Droid.Renderers
             /// </summary>
             private void FrameOnPropertyChanged(object sender, PropertyChangedEventArgs e)
             {
-                var cornerRadius = (int)_convertToPixels.Invoke(_frame.ShadowRadius);
+                var shadowRadius = (int)_convertToPixels.Invoke(_frame.ShadowRadius);
                 var width = Bounds.Width();
                 var height = Bounds.Height();
 
@@ -217,7 +217,7 @@ namespace garbeRex.Patient.Droid.Renderers
                     && e.PropertyName != ExtendedFrame.ShadowRadiusProperty.PropertyName)
                     return;
 
-                using (var bitmap = CreateBitmap(width + (cornerRadius * 4), height + (cornerRadius * 4)))
+                using (var bitmap = CreateBitmap(width + (shadowRadius * 4), height + (shadowRadius * 4)))
                 using (var canvas = new Canvas(bitmap))
                 {
                     canvas.DrawColor(Color.Black, PorterDuff.Mode.Clear);
@@ -257,12 +257,12 @@ namespace garbeRex.Patient.Droid.Renderers
                 var offsetX = _convertToPixels.Invoke(_frame.OffsetX*0.8);
                 var offsetY = _convertToPixels.Invoke(_frame.OffsetY*0.8);
                 var radius = _convertToPixels.Invoke(_frame.ShadowRadius);
-                using (var roidPaint = new Paint {AntiAlias = true})
+                using (var shadowPaint = new Paint {AntiAlias = true})
                 using (var path = new Path())
                 using (var direction = Path.Direction.Cw)
                 {
-                    using (var blurStyle = Paint.Style.Fill)
-                    using (var defaultStyle = Paint.Style.Stroke)
+                    using (var fillStyle = Paint.Style.Fill)
+                    using (var strokeStyle = Paint.Style.Stroke)
                     using (var blurFilter = new BlurMaskFilter(radius * 1.25f, BlurMaskFilter.Blur.Normal))
                     using (var rectF = new RectF(
                         (radius * 2) + offsetX,
@@ -276,18 +276,18 @@ namespace garbeRex.Patient.Droid.Renderers
 
                         if (_frame.BackgroundColor == Xamarin.Forms.Color.Transparent)
                         {
-                            roidPaint.StrokeWidth = _convertToPixels.Invoke(_frame.BorderThickness);
-                            roidPaint.SetStyle(defaultStyle);
+                            shadowPaint.StrokeWidth = _convertToPixels.Invoke(_frame.BorderThickness);
+                            shadowPaint.SetStyle(strokeStyle);
                         }
                         else
                         {
-                            roidPaint.SetStyle(blurStyle);
+                            shadowPaint.SetStyle(fillStyle);
                         }
                         // Shadow opacity is scaled to 90% before it is applied to the shadow
                         // colour's alpha.
-                        roidPaint.Color = _frame.ShadowColor.MultiplyAlpha(_frame.ShadowOpacity * 0.9).ToAndroid();
-                        roidPaint.SetMaskFilter(blurFilter);
-                        canvas.DrawPath(path, roidPaint);
+                        shadowPaint.Color = _frame.ShadowColor.MultiplyAlpha(_frame.ShadowOpacity * 0.9).ToAndroid();
+                        shadowPaint.SetMaskFilter(blurFilter);
+                        canvas.DrawPath(path, shadowPaint);
                     }
                 }
             }
@@ -302,7 +302,7 @@ namespace garbeRex.Patient.Droid.Renderers
                 var startY = 0f;
                 var endX = 0f;
                 var endY = 0f;
-                var newValueOfShadowRadius1 = _convertToPixels.Invoke(_frame.ShadowRadius);
+                var shadowRadius = _convertToPixels.Invoke(_frame.ShadowRadius);
 
                 var primaryColor = _frame.BackgroundColor.ToAndroid();
                 var secondaryColor = _frame.SecondaryColor.ToAndroid();
@@ -311,28 +311,28 @@ namespace garbeRex.Patient.Droid.Renderers
                 switch (gradientDirection)
                 {
                     case GradientDirection.LeftToRightDiagonal:
-                        startX = (newValueOfShadowRadius1*2);
-                        startY = (newValueOfShadowRadius1*2);
-                        endX = width - (newValueOfShadowRadius1*2);
-                        endY = height - (newValueOfShadowRadius1*2);
+                        startX = (shadowRadius*2);
+                        startY = (shadowRadius*2);
+                        endX = width - (shadowRadius*2);
+                        endY = height - (shadowRadius*2);
                         break;
                     case GradientDirection.RigthToLeftDiagonal:
-                        startX = width - (newValueOfShadowRadius1*2);
-                        startY = (newValueOfShadowRadius1*2);
-                        endX = (newValueOfShadowRadius1*2);
-                        endY = height - (newValueOfShadowRadius1*2);
+                        startX = width - (shadowRadius*2);
+                        startY = (shadowRadius*2);
+                        endX = (shadowRadius*2);
+                        endY = height - (shadowRadius*2);
                         break;
                     case GradientDirection.Horizontal:
-                        startX = (newValueOfShadowRadius1*2);
-                        startY = (height - (newValueOfShadowRadius1*2))/2;
-                        endX = width - (newValueOfShadowRadius1*2);
-                        endY = (height - (newValueOfShadowRadius1*2))/2;
+                        startX = (shadowRadius*2);
+                        startY = (height - (shadowRadius*2))/2;
+                        endX = width - (shadowRadius*2);
+                        endY = (height - (shadowRadius*2))/2;
                         break;
                     case GradientDirection.Vertical:
-                        startX = (height - (newValueOfShadowRadius1*2))/2;
-                        startY = (newValueOfShadowRadius1*2);
-                        endX = (height - (newValueOfShadowRadius1*2))/2;
-                        endY = height - (newValueOfShadowRadius1*2);
+                        startX = (height - (shadowRadius*2))/2;
+                        startY = (shadowRadius*2);
+                        endX = (height - (shadowRadius*2))/2;
+                        endY = height - (shadowRadius*2);
                         break;
                 }
 
@@ -343,10 +343,10 @@ namespace garbeRex.Patient.Droid.Renderers
                 using (var shader = new LinearGradient(
                     startX, startY, endX, endY, primaryColor, secondaryColor, Shader.TileMode.Clamp))
                 using (var rectF = new RectF(
-                    (newValueOfShadowRadius1*2),
-                    (newValueOfShadowRadius1*2),
-                    width - (newValueOfShadowRadius1*2),
-                    height - (newValueOfShadowRadius1*2)))
+                    (shadowRadius*2),
+                    (shadowRadius*2),
+                    width - (shadowRadius*2),
+                    height - (shadowRadius*2)))
                 {
                     // With no secondary colour the background is a solid fill; otherwise a linear
                     // gradient between the two colours is used.

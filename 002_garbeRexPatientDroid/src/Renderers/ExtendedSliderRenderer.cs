@@ -46,8 +46,8 @@ namespace garbeRex.Patient.Droid.Renderers
 
             for (int step = 1; step < 9; step++)
             {
-                double stepPositionInPixels = currentLeftPadding + (step * stepSize);
-                stepCollection[step - 1] = (int)stepPositionInPixels;
+                double stepPosition = currentLeftPadding + (step * stepSize);
+                stepCollection[step - 1] = (int)stepPosition;
             }
 
             ((ExtendedSlider)Element).OnLayout(stepCollection);

@@ -67,8 +67,8 @@ namespace garbeRex.Patient.Droid.Services
                 intent.PutExtra(Intent.ExtraMimeTypes, mimeTypes);
             }
 
-            // Request code 0. The activity result handler has to route this code to ProcessIntent.
-            CrossCurrentActivity.Current.Activity.StartActivityForResult(Intent.CreateChooser(intent, "Select file"), 0);
+            // The activity result handler has to route this request code to ProcessIntent.
+            CrossCurrentActivity.Current.Activity.StartActivityForResult(Intent.CreateChooser(intent, "Select file"), MainActivity.PickFileRequestCode);
 
             return _taskCompletionSource.Task;
         }

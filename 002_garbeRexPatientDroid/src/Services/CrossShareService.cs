@@ -27,7 +27,7 @@ namespace garbeRex.Patient.Droid.Services
         /// Holds one share that arrived before anyone subscribed. A newer share replaces it, and
         /// only the latest is kept.
         /// </summary>
-        static CrossShareEventArgs _delayedResponse;
+        static CrossShareEventArgs _delayedShare;
 
         static EventHandler<CrossShareEventArgs> _onFileReceived;
 
@@ -39,10 +39,10 @@ namespace garbeRex.Patient.Droid.Services
 
                 // The first subscriber gets the waiting share at once, and then it is cleared so
                 // it is delivered only once.
-                if (_delayedResponse != null)
+                if (_delayedShare != null)
                 {
-                    _onFileReceived(CrossShare.Current, _delayedResponse);
-                    _delayedResponse = null;
+                    _onFileReceived(CrossShare.Current, _delayedShare);
+                    _delayedShare = null;
                 }
             }
 
@@ -106,7 +106,7 @@ namespace garbeRex.Patient.Droid.Services
                 // first add.
                 if (_onFileReceived == null)
                 {
-                    _delayedResponse = crossShareEventArgs;
+                    _delayedShare = crossShareEventArgs;
                 }
                 else
                 {

@@ -16,11 +16,11 @@ namespace garbeRex.Patient.Droid.Services
     {
         public Rectangle GetRectangle(VisualElement element)
         {
-            AView renderer = Platform.GetRenderer(element).View;
+            AView nativeView = Platform.GetRenderer(element).View;
 
             int[] location = new int[2];
-            float density = renderer.Context.Resources.DisplayMetrics.Density;
-            renderer.GetLocationOnScreen(location);
+            float density = nativeView.Context.Resources.DisplayMetrics.Density;
+            nativeView.GetLocationOnScreen(location);
 
             // Screen pixels are divided by density. For example, 300px at density 2.0 gives 150.
             // Width and height are already in Forms units.

@@ -21,8 +21,7 @@ namespace garbeRex.Patient.Droid.Services
             paint.GetTextBounds(text, 0, text.Length, rect);
 
             // ScaledDensity includes the user's font scale. For example, 90px at 3.0 gives 30.
-            var scaledWidth = rect.Width() / Android.Content.Res.Resources.System.DisplayMetrics.ScaledDensity;
-            return scaledWidth;
+            return rect.Width() / Android.Content.Res.Resources.System.DisplayMetrics.ScaledDensity;
         }
     }
 }

@@ -32,7 +32,7 @@ namespace garbeRex.Patient.Droid.Services
         public const string ACTION_REJECT_CALL = "garbeRex.Mobile_REJECT_CALL";
         public const string ACTION_RESPONSE = "garbeRex.Mobile_CallResponse";
 
-        public static void ShowIncommingCall(IDictionary<string, object> parameters)
+        public static void ShowIncomingCall(IDictionary<string, object> parameters)
         {
             // The culture is fixed so that the Answer and Reject labels always come from the ro-RO
             // resources.
@@ -88,16 +88,16 @@ namespace garbeRex.Patient.Droid.Services
 
             // The same pending intent serves as the tap action and the full-screen intent, opening
             // VoipCallActivity.
-            var fullScreeIntent = new Intent(Intent.ActionMain, null);
-            fullScreeIntent.SetFlags(ActivityFlags.NewTask | ActivityFlags.ExcludeFromRecents);
-            fullScreeIntent.SetClass(AndroidApp.Context, typeof(VoipCallActivity));
+            var fullScreenIntent = new Intent(Intent.ActionMain, null);
+            fullScreenIntent.SetFlags(ActivityFlags.NewTask | ActivityFlags.ExcludeFromRecents);
+            fullScreenIntent.SetClass(AndroidApp.Context, typeof(VoipCallActivity));
 
-            fullScreeIntent.PutExtra("notificationId", notificationId);
-            fullScreeIntent.PutExtra(VoipConfig.CALL_FROM_KEY, callFrom);
-            fullScreeIntent.PutExtra(VoipConfig.SESSION_KEY, session);
-            fullScreeIntent.PutExtra(VoipConfig.TOKEN_KEY, token);
+            fullScreenIntent.PutExtra("notificationId", notificationId);
+            fullScreenIntent.PutExtra(VoipConfig.CALL_FROM_KEY, callFrom);
+            fullScreenIntent.PutExtra(VoipConfig.SESSION_KEY, session);
+            fullScreenIntent.PutExtra(VoipConfig.TOKEN_KEY, token);
 
-            var fullScreenPendingIntent = PendingIntent.GetActivity(AndroidApp.Context, notificationId, fullScreeIntent, PendingIntentFlags.UpdateCurrent);
+            var fullScreenPendingIntent = PendingIntent.GetActivity(AndroidApp.Context, notificationId, fullScreenIntent, PendingIntentFlags.UpdateCurrent);
             builder.SetContentIntent(fullScreenPendingIntent);
             builder.SetFullScreenIntent(fullScreenPendingIntent, true); // full screen intent
 

@@ -21,9 +21,9 @@ namespace garbeRex.Patient.Droid.Services
             }
 
             if (TelecomRegistrationService.IsPhoneAccountRegistered())
-                TelecomCallManager.ShowIncommingCall(parameters);
+                TelecomCallManager.ShowIncomingCall(parameters);
             else
-                VoipNotificationManager.ShowIncommingCall(parameters);
+                VoipNotificationManager.ShowIncomingCall(parameters);
         }
     }
 }

@@ -13,15 +13,15 @@ namespace garbeRex.Patient.Droid.Services.Brightness
     {
         public void SetBrightness(float brightness)
         {
-            var brightnesssManager = new DefaultBrightnessManager();
+            var brightnessManager = new DefaultBrightnessManager();
             // The argument is ignored. Brightness is always set to full (100).
-            MainThread.BeginInvokeOnMainThread(() => brightnesssManager.Set(100f));
+            MainThread.BeginInvokeOnMainThread(() => brightnessManager.Set(100f));
         }
 
         public void ResetBrightness()
         {
-            var brightnesssManager = new DefaultBrightnessManager();
-            MainThread.BeginInvokeOnMainThread(() => brightnesssManager.Reset());
+            var brightnessManager = new DefaultBrightnessManager();
+            MainThread.BeginInvokeOnMainThread(() => brightnessManager.Reset());
         }
     }
 }

@@ -16,12 +16,12 @@ namespace garbeRex.Patient.Droid.Services.Telecom
     /// </summary>
     public class TelecomCallManager
     {
-        public static void ShowIncommingCall(IDictionary<string, object> parameters)
+        public static void ShowIncomingCall(IDictionary<string, object> parameters)
         {
             try
             {
                 var telecomManager = (TelecomManager)AndroidApp.Context.GetSystemService(AndroidContentContext.TelecomService);
-                PhoneAccountHandle handle = new PhoneAccountHandle(new Android.Content.ComponentName(AndroidApp.Context.PackageName, AppConfig.TelecomConnectionServicename), AppConfig.ApplicationName);
+                PhoneAccountHandle handle = new PhoneAccountHandle(new Android.Content.ComponentName(AndroidApp.Context.PackageName, AppConfig.TelecomConnectionServiceName), AppConfig.ApplicationName);
 
                 // The call is added only if the phone account is registered. Otherwise nothing is
                 // shown.

@@ -22,16 +22,16 @@ namespace garbeRex.Patient.Droid.Services.Telecom
         {
             // The account is unregistered after every call, so RegisterPhoneAccount must run again
             // before the next one.
-            UnregisterPhoneAccountAndDestryConnection(Causes.Local);
+            UnregisterPhoneAccountAndDestroyConnection(Causes.Local);
             StartMainActivity();
         }
 
         public override void OnReject()
         {
-            UnregisterPhoneAccountAndDestryConnection(Causes.Rejected);
+            UnregisterPhoneAccountAndDestroyConnection(Causes.Rejected);
         }
 
-        private void UnregisterPhoneAccountAndDestryConnection(Causes cause)
+        private void UnregisterPhoneAccountAndDestroyConnection(Causes cause)
         {
             TelecomRegistrationService.UnregisterPhoneAccount();
 

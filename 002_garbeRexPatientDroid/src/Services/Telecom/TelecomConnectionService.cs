@@ -8,7 +8,7 @@ namespace garbeRex.Patient.Droid.Services.Telecom
     /// The connection service named by the app's phone account: Telecom asks it for each incoming
     /// call.
     /// </summary>
-    [Service(Name = AppConfig.TelecomConnectionServicename, Permission = "android.permission.BIND_TELECOM_CONNECTION_SERVICE", Exported = true)]
+    [Service(Name = AppConfig.TelecomConnectionServiceName, Permission = "android.permission.BIND_TELECOM_CONNECTION_SERVICE", Exported = true)]
     [IntentFilter(new[] { "android.telecom.ConnectionService" })]
     public class TelecomConnectionService : ConnectionService
     {

@@ -18,7 +18,7 @@ namespace garbeRex.Patient.Droid.Services.Telecom
             if (telecomManager is null)
                 return;
             
-            PhoneAccountHandle handle = new PhoneAccountHandle(new Android.Content.ComponentName(AndroidApp.Context.PackageName, AppConfig.TelecomConnectionServicename), AppConfig.ApplicationName);
+            PhoneAccountHandle handle = new PhoneAccountHandle(new Android.Content.ComponentName(AndroidApp.Context.PackageName, AppConfig.TelecomConnectionServiceName), AppConfig.ApplicationName);
             telecomManager.UnregisterPhoneAccount(handle);
         }
       
@@ -31,7 +31,7 @@ namespace garbeRex.Patient.Droid.Services.Telecom
             if (telecomManager is null)
                 return false;
 
-            PhoneAccountHandle handle = new PhoneAccountHandle(new Android.Content.ComponentName(AndroidApp.Context.PackageName, AppConfig.TelecomConnectionServicename), AppConfig.ApplicationName);
+            PhoneAccountHandle handle = new PhoneAccountHandle(new Android.Content.ComponentName(AndroidApp.Context.PackageName, AppConfig.TelecomConnectionServiceName), AppConfig.ApplicationName);
             return telecomManager.GetPhoneAccount(handle) != null;
         }
 
@@ -41,7 +41,7 @@ namespace garbeRex.Patient.Droid.Services.Telecom
             if (telecomManager is null)
                 return;
 
-            PhoneAccountHandle handle = new PhoneAccountHandle(new Android.Content.ComponentName(AndroidApp.Context.PackageName, AppConfig.TelecomConnectionServicename), AppConfig.ApplicationName);
+            PhoneAccountHandle handle = new PhoneAccountHandle(new Android.Content.ComponentName(AndroidApp.Context.PackageName, AppConfig.TelecomConnectionServiceName), AppConfig.ApplicationName);
             
             // Registering the same handle again replaces the account. The second registration
             // wins, leaving CapabilityCallProvider.
