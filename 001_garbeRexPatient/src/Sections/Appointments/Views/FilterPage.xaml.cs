@@ -20,8 +20,7 @@ namespace garbeRex.Patient.Sections.Appointments.Views
 
 			NavigationPage.SetHasNavigationBar(this, false);
 
-			// The speciality chips and the favourite rows are built in code (the page's other
-			// parts).
+			// The speciality chips and the favourite rows are built in code.
 			BindableLayout.SetItemTemplate(lsSpecialities, new DataTemplate(new SpecialityTemplate { root = this }.LoadDataTemplate));
 			TabFavourites.ItemTemplate = CreateFavouritePhysicianTemplate();
 

@@ -17,15 +17,14 @@ namespace garbeRex.Patient.Sections.Appointments.Views
             InitializeComponent();
             NavigationPage.SetHasNavigationBar(this, false);
 
-            // The name, address and free-slot templates and the list's cells are built in code (the
-            // page's other parts); they replace the XAML ones under the same keys before any row
-            // exists.
+            // The name, address and free-slot templates and the list's cells are built in code;
+            // they replace the XAML ones under the same keys before any row exists.
             Resources["PhysicianNameTemplate"] = CreatePhysicianTemplate();
             Resources["PhysicianAddressTemplate"] = new ControlTemplate(CreateAddressDistanceLabel);
             Resources["AppointmentTemplate"] = new ControlTemplate(CreateAppointmentView);
             var templateSelector = (PhysicianItemTemplateSelector)Resources["TemplateSelector"];
             templateSelector.DefaultTemplate = new DataTemplate(CreatePhysicianCell);
-            templateSelector.NoAppointmentsTemplate = new DataTemplate(new iv { parentValues = new object[] { this } }.LoadDataTemplate);
+            templateSelector.NoAppointmentsTemplate = new DataTemplate(new NoAppointmentsCell { parentValues = new object[] { this } }.LoadDataTemplate);
 
             BindingContext = _vm = new PhysiciansPageViewModel();
         }
@@ -59,7 +58,7 @@ namespace garbeRex.Patient.Sections.Appointments.Views
         /// </summary>
         private object CreateAppointmentView()
         {
-            return new iw.ix { parentValues = new object[] { this } }.LoadDataTemplate();
+            return new AppointmentTemplate.AppointmentCard { parentValues = new object[] { this } }.LoadDataTemplate();
         }
     }
 }

@@ -1,7 +1,9 @@
+using garbeRex.Patient.Business.Models;
+using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 namespace garbeRex.Patient.Sections.Appointments.Views
 {
-    public partial class PhysiciansPage : global::Xamarin.Forms.ContentPage
+    public partial class PhysiciansPage : ContentPage
     {
         private sealed class AppointmentHelpers
         {
@@ -11,9 +13,9 @@ namespace garbeRex.Patient.Sections.Appointments.Views
                 /// Pairs the appointment as given, null included, with true; the flag is never
                 /// false here.
                 /// </summary>
-                private static global::System.ValueTuple<global::garbeRex.Patient.Business.Models.Appointment, bool> MarkSelected(global::garbeRex.Patient.Business.Models.Appointment appointment)
+                private static (Appointment, bool) MarkSelected(Appointment appointment)
                 {
-                    return new global::System.ValueTuple<global::garbeRex.Patient.Business.Models.Appointment, bool>(appointment, true);
+                    return (appointment, true);
                 }
             }
         }

@@ -10,7 +10,7 @@ namespace garbeRex.Patient.Sections.Appointments.Views
 {
     public partial class PhysiciansPage : ContentPage
     {
-        private sealed partial class iv
+        private sealed partial class NoAppointmentsCell
         {
             /// <summary>
             /// The elements around the template whose resources and names it may use.

@@ -8,9 +8,9 @@ namespace garbeRex.Patient.Sections.Appointments.Views
 {
     public partial class PhysiciansPage : ContentPage
     {
-        private sealed partial class iw
+        private sealed partial class AppointmentTemplate
         {
-            internal sealed partial class ix
+            internal sealed partial class AppointmentCard
             {
                 /// <summary>
                 /// The elements around the template whose resources it may use.
