@@ -200,13 +200,13 @@ namespace garbeRex.Patient
         }
 
         /// <inheritdoc />
-        Task<HttpResponseMessage> IMobileApi.GetBtPaymentorderStatus(string orderId)
+        Task<HttpResponseMessage> IMobileApi.GetBtPaymentOrderStatus(string orderId)
         {
             // The order id is a string here, unlike the long ids used for files.
             var arguments = new object[] { orderId };
             // Every method returns the raw HttpResponseMessage, so checking status and reading
             // content is left to the caller.
-            var func = requestBuilder.BuildRestResultFuncForMethod("GetBtPaymentorderStatus", new global::System.Type[] { typeof(string) });
+            var func = requestBuilder.BuildRestResultFuncForMethod("GetBtPaymentOrderStatus", new global::System.Type[] { typeof(string) });
             return (Task<HttpResponseMessage>)func(Client, arguments);
         }
 

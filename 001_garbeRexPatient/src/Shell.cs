@@ -41,7 +41,7 @@ namespace garbeRex.Patient
         /// Only an explicit Denied is refused here; any other non-granted status goes on to the
         /// camera-capability check.
         /// </summary>
-        public static async Task<bool> IsSCameraPermissionGranted(this Page page)
+        public static async Task<bool> IsCameraPermissionGranted(this Page page)
         {
             var permissionStatus = await CrossPermissions.Current.CheckPermissionStatusAsync<CameraPermission>();
             if (permissionStatus != PermissionStatus.Granted)

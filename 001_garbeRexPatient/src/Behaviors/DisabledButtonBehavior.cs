@@ -7,19 +7,15 @@ namespace garbeRex.Patient.Behaviors
     /// </summary>
     public class DisabledButtonBehavior : Behavior<Button>
     {
-        private const string COMMON_STATE_GROUP = "CommonState";
+        private const string COMMON_STATE_GROUP = "CommonStates";
         private const string DISABLED_STATE = "Disabled";
         private const string NORMAL_STATE = "Normal";
 
-        /// <summary>
-        /// These properties are registered with AccountFieldValidationBehavior as the declaring
-        /// type.
-        /// </summary>
         public static readonly BindableProperty NormalTextColorProperty =
             BindableProperty.Create(
                 "NormalTextColor",
                 typeof(Color),
-                typeof(AccountFieldValidationBehavior),
+                typeof(DisabledButtonBehavior),
                 Color.Default,
                 BindingMode.OneWay);
 
@@ -33,7 +29,7 @@ namespace garbeRex.Patient.Behaviors
             BindableProperty.Create(
                 "DisabledTextColor",
                 typeof(Color),
-                typeof(AccountFieldValidationBehavior),
+                typeof(DisabledButtonBehavior),
                 Color.Default,
                 BindingMode.OneWay);
 

@@ -15,7 +15,7 @@ namespace garbeRex.Patient.Converters
 
         public object Convert(object value, Type targetType, object parameter, CultureInfo culture)
         {
-            return value is bool flag && flag ? TrueColor : FalseColor;
+            return value is true ? TrueColor : FalseColor;
         }
 
         public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture)

@@ -15,7 +15,7 @@ namespace garbeRex.Patient.Converters
 
         public object Convert(object value, Type targetType, object parameter, CultureInfo culture)
         {
-            return value is bool flag && flag ? TrueOpacity : FalseOpacity;
+            return value is true ? TrueOpacity : FalseOpacity;
         }
 
         public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture)

@@ -15,7 +15,7 @@ namespace garbeRex.Patient.Converters
 
         public object Convert(object value, Type targetType, object parameter, CultureInfo culture)
         {
-            return value is bool flag && flag ? TrueText : FalseText;
+            return value is true ? TrueText : FalseText;
         }
 
         public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture)

@@ -5,7 +5,7 @@ using Xamarin.Forms;
 namespace garbeRex.Patient.Converters
 {
     /// <summary>
-    /// Visible when the bound value is null: the stand-in shown while NullToVisibleConverter hides
+    /// Visible when the bound value is null: the placeholder shown while NullToVisibleConverter hides
     /// the real content.
     /// </summary>
     public class InverseNullToVisibleConverter : IValueConverter

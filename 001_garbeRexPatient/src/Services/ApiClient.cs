@@ -58,7 +58,7 @@ namespace garbeRex.Patient.Services
                   new KeyValuePair<string, string>("client_id", "YOUR_CLIENT_ID"),
                   new KeyValuePair<string, string>("refresh_token", storedToken.RefreshToken),
                   new KeyValuePair<string, string>("client_secret", AppStore.GetAppInstallId()),
-                  new KeyValuePair<string, string>("version", "1.8.1")
+                  new KeyValuePair<string, string>("version", AppConfig.APP_VERSION)
                 });
 
             using (var response = await PostAsync(ApiConfig.SERVER_URL + "token", content))

@@ -66,15 +66,15 @@ namespace garbeRex.Patient.Services
             // One retry on 401: the refresh replaces _token and rebuilds _httpClient before the
             // call is repeated.
             AsyncRetryPolicy<HttpResponseMessage> refreshTokenPolicy = Policy
-                .HandleResult<HttpResponseMessage>(ex => ex.StatusCode == HttpStatusCode.Unauthorized)
-                .RetryAsync(1, async (exception, retryCount) =>
+                .HandleResult<HttpResponseMessage>(response => response.StatusCode == HttpStatusCode.Unauthorized)
+                .RetryAsync(1, async (outcome, retryCount) =>
                 {
                     await RefreshToken().ConfigureAwait(false);
                 });
 
             AsyncRetryPolicy<HttpResponseMessage> waitAndRetryPolicy = Policy
-                .HandleResult<HttpResponseMessage>(ex => httpStatusCodesWorthRetrying.Contains(ex.StatusCode))
-                .RetryAsync(NUMBER_OF_RETRIES, async (exception, retryCount) =>
+                .HandleResult<HttpResponseMessage>(response => httpStatusCodesWorthRetrying.Contains(response.StatusCode))
+                .RetryAsync(NUMBER_OF_RETRIES, async (outcome, retryCount) =>
                 {
                     // Fixed 300 ms pause between retries of a 500 response; up to two retries.
                     await Task.Delay(300).ConfigureAwait(false);
@@ -88,8 +88,7 @@ namespace garbeRex.Patient.Services
                 .Or<ApiRequestException>(ex => ex.InnerException is HttpRequestException)
                 .FallbackAsync(ct =>
                 {
-                    var response = new HttpResponseMessage(HttpStatusCode.NotFound);
-                    return Task.FromResult(response);
+                    return Task.FromResult(new HttpResponseMessage(HttpStatusCode.NotFound));
                 });
 
             _policy = Policy.WrapAsync(fallbackOnHttpRequestExceptionPolicy, waitAndRetryPolicy, refreshTokenPolicy);           
@@ -116,13 +115,13 @@ namespace garbeRex.Patient.Services
                     { "client_id", "YOUR_CLIENT_ID" },
                     { "refresh_token", _token.RefreshToken },
                     { "client_secret", AppStore.GetAppInstallId() },
-                    { "version", "1.8.1" }
+                    { "version", AppConfig.APP_VERSION }
                 };
 
                 // Refresh goes through a fresh client without the auth handler, retrying 500s
                 // twice with 500 ms pauses.
-                var response = await Policy.HandleResult<HttpResponseMessage>(ex => httpStatusCodesWorthRetrying.Contains(ex.StatusCode))
-                 .RetryAsync(NUMBER_OF_RETRIES, async (exception, retryCount) =>
+                var response = await Policy.HandleResult<HttpResponseMessage>(result => httpStatusCodesWorthRetrying.Contains(result.StatusCode))
+                 .RetryAsync(NUMBER_OF_RETRIES, async (outcome, retryCount) =>
                  {
                      await Task.Delay(500);
                  }).ExecuteAsync(async () => await RestService.For<IMobileApi>(ApiConfig.SERVER_URL, _refitSettings)
@@ -256,7 +255,7 @@ namespace garbeRex.Patient.Services
             return _policy.ExecuteAsync(() => RestService.For<IMobileApi>(_httpClient, _refitSettings).PostPatient(patient));
         }
 
-        public Task<HttpResponseMessage> PostPassword([Body(BodySerializationMethod.UrlEncoded)] Dictionary<string, string> data)
+        public Task<HttpResponseMessage> PostPassword(Dictionary<string, string> data)
         {
             return _policy.ExecuteAsync(() => RestService.For<IMobileApi>(_httpClient, _refitSettings).PostPassword(data));
         }
@@ -268,7 +267,7 @@ namespace garbeRex.Patient.Services
 
         public Task<HttpResponseMessage> GetBtPaymentOrderStatus(string orderId)
         {
-            return _policy.ExecuteAsync(() => RestService.For<IMobileApi>(_httpClient, _refitSettings).GetBtPaymentorderStatus(orderId));
+            return _policy.ExecuteAsync(() => RestService.For<IMobileApi>(_httpClient, _refitSettings).GetBtPaymentOrderStatus(orderId));
         }
     }
 }

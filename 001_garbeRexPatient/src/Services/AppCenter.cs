@@ -30,13 +30,13 @@ namespace garbeRex.Patient.Services
             {
                 // With no patient loaded, userId is reported as "0".
                 var patientId = App.Patient is null ? 0 : App.Patient.ServerId;
-                var propierties = new Dictionary<string, string> {
+                var properties = new Dictionary<string, string> {
                 { "Source", ex.Source },
                 { "Message", ex.Message },
                 { "StackTrace", ex.StackTrace },
                 { "userId", patientId.ToString() } };
 
-                Crashes.TrackError(ex, propierties);
+                Crashes.TrackError(ex, properties);
             }
             catch { }
         }
@@ -48,13 +48,12 @@ namespace garbeRex.Patient.Services
             {
                 try
                 {
-                    var eventName = "User feedback";
                     // The subject is used as the property key and the category and message as its
                     // value.
                     var content = new Dictionary<string, string> {
                     { subject, $" [{category}] - {message}" } };
 
-                    Analytics.TrackEvent(eventName, content);
+                    Analytics.TrackEvent(AnalyticsEventType.UserFeedback, content);
                 }
                 catch { }
             });

@@ -1,6 +1,7 @@
 using System;
 using System.Threading.Tasks;
 using garbeRex.Patient.Business.Models;
+using garbeRex.Patient.Configs;
 using garbeRex.Shared.Utils;
 using Xamarin.Essentials;
 using Xamarin.Forms;
@@ -32,17 +33,16 @@ namespace garbeRex.Patient.Services
         {
             if (Application.Current.Properties.ContainsKey(VERSION_KEY))
             {
-                // Must match the "appVersion" string sent in SendTokensToApi, as both are
-                // literals.
-                if (Application.Current.Properties[VERSION_KEY] as string != "1.8.1")
+                // Same value as the "appVersion" sent in SendTokensToApi.
+                if (Application.Current.Properties[VERSION_KEY] as string != AppConfig.APP_VERSION)
                 {
-                    Application.Current.Properties[VERSION_KEY] = "1.8.1";
+                    Application.Current.Properties[VERSION_KEY] = AppConfig.APP_VERSION;
                     await Application.Current.SavePropertiesAsync();
                 }
             }
             else
             {
-                Application.Current.Properties.Add(VERSION_KEY, "1.8.1");
+                Application.Current.Properties.Add(VERSION_KEY, AppConfig.APP_VERSION);
                 await Application.Current.SavePropertiesAsync();
             }
         }
@@ -117,8 +117,7 @@ namespace garbeRex.Patient.Services
         {
             if (Application.Current.Properties.ContainsKey(TOKEN_KEY))
             {
-                var data = JsonUtils.Deserialize<Token>(Application.Current.Properties[TOKEN_KEY] as string);
-                return data;
+                return JsonUtils.Deserialize<Token>(Application.Current.Properties[TOKEN_KEY] as string);
             }
             return null;
         }
@@ -132,8 +131,7 @@ namespace garbeRex.Patient.Services
                 return null;
             if (Application.Current.Properties.ContainsKey(username))
             {
-                var data = JsonUtils.Deserialize<Token>(Application.Current.Properties[username] as string);
-                return data;
+                return JsonUtils.Deserialize<Token>(Application.Current.Properties[username] as string);
             }
             return null;
         }

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
 using garbeRex.Patient.Business.Models;
+using garbeRex.Patient.Configs;
 using garbeRex.Patient.Models;
 using Xamarin.Essentials;
 
@@ -34,7 +35,7 @@ namespace garbeRex.Patient.Services
                     {"runtimePlatform", (int) platform +  ""},
                     {"token", token},
                     {"voip_token", voipToken},
-                    {"appVersion", "1.8.1"}
+                    {"appVersion", AppConfig.APP_VERSION}
                 };
 
                 await ApiService.Current.PostPushTokens(data);

@@ -40,11 +40,11 @@ namespace garbeRex.Patient.Services
                 if (Shell.Current != null)
                 {
                     await Shell.Current.Navigation.PopToRootAsync();
-                    var mainPageApointments = new MainPage();
+                    var appointmentsMainPage = new MainPage();
                     var videoPage = new VideoCallPage(args);
                     await Shell.Current.Navigation.PushAsync(videoPage);
                     // Puts the appointments main page beneath the call page so Back leads there.
-                    Shell.Current.Navigation.InsertPageBefore(mainPageApointments, videoPage);
+                    Shell.Current.Navigation.InsertPageBefore(appointmentsMainPage, videoPage);
                 }
             });
         }

@@ -98,6 +98,6 @@ namespace garbeRex.Patient.Services
         /// orderId goes into the route as given, with no URL-encoding done here.
         /// </summary>
         [Get("/api/iPayBt/payment/{orderId}")]
-        Task<HttpResponseMessage> GetBtPaymentorderStatus(string orderId);
+        Task<HttpResponseMessage> GetBtPaymentOrderStatus(string orderId);
     }
 }

@@ -31,37 +31,37 @@ namespace garbeRex.Patient.Services
                 document.Compression = PdfCompressionLevel.Normal;
                 foreach (var file in files)
                 {
-                    var n_Page = document.Pages.Add();
+                    var page = document.Pages.Add();
                     PdfImage image = PdfImage.FromStream(new MemoryStream(file.Data));
-                    float width;
+                    float factor;
                     float height = image.Height;
-                    float rwidth = image.Width;
+                    float width = image.Width;
                     // Images taller than the client area's shape are limited by its height and
                     // the others by its width, keeping aspect ratio; an image within bounds keeps
                     // its size. Example: a 1000x2000 image on an 800 high client area has a
                     // factor of 2.5 and is drawn at 400x800.
-                    if (height * n_Page.GetClientSize().Width > rwidth * n_Page.GetClientSize().Height)
+                    if (height * page.GetClientSize().Width > width * page.GetClientSize().Height)
                     {
-                        if (image.Height > n_Page.GetClientSize().Height)
+                        if (image.Height > page.GetClientSize().Height)
                         {
-                            width = image.Height / n_Page.GetClientSize().Height;
-                            height = n_Page.GetClientSize().Height;
-                            rwidth = image.Width / width;
+                            factor = image.Height / page.GetClientSize().Height;
+                            height = page.GetClientSize().Height;
+                            width = image.Width / factor;
                         }
                     }
                     else
                     {
-                        if (image.Width > n_Page.GetClientSize().Width)
+                        if (image.Width > page.GetClientSize().Width)
                         {
-                            width = image.Width / n_Page.GetClientSize().Width;
-                            rwidth = n_Page.GetClientSize().Width;
-                            height = image.Height / width;
+                            factor = image.Width / page.GetClientSize().Width;
+                            width = page.GetClientSize().Width;
+                            height = image.Height / factor;
                         }
                     }
                     // Centres the image; a scaled image fits the client area on both sides.
-                    float x = (n_Page.GetClientSize().Width - rwidth) / 2;
-                    float y = (n_Page.GetClientSize().Height - height) / 2;
-                    n_Page.Graphics.DrawImage(image, x, y, rwidth, height);
+                    float x = (page.GetClientSize().Width - width) / 2;
+                    float y = (page.GetClientSize().Height - height) / 2;
+                    page.Graphics.DrawImage(image, x, y, width, height);
                 }
                 string dir = FileSystem.AppDataDirectory;
                 string destinationFile = IOPath.Combine(dir, name + ".pdf");
@@ -123,30 +123,30 @@ namespace garbeRex.Patient.Services
                     {
                         PdfPage page = doc.Pages.Add();
                         PdfImage image = PdfImage.FromStream(stream);
-                        float width;
+                        float factor;
                         float height = image.Height;
-                        float rwidth = image.Width;
-                        if (height * page.GetClientSize().Width > rwidth * page.GetClientSize().Height)
+                        float width = image.Width;
+                        if (height * page.GetClientSize().Width > width * page.GetClientSize().Height)
                         {
                             if (image.Height > page.GetClientSize().Height)
                             {
-                                width = image.Height / page.GetClientSize().Height;
+                                factor = image.Height / page.GetClientSize().Height;
                                 height = page.GetClientSize().Height;
-                                rwidth = image.Width / width;
+                                width = image.Width / factor;
                             }
                         }
                         else
                         {
                             if (image.Width > page.GetClientSize().Width)
                             {
-                                width = image.Width / page.GetClientSize().Width;
-                                rwidth = page.GetClientSize().Width;
-                                height = image.Height / width;
+                                factor = image.Width / page.GetClientSize().Width;
+                                width = page.GetClientSize().Width;
+                                height = image.Height / factor;
                             }
                         }
-                        float x = (page.GetClientSize().Width - rwidth) / 2;
+                        float x = (page.GetClientSize().Width - width) / 2;
                         float y = (page.GetClientSize().Height - height) / 2;
-                        page.Graphics.DrawImage(image, x, y, rwidth, height);
+                        page.Graphics.DrawImage(image, x, y, width, height);
                     }
                 }
 
@@ -209,11 +209,10 @@ namespace garbeRex.Patient.Services
                             PdfPage page = doc.Pages.Add();
                             PdfPageBase sourcePage = loadDocument.Pages[pageIndex];
 
-                            // For source pages, height and rwidth hold the scale, not sizes;
-                            // both stay 1 unless the page is larger than the client area.
-                            float width;
-                            float height = 1;
-                            float rwidth = 1;
+                            // The scale stays 1 unless the page is larger than the client area.
+                            float factor;
+                            float scaleX = 1;
+                            float scaleY = 1;
                             float pageHeight = sourcePage.Size.Height;
                             float pageWidth = sourcePage.Size.Width;
                             // Same fitting as for images. Example: a 1190 high portrait page on an
@@ -222,20 +221,20 @@ namespace garbeRex.Patient.Services
                             {
                                 if (sourcePage.Size.Height > page.GetClientSize().Height)
                                 {
-                                    width = sourcePage.Size.Height / page.GetClientSize().Height;
-                                    rwidth = height = 1 / width;
+                                    factor = sourcePage.Size.Height / page.GetClientSize().Height;
+                                    scaleY = scaleX = 1 / factor;
                                     pageHeight = page.GetClientSize().Height;
-                                    pageWidth = sourcePage.Size.Width / width;
+                                    pageWidth = sourcePage.Size.Width / factor;
                                 }
                             }
                             else
                             {
                                 if (sourcePage.Size.Width > page.GetClientSize().Width)
                                 {
-                                    width = sourcePage.Size.Width / page.GetClientSize().Width;
-                                    height = rwidth = 1 / width;
+                                    factor = sourcePage.Size.Width / page.GetClientSize().Width;
+                                    scaleX = scaleY = 1 / factor;
                                     pageWidth = page.GetClientSize().Width;
-                                    pageHeight = sourcePage.Size.Height / width;
+                                    pageHeight = sourcePage.Size.Height / factor;
                                 }
                             }
                             float x = (page.GetClientSize().Width - pageWidth) / 2;
@@ -243,7 +242,7 @@ namespace garbeRex.Patient.Services
 
                             // Applied to the source page before its template is taken, shrinking
                             // it by the factor.
-                            sourcePage.Graphics.ScaleTransform(height, rwidth);
+                            sourcePage.Graphics.ScaleTransform(scaleX, scaleY);
                             PdfTemplate template = sourcePage.CreateTemplate();
                             page.Graphics.DrawPdfTemplate(template, new PointF(x, y),
                                 new SizeF(pageWidth, pageHeight));
@@ -255,30 +254,30 @@ namespace garbeRex.Patient.Services
                     {
                         PdfPage page = doc.Pages.Add();
                         PdfImage image = PdfImage.FromStream(stream);
-                        float width;
+                        float factor;
                         float height = image.Height;
-                        float rwidth = image.Width;
-                        if (height * page.GetClientSize().Width > rwidth * page.GetClientSize().Height)
+                        float width = image.Width;
+                        if (height * page.GetClientSize().Width > width * page.GetClientSize().Height)
                         {
                             if (image.Height > page.GetClientSize().Height)
                             {
-                                width = image.Height / page.GetClientSize().Height;
+                                factor = image.Height / page.GetClientSize().Height;
                                 height = page.GetClientSize().Height;
-                                rwidth = image.Width / width;
+                                width = image.Width / factor;
                             }
                         }
                         else
                         {
                             if (image.Width > page.GetClientSize().Width)
                             {
-                                width = image.Width / page.GetClientSize().Width;
-                                rwidth = page.GetClientSize().Width;
-                                height = image.Height / width;
+                                factor = image.Width / page.GetClientSize().Width;
+                                width = page.GetClientSize().Width;
+                                height = image.Height / factor;
                             }
                         }
-                        float x = (page.GetClientSize().Width - rwidth) / 2;
+                        float x = (page.GetClientSize().Width - width) / 2;
                         float y = (page.GetClientSize().Height - height) / 2;
-                        page.Graphics.DrawImage(image, x, y, rwidth, height);
+                        page.Graphics.DrawImage(image, x, y, width, height);
                     }
                 }
 

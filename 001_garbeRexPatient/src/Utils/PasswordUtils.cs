@@ -10,7 +10,7 @@ namespace garbeRex.Patient.Utils
         /// Returns the Base64 form of the SHA-512 hash of the UTF-8 password, always 88 characters
         /// for a 64-byte hash.
         /// </summary>
-        public static string Encript(string password)
+        public static string Hash(string password)
         {
             byte[] passwordBytes = new UTF8Encoding().GetBytes(password);
             byte[] hashValue;
@@ -21,18 +21,18 @@ namespace garbeRex.Patient.Utils
             return System.Convert.ToBase64String(hashValue);
         }
 
-        public static bool IsValid(string passsword)
+        public static bool IsValid(string password)
         {
-            if (string.IsNullOrWhiteSpace(passsword)) return false;
+            if (string.IsNullOrWhiteSpace(password)) return false;
 
             // Password rules:
             // Minimum length = 6
             // No more than three consecutive identical characters
 
-            if (passsword.Count() < 6) return false;
+            if (password.Count() < 6) return false;
             // A max of 3 rejects four identical characters in a row, so "aaab12" passes and
             // "aaaa12" fails.
-            return IsValidMaxConsecutivesChars(passsword, 3);
+            return IsValidMaxConsecutivesChars(password, 3);
         }
 
         static bool IsValidMaxConsecutivesChars(string text, int max)
@@ -41,12 +41,12 @@ namespace garbeRex.Patient.Utils
             // + max stays in range.
             for (int i = 0; i < text.Length - max; i++)
             {
-                bool itsOk = true;
+                bool isRunOfSame = true;
                 for (int j = 1; j <= max; j++)
                 {
-                    if (text.ElementAt(i) != text.ElementAt(i + j)) { itsOk = false; break; }
+                    if (text.ElementAt(i) != text.ElementAt(i + j)) { isRunOfSame = false; break; }
                 }
-                if (itsOk) return false;
+                if (isRunOfSame) return false;
             }
             return true;
         }

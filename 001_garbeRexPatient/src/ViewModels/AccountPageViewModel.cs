@@ -7,6 +7,7 @@ using System.Threading.Tasks;
 using garbeRex.Patient.Business.Models;
 using garbeRex.Patient.Business.Repositories;
 using garbeRex.Patient.Business.Translations;
+using garbeRex.Patient.Models;
 using garbeRex.Patient.Services;
 using garbeRex.Patient.Utils;
 using garbeRex.Patient.Views;
@@ -574,17 +575,17 @@ namespace garbeRex.Patient.ViewModels
         /// </summary>
         private async Task SetFilterItems(int param)
         {
-            if (param == 0)
+            if (param == (int)AccountPageFilterType.Country)
             {
                 FilterTitle = TextResource.Countries;
                 FilterItems = _innerFilterItems = _countries.ToList<ValueNameModel>();
             }
-            if (param == 1)
+            if (param == (int)AccountPageFilterType.County)
             {
                 FilterTitle = TextResource.Counties;
                 FilterItems = _innerFilterItems = _counties.ToList<ValueNameModel>();
             }
-            if (param == 2)
+            if (param == (int)AccountPageFilterType.Locality)
             {
                 FilterTitle = TextResource.Localities;
 
@@ -606,11 +607,11 @@ namespace garbeRex.Patient.ViewModels
         {
             FilterVisible = false;
             FilterText = null;
-        }, delayMiliseconds: 1000));
+        }, delayMilliseconds: 1000));
         TapCommand _closeFilterCommand;
 
 
-        public TapCommand SelectPhotoCommand => _selectPhotoCommand ?? (_selectPhotoCommand = new TapCommand(async () => { await SelectPhoto(); }, CanSelectPhoto, delayMiliseconds: 2000));
+        public TapCommand SelectPhotoCommand => _selectPhotoCommand ?? (_selectPhotoCommand = new TapCommand(async () => { await SelectPhoto(); }, CanSelectPhoto, delayMilliseconds: 2000));
         TapCommand _selectPhotoCommand;
 
         private bool CanSelectPhoto()
@@ -646,8 +647,7 @@ namespace garbeRex.Patient.ViewModels
                     // Builds a data URI from the file extension without its dot, e.g. "photo.jpg"
                     // gives "data:image/jpg;base64,...". A path with no extension makes Substring
                     // throw, which is logged.
-                    var imageData = $"data:image/{extension.Substring(1)};base64,{Convert.ToBase64String(byteData)}";
-                    Photo = imageData;
+                    Photo = $"data:image/{extension.Substring(1)};base64,{Convert.ToBase64String(byteData)}";
                 }
             }
             catch (Exception ex)
@@ -660,7 +660,7 @@ namespace garbeRex.Patient.ViewModels
             }
         }
 
-        public TapCommand SaveCommand => _saveCommand ?? (_saveCommand = new TapCommand(async () => { await Save(); }, CanSave, delayMiliseconds: 1000));
+        public TapCommand SaveCommand => _saveCommand ?? (_saveCommand = new TapCommand(async () => { await Save(); }, CanSave, delayMilliseconds: 1000));
         TapCommand _saveCommand;
         /// <summary>
         /// Writes the form into App.Patient and saves it locally first, so the edit is kept even

@@ -11,7 +11,7 @@ namespace garbeRex.Patient.ViewModels
 			// Opens the mail composer with an empty subject and body, addressed to the data
 			// protection officer.
 			await Email.ComposeAsync("", "", "dpo@privacy.example");
-		}, delayMiliseconds: 1000));
+		}, delayMilliseconds: 1000));
 		TapCommand _openEmailCommand;
 	}
 }

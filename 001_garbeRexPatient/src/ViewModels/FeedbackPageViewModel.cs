@@ -50,24 +50,24 @@ namespace garbeRex.Patient.ViewModels
 				foreach (var button in FeedbackButtons)
 				{
                     button.TextColor = (Color)Application.Current.Resources["TurquoiseColor"];
-                    // A button whose parent is not a Frame makes f null, and the next line throws.
-                    var f = button.Parent as Frame;
-                    f.BackgroundColor = (Color)Application.Current.Resources["TurquoiseColorFade"];
-                    f.HasShadow = false;
+                    // A button whose parent is not a Frame makes frame null, and the next line throws.
+                    var frame = button.Parent as Frame;
+                    frame.BackgroundColor = (Color)Application.Current.Resources["TurquoiseColorFade"];
+                    frame.HasShadow = false;
                 }
 			}
         }
 
-        public Command<object> SelectCommand => _selectCommand ?? (_selectCommand = new Command<object>((obj) => { SelectCategory(obj); }));
-        public Command<object> _selectCommand;
+        public Command<object> SelectCommand => _selectCommand ?? (_selectCommand = new Command<object>((parameter) => { SelectCategory(parameter); }));
+        private Command<object> _selectCommand;
 
         /// <summary>
         /// Highlights the tapped category button and takes its text as the feedback category;
         /// parameters that are not Buttons are ignored.
         /// </summary>
-        private void SelectCategory(object obj)
+        private void SelectCategory(object parameter)
         {
-			if (obj is Button button)
+			if (parameter is Button button)
 			{
                 var frame = button.Parent as Frame;
 
@@ -82,7 +82,7 @@ namespace garbeRex.Patient.ViewModels
             }
         }
 
-		public TapCommand SendCommand => _sendCommand ?? (_sendCommand = new TapCommand(async () => await SendFeedback() , delayMiliseconds: 1000));
+		public TapCommand SendCommand => _sendCommand ?? (_sendCommand = new TapCommand(async () => await SendFeedback() , delayMilliseconds: 1000));
         TapCommand _sendCommand;
 
         /// <summary>

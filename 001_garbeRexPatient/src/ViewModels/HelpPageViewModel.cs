@@ -93,8 +93,8 @@ namespace garbeRex.Patient.ViewModels
         {
             get
             {
-                // Taps closer together than the 250 given to TapCommand are presumably ignored, so
-                // a double tap does not skip a slide.
+                // Taps within 250 ms of the last one are ignored, so a double tap does not skip a
+                // slide.
                 return _goToNextSlideCommand ?? (_goToNextSlideCommand = new TapCommand(GoToNextSlide, 250));
             }
         }

@@ -1,6 +1,7 @@
 using garbeRex.Patient.Business.Models;
 using garbeRex.Patient.Business.Repositories;
 using garbeRex.Patient.Business.Translations;
+using garbeRex.Patient.Configs;
 using garbeRex.Patient.Services;
 
 using System;
@@ -33,9 +34,9 @@ namespace garbeRex.Patient.ViewModels
                 var installedVersion = AppStore.GetAppVersion();
                 // Any stored version other than 1.8.1, including null on a first install, triggers
                 // a rebuild, the token resend and the help tour.
-                var shouldUpdateBaseDatabse = installedVersion != "1.8.1";
+                var shouldUpdateBaseDatabase = installedVersion != AppConfig.APP_VERSION;
 
-                if (shouldUpdateBaseDatabse)
+                if (shouldUpdateBaseDatabase)
                 {
                     await BaseRepository.CreateBaseDatabase();
                 }
@@ -51,7 +52,7 @@ namespace garbeRex.Patient.ViewModels
                     await AppStore.StoreAppInstallIdAsync((await garbeRex.Patient.Services.AppCenter.Current.GetInstallIdAsync()).ToString());
                 }
 
-                if (shouldUpdateBaseDatabse)
+                if (shouldUpdateBaseDatabase)
                 {
                     // After an update the server gets the current tokens together with the new app
                     // version.
@@ -61,7 +62,7 @@ namespace garbeRex.Patient.ViewModels
 
                 Xamarin.Essentials.MainThread.BeginInvokeOnMainThread(() =>
                 {
-                    if (shouldUpdateBaseDatabse) 
+                    if (shouldUpdateBaseDatabase) 
                     {
                         Application.Current.MainPage = new NavigationPage(new HelpPage());
                         return;
@@ -116,7 +117,7 @@ namespace garbeRex.Patient.ViewModels
                     { "runtimePlatform", ((int)runtimePlatform).ToString() },
                     { "token", firebaseToken },
                     { "voip_token", voipToken },
-                    { "appVersion", "1.8.1" }
+                    { "appVersion", AppConfig.APP_VERSION }
                 };
 
                 await ApiService.Current.PostPushTokens(dict);

@@ -4,6 +4,7 @@ using System.Threading.Tasks;
 using garbeRex.Patient.Business.Models;
 using garbeRex.Patient.Business.Repositories;
 using garbeRex.Patient.Business.Translations;
+using garbeRex.Patient.Configs;
 using garbeRex.Patient.Models;
 using garbeRex.Patient.Services;
 using garbeRex.Patient.Utils;
@@ -130,7 +131,7 @@ namespace garbeRex.Patient.ViewModels
             {
                 // Throws FeatureNotSupportedException on devices without a dialer, which is
                 // handled below with an alert.
-                PhoneDialer.Open("+40200000000");
+                PhoneDialer.Open(AppConfig.MELNETIX_SUPPORT_PHONE_NUMBER);
             }
             catch (FeatureNotSupportedException ex)
             {
@@ -171,9 +172,9 @@ namespace garbeRex.Patient.ViewModels
                     { "grant_type", "password" },
                     { "client_id", "YOUR_CLIENT_ID" },
                     { "username", Username },
-                    { "password", PasswordUtils.Encript(Password) },
+                    { "password", PasswordUtils.Hash(Password) },
                     { "client_secret", AppStore.GetAppInstallId() },
-                    { "version", "1.8.1" }
+                    { "version", AppConfig.APP_VERSION }
                 };
 
                 // Sent only once the user has typed a code, after the server has asked for one.
@@ -186,39 +187,39 @@ namespace garbeRex.Patient.ViewModels
                 {
                     if (response.IsSuccessStatusCode)
                     {
-                        var _token = await response.ReadAsAsync<Token>();
+                        var token = await response.ReadAsAsync<Token>();
 
                         // The token is stored under both the current and the per-user key, and the
                         // username is remembered for the next launch.
                         await Task.WhenAll(
-                             AppStore.StoreTokenAsync(_token),
-                             AppStore.StoreTokenForUserAsync(_token),
-                             AppStore.StoreUsernameAsync(_token.UserName)
+                             AppStore.StoreTokenAsync(token),
+                             AppStore.StoreTokenForUserAsync(token),
+                             AppStore.StoreUsernameAsync(token.UserName)
                         );
-                        var patient = await PatientsRepository.GetAsync(_token.UserName);
+                        var patient = await PatientsRepository.GetAsync(token.UserName);
                         if (patient == null)
                         {
                             patient = new Business.Models.Patient()
                             {
-                                FirstName = _token.FirstName,
-                                LastName = _token.LastName,
-                                Username = _token.UserName,
-                                ServerId = _token.PatientId
+                                FirstName = token.FirstName,
+                                LastName = token.LastName,
+                                Username = token.UserName,
+                                ServerId = token.PatientId
                             };
                             await PatientsRepository.SaveAsync(patient);
                         }
                         else if (patient.ServerId == 0)
                         {
-                            patient.ServerId = _token.PatientId;
+                            patient.ServerId = token.PatientId;
                             await PatientsRepository.UpdateAsync(patient);
                         }
 
-                        App.Token = _token;
+                        App.Token = token;
                         App.Patient = patient;
 
                         // Must come before the token push and the section downloads, which need
                         // the authorization.
-                        ApiService.Current.SetAuthorization(_token);
+                        ApiService.Current.SetAuthorization(token);
 
                         await BasePushManager.SendTokensToApi();
 
@@ -230,8 +231,8 @@ namespace garbeRex.Patient.ViewModels
                     {
                         IsBusy = false;
 
-                        var content2 = await response.Content.ReadAsStringAsync();
-                        var error = JsonConvert.DeserializeObject<HttpError>(content2);
+                        var errorJson = await response.Content.ReadAsStringAsync();
+                        var error = JsonConvert.DeserializeObject<HttpError>(errorJson);
 
                         // The server puts a numeric 2FA status in error_description. A failed
                         // parse leaves 0, which goes to the default generic alert unless 0 matches

@@ -32,7 +32,7 @@ namespace garbeRex.Patient.ViewModels
         private int _investigationNotificationValue;
         private int _appointmentNotificationValue;
 
-        #region Proprieties
+        #region Properties
 
         public string PatientFullName
         {
@@ -280,9 +280,9 @@ namespace garbeRex.Patient.ViewModels
                 if (AppStore.GetAllertsState())
                 {
                     FirebaseNotifications.Initialize();
-                    garbeRex.Patient.DependencyServices.ICrossFirebase iCrossFirebase = DependencyService.Get<garbeRex.Patient.DependencyServices.ICrossFirebase>();
-                    if (iCrossFirebase != null)
-                        iCrossFirebase.Initialize();
+                    garbeRex.Patient.DependencyServices.ICrossFirebase crossFirebase = DependencyService.Get<garbeRex.Patient.DependencyServices.ICrossFirebase>();
+                    if (crossFirebase != null)
+                        crossFirebase.Initialize();
                 }
             }
 
@@ -298,8 +298,6 @@ namespace garbeRex.Patient.ViewModels
         {
             get
             {
-                // The command is created lazily and reused. The 1000 argument is passed to
-                // TapCommand alongside the action.
                 return _navigateToLoginPageCommand ??
                     (_navigateToLoginPageCommand = new TapCommand(async () => await NavigateToLoginPageAsync(), 1000));
             }
@@ -386,10 +384,10 @@ namespace garbeRex.Patient.ViewModels
             }
         }
 
-        public async Task HandleFeed(object obj)
+        public async Task HandleFeed(object parameter)
         {
             // Non-FeedItem parameters, including null, are ignored.
-            FeedItem feedItem = obj as FeedItem;
+            FeedItem feedItem = parameter as FeedItem;
             if (feedItem != null)
                 await NavigateToSectionMainPageAsync((int)feedItem.Section);
         }

@@ -19,7 +19,7 @@ namespace garbeRex.Patient.ViewModels
         private string _newPassword;
         private string _newPasswordConfirmation;
 
-        #region Proprieties
+        #region Properties
 
         /// <summary>
         /// Each setter re-evaluates CanSend so the button state follows typing.
@@ -89,15 +89,15 @@ namespace garbeRex.Patient.ViewModels
                 if (!await CheckNetworkConnection())
                     return;
 
-                // The old password goes through PasswordUtils.Encript and the new one is sent as
+                // The old password goes through PasswordUtils.Hash and the new one is sent as
                 // typed. The keys must match what the API expects.
-                Dictionary<string, string> queryData = new Dictionary<string, string>
+                Dictionary<string, string> formData = new Dictionary<string, string>
                 {
-                    { "old_password", PasswordUtils.Encript(OldPassword) },
+                    { "old_password", PasswordUtils.Hash(OldPassword) },
                     { "new_password", NewPassword }
                 };
 
-                HttpResponseMessage response = await ApiService.Current.PostPassword(queryData);
+                HttpResponseMessage response = await ApiService.Current.PostPassword(formData);
                 if (response.IsSuccessStatusCode)
                 {
                     await Shell.Current.DisplayAlert("", TextResource.PasswordChanged, TextResource.Close);

@@ -32,7 +32,7 @@ namespace garbeRex.Patient.ViewModels
         private SelectablePatient _selectedPatient;
         private List<SelectablePatient> _patients;
 
-        #region Proprieties
+        #region Properties
 
         public string SelectedCultureCode
         {
@@ -213,9 +213,9 @@ namespace garbeRex.Patient.ViewModels
         /// <summary>
         /// Exactly one entry stays marked selected, matched by patient id.
         /// </summary>
-        private void SelectPatient(object obj)
+        private void SelectPatient(object parameter)
         {
-            SelectedPatient = obj as SelectablePatient;
+            SelectedPatient = parameter as SelectablePatient;
             SelectedPatient.IsSelected = true;
             foreach (var sp in Patients)
             {
@@ -329,8 +329,8 @@ namespace garbeRex.Patient.ViewModels
         /// </summary>
         private async Task ShowToken()
         {
-            string tokenFB = AppStore.GetFirebaseToken();
-            await Shell.Current.DisplayAlert("", tokenFB, "OK");
+            string firebaseToken = AppStore.GetFirebaseToken();
+            await Shell.Current.DisplayAlert("", firebaseToken, "OK");
         }
 
         #endregion

@@ -64,8 +64,6 @@ namespace garbeRex.Patient.ViewModels
         {
             get
             {
-                // Created once on first read and reused; the 1000 passed to TapCommand is kept
-                // with the same command instance.
                 return _navigateBackCommand
                     ?? (_navigateBackCommand = new TapCommand(async () =>
                     {

@@ -13,7 +13,7 @@ namespace garbeRex.Patient.Views
 		{
             InitializeComponent();
             NavigationPage.SetHasNavigationBar(this, false);
-            // Set after InitializeComponent so OnBindingContextChanged finds BtnSugestion,
+            // Set after InitializeComponent so OnBindingContextChanged finds BtnSuggestion,
             // BtnProblem and BtnOthers already created; reversing the order would hand the view
             // model nulls.
             this.BindingContext = new FeedbackPageViewModel();
@@ -25,7 +25,7 @@ namespace garbeRex.Patient.Views
 
             // A binding context of any other type never receives the buttons.
             if (BindingContext is FeedbackPageViewModel vm)
-                vm.FeedbackButtons = new List<Button> { BtnSugestion, BtnProblem, BtnOthers };
+                vm.FeedbackButtons = new List<Button> { BtnSuggestion, BtnProblem, BtnOthers };
         }
     }
 }

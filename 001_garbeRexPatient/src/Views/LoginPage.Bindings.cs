@@ -13,7 +13,7 @@ namespace garbeRex.Patient.Views
    // TwoWay keeps typed text flowing back into the view model.
    UsernameEntry.SetBinding(Entry.TextProperty, "Username", BindingMode.TwoWay);
    PasswordEntry.SetBinding(Entry.TextProperty, "Password", BindingMode.TwoWay);
-   switchControl.SetBinding(VisualElement.IsVisibleProperty, "SecurityGridVisible");
+   showPasswordSwitch.SetBinding(VisualElement.IsVisibleProperty, "SecurityGridVisible");
   }
  }
 }

@@ -24,9 +24,9 @@ namespace garbeRex.Patient.Views
 		Grid wrapperGrid = null!;
 		ExtendedFrame loginFrame = null!;
 		Entry UsernameEntry = null!;
-		ExtendedFrame Frame = null!;
+		ExtendedFrame passwordFrame = null!;
 		Entry PasswordEntry = null!;
-		Switch switchControl = null!;
+		Switch showPasswordSwitch = null!;
 
 		public LoginPage ()
 		{
@@ -166,14 +166,14 @@ namespace garbeRex.Patient.Views
 
 			// The switch is created before the password entry because that entry binds directly to
 			// it. It is added to its layout further down.
-			switchControl = new Switch
+			showPasswordSwitch = new Switch
 			{
 				AutomationId = "LoginPagePasswordSwitchAutomationId",
 				IsToggled = false,
 				ThumbColor = GetStaticResource<Color>("TurquoiseColor")
 			};
 
-			Frame = new ExtendedFrame
+			passwordFrame = new ExtendedFrame
 			{
 				Margin = new Thickness(0, 16, 0, 0),
 				Padding = new Thickness(16, 0),
@@ -182,8 +182,8 @@ namespace garbeRex.Patient.Views
 				HasShadow = false,
 				OutlineColor = GetStaticResource<Color>("TurquoiseColorFade")
 			};
-			Grid.SetRow(Frame, 1);
-			Frame.SetValue(ExtendedFrame.BorderThicknessProperty, 2);
+			Grid.SetRow(passwordFrame, 1);
+			passwordFrame.SetValue(ExtendedFrame.BorderThicknessProperty, 2);
 
 			PasswordEntry = new Entry
 			{
@@ -200,12 +200,12 @@ namespace garbeRex.Patient.Views
 			// shows it.
 			PasswordEntry.SetBinding(Entry.IsPasswordProperty, new Binding("IsToggled",
 				converter: GetStaticResource<IValueConverter>("inverseBool"),
-				source: switchControl));
+				source: showPasswordSwitch));
 			PasswordEntry.SetBinding(Entry.TextProperty, "Password");
 			PasswordEntry.Effects.Add(new BorderlessEntryEffect());
 			PasswordEntry.Effects.Add(new PasswordEntryEffect());
-			Frame.Content = PasswordEntry;
-			loginGrid.Children.Add(Frame);
+			passwordFrame.Content = PasswordEntry;
+			loginGrid.Children.Add(passwordFrame);
 
 			var showPasswordLayout = new StackLayout
 			{
@@ -213,7 +213,7 @@ namespace garbeRex.Patient.Views
 				Orientation = StackOrientation.Horizontal
 			};
 			Grid.SetRow(showPasswordLayout, 2);
-			showPasswordLayout.Children.Add(switchControl);
+			showPasswordLayout.Children.Add(showPasswordSwitch);
 			showPasswordLayout.Children.Add(new Label
 			{
 				VerticalTextAlignment = TextAlignment.Center,
@@ -335,7 +335,7 @@ namespace garbeRex.Patient.Views
 			disabledButtonBehavior.SetValue(DisabledButtonBehavior.NormalTextColorProperty, Color.White);
 			loginButton.Behaviors.Add(disabledButtonBehavior);
 
-			var loginButtonFrame = new Xamarin.Forms.Frame
+			var loginButtonFrame = new Frame
 			{
 				HeightRequest = 56,
 				CornerRadius = 18,

@@ -20,7 +20,6 @@ namespace garbeRex.Patient.Views
             dictionary.Add("NullToVisible", new NullToVisibleConverter());
             AutomationId = "MainPageAutomationId";
             BackgroundColor = Color.White;
-            Resources = dictionary;
 
             ResourceDictionary appResources = Application.Current.Resources;
 
@@ -58,20 +57,20 @@ namespace garbeRex.Patient.Views
             sidemenuButton.TextColor = (Color)appResources["TextColor"];
             bgGrid.Children.Add(sidemenuButton);
 
-            Label userLocation = new Label
+            Label patientNameLabel = new Label
             {
                 HorizontalOptions = LayoutOptions.End,
                 VerticalOptions = LayoutOptions.Center,
                 HorizontalTextAlignment = TextAlignment.End,
                 VerticalTextAlignment = TextAlignment.Center
             };
-            Grid.SetColumn(userLocation, 1);
-            userLocation.FontFamily = (OnPlatform<string>)appResources["MediumFont"];
-            userLocation.FontSize = 13;
-            userLocation.SetBinding(Label.TextProperty, "PatientFullName", BindingMode.OneWay);
-            bgGrid.Children.Add(userLocation);
+            Grid.SetColumn(patientNameLabel, 1);
+            patientNameLabel.FontFamily = (OnPlatform<string>)appResources["MediumFont"];
+            patientNameLabel.FontSize = 13;
+            patientNameLabel.SetBinding(Label.TextProperty, "PatientFullName", BindingMode.OneWay);
+            bgGrid.Children.Add(patientNameLabel);
 
-            Button rightmenuButton = new Button
+            Button loginButton = new Button
             {
                 HeightRequest = 48.0,
                 WidthRequest = 48.0,
@@ -82,14 +81,14 @@ namespace garbeRex.Patient.Views
                 AutomationId = "MainPageLoginButtonAutomationId",
                 BackgroundColor = Color.White
             };
-            Grid.SetColumn(rightmenuButton, 2);
-            rightmenuButton.SetBinding(Button.CommandProperty, "NavigateToLoginPageCommand");
-            rightmenuButton.CornerRadius = 10;
-            rightmenuButton.FontFamily = (OnPlatform<string>)appResources["IconsFontGarbeRex"];
-            rightmenuButton.FontSize = (double)appResources["IconFontSize"];
-            rightmenuButton.Text = (string)appResources["UserIcon"];
-            rightmenuButton.TextColor = (Color)appResources["TextColor"];
-            bgGrid.Children.Add(rightmenuButton);
+            Grid.SetColumn(loginButton, 2);
+            loginButton.SetBinding(Button.CommandProperty, "NavigateToLoginPageCommand");
+            loginButton.CornerRadius = 10;
+            loginButton.FontFamily = (OnPlatform<string>)appResources["IconsFontGarbeRex"];
+            loginButton.FontSize = (double)appResources["IconFontSize"];
+            loginButton.Text = (string)appResources["UserIcon"];
+            loginButton.TextColor = (Color)appResources["TextColor"];
+            bgGrid.Children.Add(loginButton);
 
             Frame userProfileImageWrapper = new Frame
             {

@@ -19,7 +19,7 @@ namespace garbeRex.Patient.Views
             {
                 Grid layoutGrid = new Grid();
 
-                Button pu_Item = new Button()
+                Button patientButton = new Button()
                 {
                     HeightRequest = 48,
                     HorizontalOptions = LayoutOptions.Start,
@@ -30,19 +30,17 @@ namespace garbeRex.Patient.Views
                 // Each row's binding context is a patient item, so the command is looked up on the
                 // nearest ancestor whose binding context is a SettingsPageViewModel, which is the
                 // page's.
-                pu_Item.SetBinding(Button.CommandProperty, new Binding("SelectPatientCommand", source: new RelativeBindingSource(RelativeBindingSourceMode.FindAncestorBindingContext, typeof(SettingsPageViewModel))));
+                patientButton.SetBinding(Button.CommandProperty, new Binding("SelectPatientCommand", source: new RelativeBindingSource(RelativeBindingSourceMode.FindAncestorBindingContext, typeof(SettingsPageViewModel))));
                 // Passes the row's own item as the parameter, so the command receives the tapped
                 // patient rather than an index.
-                pu_Item.SetBinding(Button.CommandParameterProperty, new Binding("."));
-                pu_Item.SetBinding(Button.TextProperty, new Binding("FullName"));
+                patientButton.SetBinding(Button.CommandParameterProperty, new Binding("."));
+                patientButton.SetBinding(Button.TextProperty, new Binding("FullName"));
                 // Selected rows show white text on the dark fill; unselected rows show turquoise
                 // text on the faded fill, keeping the label readable in both states.
-                pu_Item.SetBinding(Button.TextColorProperty, new Binding("IsSelected", converter: new BoolToColorConverter() { FalseColor = (Color)App.Current.Resources["TurquoiseColor"], TrueColor = Color.White }));
-                pu_Item.SetBinding(VisualElement.BackgroundColorProperty, new Binding("IsSelected", converter: new BoolToColorConverter() { FalseColor = (Color)App.Current.Resources["TurquoiseColorFade"], TrueColor = (Color)App.Current.Resources["TurquoiseColorDark"] }));
+                patientButton.SetBinding(Button.TextColorProperty, new Binding("IsSelected", converter: new BoolToColorConverter() { FalseColor = (Color)App.Current.Resources["TurquoiseColor"], TrueColor = Color.White }));
+                patientButton.SetBinding(VisualElement.BackgroundColorProperty, new Binding("IsSelected", converter: new BoolToColorConverter() { FalseColor = (Color)App.Current.Resources["TurquoiseColorFade"], TrueColor = (Color)App.Current.Resources["TurquoiseColorDark"] }));
 
-                layoutGrid.Children.Add(pu_Item);
-
-                TextAlignmentConverter textAlignmentConverter = new TextAlignmentConverter();
+                layoutGrid.Children.Add(patientButton);
 
                 Frame indicatorFrame = new Frame()
                 {
@@ -64,8 +62,8 @@ namespace garbeRex.Patient.Views
 
                 Label indicatorLabel = new Label()
                 {
-                    HorizontalTextAlignment = (TextAlignment)textAlignmentConverter.ConvertFromInvariantString(TextAlignment.Center.ToString()),
-                    VerticalTextAlignment = (TextAlignment)textAlignmentConverter.ConvertFromInvariantString(TextAlignment.Center.ToString()),
+                    HorizontalTextAlignment = TextAlignment.Center,
+                    VerticalTextAlignment = TextAlignment.Center,
                     FontFamily = (OnPlatform<string>)App.Current.Resources["IconsFontGarbeRex"],
                     FontSize = 16,
                     Text = (string)App.Current.Resources["OkIcon"],
@@ -85,7 +83,7 @@ namespace garbeRex.Patient.Views
                 // button; only one is visible at a time.
                 layoutGrid.Children.Add(indicatorFrame);
 
-                Frame clockIconFrame = new Frame()
+                Frame unselectedIndicatorFrame = new Frame()
                 {
                     HeightRequest = 30,
                     WidthRequest = 30,
@@ -96,9 +94,9 @@ namespace garbeRex.Patient.Views
                 };
                 // InverseBool comes from application resources; the cast fails at template
                 // creation if that key is missing or is not a converter.
-                clockIconFrame.SetBinding(VisualElement.IsVisibleProperty, new Binding("IsSelected", converter: (IValueConverter)App.Current.Resources["InverseBool"]));
+                unselectedIndicatorFrame.SetBinding(VisualElement.IsVisibleProperty, new Binding("IsSelected", converter: (IValueConverter)App.Current.Resources["InverseBool"]));
 
-                layoutGrid.Children.Add(clockIconFrame);
+                layoutGrid.Children.Add(unselectedIndicatorFrame);
 
                 return layoutGrid;
             });

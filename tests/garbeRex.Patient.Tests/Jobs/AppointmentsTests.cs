@@ -87,7 +87,7 @@ namespace garbeRex.Patient.Tests.Jobs
             OpenFilterPage(phone);
             // The distance slider's tick markers stand on its steps, inside it.
             var distance = phone.All<SteppedSlider>().Single();
-            var markers = phone.Device.RunOnMain(() => distance.FindByName<AbsoluteLayout>("AbsoluteLayoutMarkes"));
+            var markers = phone.Device.RunOnMain(() => distance.FindByName<AbsoluteLayout>("AbsoluteLayoutMarkers"));
             phone.Until(() => markers.Children.Count == 8 && markers.Children[0].Bounds.X > 0, "the tick markers");
             Assert.All(phone.Device.RunOnMain(() => markers.Children.Select(m => m.Bounds.Right).ToList()), right => Assert.InRange(right, 0, markers.Width));
             foreach (var code in new[] { "CARDIO", "DERMATO", "ENDOCRINE", "FAMILIE" })

@@ -479,7 +479,7 @@ namespace garbeRex.Patient.Tests.Jobs
         /// <summary>Taps the attachment of the message with that server id in the thread.</summary>
         static void OpenAttachment(Phone phone, long serverId)
         {
-            var frame = phone.All<Frame>().Single(f => f.StyleId == "myFrame" && phone.Device.RunOnMain(() => (f.BindingContext as Message)?.ServerId) == serverId);
+            var frame = phone.All<Frame>().Single(f => f.StyleId == "AttachmentFrame" && phone.Device.RunOnMain(() => (f.BindingContext as Message)?.ServerId) == serverId);
             phone.Tap(frame);
         }
     }

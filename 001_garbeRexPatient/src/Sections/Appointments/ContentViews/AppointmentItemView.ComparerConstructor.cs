@@ -14,16 +14,16 @@ namespace garbeRex.Patient.Sections.Appointments.ContentViews
         /// </summary>
         public AppointmentItemView(DatesComparer comparer,
             EventHandler<SelectionChangedEventArgs> itemTapped) : this() {
-            _Comparer = comparer;
-            _ItemTapped = itemTapped;
+            _comparer = comparer;
+            _itemTapped = itemTapped;
         }
 
         #region PRIVATE
         /// <summary>
         /// Set only by the two-argument constructor and never reassigned here.
         /// </summary>
-        private DatesComparer _Comparer;
-        private EventHandler<SelectionChangedEventArgs> _ItemTapped;
+        private DatesComparer _comparer;
+        private EventHandler<SelectionChangedEventArgs> _itemTapped;
         #endregion
     }
 }

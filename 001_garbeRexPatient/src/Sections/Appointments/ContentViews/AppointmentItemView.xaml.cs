@@ -20,13 +20,13 @@ namespace garbeRex.Patient.Sections.Appointments.ContentViews
         /// </summary>
         private void ExpandFrame_Tapped(object sender, EventArgs e)
         {
-            bool currentState = !(BindingContext as IMainListItem).IsExpanded;
-            (BindingContext as IMainListItem).IsExpanded = currentState;
+            bool isExpanded = !(BindingContext as IMainListItem).IsExpanded;
+            (BindingContext as IMainListItem).IsExpanded = isExpanded;
 
             // Shows or hides the detail rows and the status strip directly, alongside the
             // IsExpanded triggers.
-            ExpandableGrid.SetValue(Grid.IsVisibleProperty, currentState);
-            SyncBoxView.SetValue(Grid.IsVisibleProperty, currentState);
+            ExpandableGrid.SetValue(Grid.IsVisibleProperty, isExpanded);
+            SyncBoxView.SetValue(Grid.IsVisibleProperty, isExpanded);
         }
     }
 }

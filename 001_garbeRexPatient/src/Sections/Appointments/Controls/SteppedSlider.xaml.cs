@@ -61,7 +61,7 @@ namespace garbeRex.Patient.Sections.Appointments.Controls
             {
                 // Markers exist only after the slider has reported its layout; before that, a
                 // reset has nothing to redraw.
-                return _tickMarkers[0] != null ? true : false;
+                return _tickMarkers[0] != null;
             }
         }
 
@@ -75,7 +75,7 @@ namespace garbeRex.Patient.Sections.Appointments.Controls
 
         private void InitializeChildren(int[] positionsX)
         {
-            AbsoluteLayoutMarkes.Children.Clear();
+            AbsoluteLayoutMarkers.Children.Clear();
             AbsoluteLayoutLabels.Children.Clear();
             int markerSize = 10;
 
@@ -84,7 +84,7 @@ namespace garbeRex.Patient.Sections.Appointments.Controls
             for (int i = 0; i < positionsX.Length; i++)
             {
                 var marker = CreateTickMarker(positionsX[i], markerSize);
-                AbsoluteLayoutMarkes.Children.Add(marker);
+                AbsoluteLayoutMarkers.Children.Add(marker);
                 _tickMarkers[i] = marker;
                 // Labels start at _customValues[1], so index 0 gets no tick; the value 0 sits at
                 // the slider's minimum end.
@@ -112,7 +112,7 @@ namespace garbeRex.Patient.Sections.Appointments.Controls
             Label label = new Label()
             {
                 HorizontalTextAlignment = TextAlignment.Center,
-                FontFamily = (OnPlatform<string>)Xamarin.Forms.Application.Current.Resources["LightFont"],
+                FontFamily = (OnPlatform<string>)Application.Current.Resources["LightFont"],
                 FontSize = 10,
                 Text = text
             };

@@ -97,8 +97,8 @@ namespace garbeRex.Patient.Sections.Appointments.ViewModels
 
             // Both "PHYSICIAN" and "APPOINTMENT" must be passed; a missing key or wrong type fails
             // the cast or the phone lookup below.
-            SelectedPhysician = (Physician)parameters["PHYSICIAN"];
-            SelectedAppointment = (Appointment)parameters["APPOINTMENT"];
+            SelectedPhysician = (Physician)parameters[NavigationParametersKey.PHYSICIAN];
+            SelectedAppointment = (Appointment)parameters[NavigationParametersKey.APPOINTMENT];
 
             // Defaults the contact number to the patient's own only when the booking has none, so
             // a number the user typed is kept.
@@ -166,7 +166,7 @@ namespace garbeRex.Patient.Sections.Appointments.ViewModels
                 long localId = _selectedAppointment.Id;
                 _selectedAppointment.Id = 0;
 
-                System.Net.Http.HttpResponseMessage result;
+                HttpResponseMessage result;
                 try
                 {
                     result = await ApiService.Current.PostAppointment(_selectedAppointment);
@@ -185,17 +185,17 @@ namespace garbeRex.Patient.Sections.Appointments.ViewModels
                     // Removes the search pages under this one so the pop returns past them; this
                     // assumes the stack holds at least four pages, physicians list at index 3 and
                     // filter at index 2.
-                    var page1 = Shell.Current.Navigation.NavigationStack[3];
-                    if (page1.GetType() == typeof(PhysiciansPage))
+                    var physiciansPage = Shell.Current.Navigation.NavigationStack[3];
+                    if (physiciansPage.GetType() == typeof(PhysiciansPage))
                     {
-                        Shell.Current.Navigation.RemovePage(page1);
+                        Shell.Current.Navigation.RemovePage(physiciansPage);
                     }
                     // Index 2 is read after the removal above, so when the physicians page was
                     // removed this points to the page that used to sit below it.
-                    var page2 = Shell.Current.Navigation.NavigationStack[2];
-                    if (page2.GetType() == typeof(FilterPage))
+                    var filterPage = Shell.Current.Navigation.NavigationStack[2];
+                    if (filterPage.GetType() == typeof(FilterPage))
                     {
-                        Shell.Current.Navigation.RemovePage(page2);
+                        Shell.Current.Navigation.RemovePage(filterPage);
                     }
                     await Shell.Current.Navigation.PopAsync();
                 }

@@ -229,7 +229,7 @@ namespace garbeRex.Patient.Sections.Appointments.ViewModels
 
                 var navigationParameters = new NavigationParameters();
                 // The physicians page reads the filter under this key.
-                navigationParameters.Add("PHYSICIANS_FILTER", filter);
+                navigationParameters.Add(NavigationParametersKey.PHYSICIANS_FILTER, filter);
 
                 await Shell.Current.Navigation.PushAsync(new PhysiciansPage(navigationParameters));
             }
@@ -298,7 +298,7 @@ namespace garbeRex.Patient.Sections.Appointments.ViewModels
             var navigationParameters = new NavigationParameters();
             // The favourite is passed under its own key, so the physicians page is opened for this
             // physician and not for a filter search.
-            navigationParameters.Add("FAVOURITE_PHYSICIAN", physician);
+            navigationParameters.Add(NavigationParametersKey.FAVOURITE_PHYSICIAN, physician);
 
             return Shell.Current.Navigation.PushAsync(new PhysiciansPage(navigationParameters));
         }

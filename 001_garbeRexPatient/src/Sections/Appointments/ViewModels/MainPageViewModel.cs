@@ -31,7 +31,7 @@ namespace garbeRex.Patient.Sections.Appointments.ViewModels
         private bool _isRefreshing;
 
         private Command _refreshCommand;
-        public TapCommand _navigateToFilterPageCommand;
+        private TapCommand _navigateToFilterPageCommand;
 
         #region Properties
 

@@ -2,7 +2,6 @@ using System.Runtime.CompilerServices;
 using garbeRex.Patient.Models;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using xforms = Xamarin.Forms;
 
 namespace garbeRex.Patient.Sections.Appointments.Views
 {

@@ -197,19 +197,19 @@ namespace garbeRex.Patient.Sections.Documents.ViewModels {
 								continue;
 							}
 						
-							var fm = new FileModel {
+							var fileModel = new FileModel {
 								Name = file.FileName,
 								Data = file.FileData
 							};
 
 							// A PDF has no image preview, so a stock icon stands in for it. Images
 							// are previewed from their bytes.
-							if (fm.Name.IsPdf()) {
-								fm.ImageSource = ImageSource.FromFile("pdf.png");
+							if (fileModel.Name.IsPdf()) {
+								fileModel.ImageSource = ImageSource.FromFile("pdf.png");
 							} else {
-								fm.ImageSource = ImageSource.FromStream(() => new MemoryStream(fm.Data));
+								fileModel.ImageSource = ImageSource.FromStream(() => new MemoryStream(fileModel.Data));
 							}
-							newFiles.Add(fm);
+							newFiles.Add(fileModel);
 						}
 
 						// Files is replaced only when at least one file was accepted, with the Add
@@ -231,16 +231,16 @@ namespace garbeRex.Patient.Sections.Documents.ViewModels {
 		/// silently dropped.
 		/// </summary>
 		private void HandleMediaFile(MediaFile file) {
-			FileModel fm = Files.FirstOrDefault(f => f.ImageSource == null);
-			if (fm != null) {
-				fm.Name = Path.GetFileName(file.Path);
-				fm.Data = File.ReadAllBytes(file.Path);
-				fm.ImageSource = ImageSource.FromStream(() => new MemoryStream(fm.Data));
+			FileModel fileModel = Files.FirstOrDefault(f => f.ImageSource == null);
+			if (fileModel != null) {
+				fileModel.Name = Path.GetFileName(file.Path);
+				fileModel.Data = File.ReadAllBytes(file.Path);
+				fileModel.ImageSource = ImageSource.FromStream(() => new MemoryStream(fileModel.Data));
 
 				// A new Add slot is added only when the last slot was just filled and there are at
 				// most 10 entries. With 11 entries, for example, no new slot appears, which caps
 				// the list.
-				if (Files.Count <= 10 && Files.Last() == fm) {
+				if (Files.Count <= 10 && Files.Last() == fileModel) {
 					var newFiles = new ObservableCollection<FileModel>(Files);
 					newFiles.Add(new FileModel());
 					Files = newFiles;
@@ -250,9 +250,6 @@ namespace garbeRex.Patient.Sections.Documents.ViewModels {
 
 		#region Commands
 		private TapCommand _addFromLibraryCommand;
-        /// <summary>
-        /// The 2000 passed to TapCommand ends every command definition here. For Save it is 1000.
-        /// </summary>
         public TapCommand AddFromLibraryCommand => _addFromLibraryCommand ?? (_addFromLibraryCommand = new TapCommand(async () => { await AddFromLibrary(); }, 2000));
         private async Task AddFromLibrary() {
             try {
@@ -289,7 +286,7 @@ namespace garbeRex.Patient.Sections.Documents.ViewModels {
             try {
                 AddDocumentButtonsVisible = false;
 
-				bool ok = await Shell.IsSCameraPermissionGranted(Shell.Current);
+				bool ok = await Shell.IsCameraPermissionGranted(Shell.Current);
                 if (!ok) {
                     return;
                 }
@@ -334,12 +331,12 @@ namespace garbeRex.Patient.Sections.Documents.ViewModels {
                     return;
                 }
 
-                ICrossFilePicker cfp = CrossFilePicker.Current;
+                ICrossFilePicker filePicker = CrossFilePicker.Current;
                 var fileTypes = new List<CrossFilePickerFileType> {
                     CrossFilePickerFileType.Image,
                     CrossFilePickerFileType.Pdf
                 };
-                CrossFilePickerFile file = await cfp.PickFile(fileTypes);
+                CrossFilePickerFile file = await filePicker.PickFile(fileTypes);
                 if (file == null) {
                     return;
                 }
@@ -361,14 +358,14 @@ namespace garbeRex.Patient.Sections.Documents.ViewModels {
 
 				// Unlike HandleMediaFile, this path always adds a new slot, with no count limit
 				// and no check that the filled slot was the last one.
-				FileModel fm = Files.FirstOrDefault(f => f.ImageSource == null);
-                if (fm != null) {
-					fm.Name = file.FileName;
-					fm.Data = file.FileData;
-                    if (fm.Name.IsPdf()) {
-                        fm.ImageSource = ImageSource.FromFile("pdf.png");
+				FileModel fileModel = Files.FirstOrDefault(f => f.ImageSource == null);
+                if (fileModel != null) {
+					fileModel.Name = file.FileName;
+					fileModel.Data = file.FileData;
+                    if (fileModel.Name.IsPdf()) {
+                        fileModel.ImageSource = ImageSource.FromFile("pdf.png");
                     } else {
-                        fm.ImageSource = ImageSource.FromStream(() => new MemoryStream(fm.Data));
+                        fileModel.ImageSource = ImageSource.FromStream(() => new MemoryStream(fileModel.Data));
                     }
 
                     var newFiles = new ObservableCollection<FileModel>(Files);

@@ -119,7 +119,7 @@ namespace garbeRex.Patient.Sections.Documents.ViewModels
 		{
 			try
 			{
-				var path = System.IO.Path.Combine(FileSystem.AppDataDirectory, document.FileName);
+				var path = Path.Combine(FileSystem.AppDataDirectory, document.FileName);
 				if (File.Exists(path))
 				{
 					await Launcher.OpenAsync(new OpenFileRequest()
@@ -141,7 +141,7 @@ namespace garbeRex.Patient.Sections.Documents.ViewModels
 						// updated.
 						var newPath = Storage.Save(document.FileName, fileData);
 
-						document.FileName = System.IO.Path.GetFileName(newPath);
+						document.FileName = Path.GetFileName(newPath);
 						document.SyncDate = DateTime.Now;
 						await DocumentsRepository.UpdateAsync(document);
 
@@ -222,8 +222,6 @@ namespace garbeRex.Patient.Sections.Documents.ViewModels
 		{
 			get
 			{
-				// The 1000 passed here and to the other TapCommands is kept as it stands; its
-				// meaning is set inside TapCommand.
 				return _navigateToAddDocumentCommand
 				   ?? (_navigateToAddDocumentCommand = new TapCommand(async () => await NavigateToAddDocumentPage(), 1000));
 			}
@@ -247,16 +245,16 @@ namespace garbeRex.Patient.Sections.Documents.ViewModels
 			return Shell.Current.Navigation.PushAsync(new AddMessagePage());
 		}
 
-		private TapCommand _navigateToQuestionnariesCommand;
-		public TapCommand NavigateToQuestionnariesCommand
+		private TapCommand _navigateToQuestionnairesCommand;
+		public TapCommand NavigateToQuestionnairesCommand
 		{
 			get
 			{
-				return _navigateToQuestionnariesCommand
-				   ?? (_navigateToQuestionnariesCommand = new TapCommand(async () => await NavigateToQuestionnaries(), 1000));
+				return _navigateToQuestionnairesCommand
+				   ?? (_navigateToQuestionnairesCommand = new TapCommand(async () => await NavigateToQuestionnaires(), 1000));
 			}
 		}
-		private Task NavigateToQuestionnaries()
+		private Task NavigateToQuestionnaires()
 		{
 			return Shell.Current.DisplayAlert(string.Empty, TextResource.NoQuestionnairesFunctionality, TextResource.Close);
 		}
@@ -270,7 +268,7 @@ namespace garbeRex.Patient.Sections.Documents.ViewModels
 				   ?? (_deleteCommand = new TapCommand<object>(async (obj) => await Delete(obj)));
 			}
 		}
-		private async Task Delete(object obj)
+		private async Task Delete(object communicationItem)
 		{
 			try
 			{
@@ -281,7 +279,7 @@ namespace garbeRex.Patient.Sections.Documents.ViewModels
 
 				// Assumes a CommunicationItem holding a document; any other argument throws and is
 				// only logged.
-				var document = (obj as CommunicationItem).Document;
+				var document = (communicationItem as CommunicationItem).Document;
 				var result = await DocumentsRepository.DeleteAsync(document.Id);
 				if (result)
 				{
@@ -305,11 +303,11 @@ namespace garbeRex.Patient.Sections.Documents.ViewModels
 				   ?? (_viewCommand = new TapCommand<object>(async (obj) => await View(obj)));
 			}
 		}
-		private async Task View(object obj)
+		private async Task View(object communicationItem)
 		{
 			// Picks the viewer by file extension; anything neither PDF nor image goes to another
 			// app.
-			var document = (obj as CommunicationItem).Document;
+			var document = (communicationItem as CommunicationItem).Document;
 
 			if (document.FileName.IsPdf())
 			{
@@ -334,9 +332,9 @@ namespace garbeRex.Patient.Sections.Documents.ViewModels
 				   ?? (_navigateToMessagesCommand = new TapCommand<object>(async (obj) => await NavigateToMessagesPage(obj)));
 			}
 		}
-		private async Task NavigateToMessagesPage(object obj)
+		private async Task NavigateToMessagesPage(object communicationItem)
 		{
-			var message = (obj as CommunicationItem).GroupedMessage.LastMessage;
+			var message = (communicationItem as CommunicationItem).GroupedMessage.LastMessage;
 			await Shell.Current.Navigation.PushAsync(new MessagesPage(message));
 		}
 
@@ -447,11 +445,11 @@ namespace garbeRex.Patient.Sections.Documents.ViewModels
 				var response = await ApiService.Current.PostMessage(message);
 				if (response.IsSuccessStatusCode)
 				{
-					var json2 = await response.Content.ReadAsStringAsync();
-					var createdMessage = await JsonUtils.DeserializeAsync<Message>(json2);
+					var json = await response.Content.ReadAsStringAsync();
+					var createdMessage = await JsonUtils.DeserializeAsync<Message>(json);
 					message.Id = messageIdReserve;
 					message.ServerId = createdMessage.Id;
-					message.PatientId = (long)App.Patient.Id;
+					message.PatientId = App.Patient.Id;
 					message.SyncDate = DateTime.Now;
 					await MessagesRepository.UpdateAsync(message);
 				}

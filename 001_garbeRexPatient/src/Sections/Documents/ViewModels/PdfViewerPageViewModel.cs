@@ -54,7 +54,7 @@ namespace garbeRex.Patient.Sections.Documents.ViewModels
             try
             {
                 //1. check local folder
-                if (File.Exists(System.IO.Path.Combine(FileSystem.AppDataDirectory, Document.FileName)))
+                if (File.Exists(Path.Combine(FileSystem.AppDataDirectory, Document.FileName)))
                 {
                     _fileData = Storage.Read(Document.FileName);
                     PdfStream = new MemoryStream(_fileData);
@@ -70,7 +70,7 @@ namespace garbeRex.Patient.Sections.Documents.ViewModels
                         _fileData = await response.Content.ReadAsByteArrayAsync();
                         var path = Storage.Save(Document.FileName, _fileData);
 
-                        Document.FileName = System.IO.Path.GetFileName(path);
+                        Document.FileName = Path.GetFileName(path);
                         Document.SyncDate = DateTime.Now;
                         await DocumentsRepository.UpdateAsync(Document);
 
@@ -86,7 +86,7 @@ namespace garbeRex.Patient.Sections.Documents.ViewModels
 
                         AppCenter.Current.LogException(new Exception($"{response.StatusCode} {response.ReasonPhrase}")
                         {
-                            Source = "DocumentViewerPage - OnNavigatedTo; documentId=" + Document.ServerId
+                            Source = "PdfViewerPage - OnNavigatedTo; documentId=" + Document.ServerId
                         });
 
                         await Shell.Current.DisplayAlert(TextResource.Warning, TextResource.ServerError, TextResource.Close);

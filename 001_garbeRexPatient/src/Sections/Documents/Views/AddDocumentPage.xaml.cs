@@ -75,12 +75,12 @@ namespace garbeRex.Patient.Sections.Documents.Views
                 // The add buttons show only while the tapped file has no image attached.
                 if (button.BindingContext is FileModel file)
                 {
-                    (BindingContext as AddDocumentPageViewModel).AddDocumentButtonsVisible = file.ImageSource == null;
+                    _vm.AddDocumentButtonsVisible = file.ImageSource == null;
                 }
             }
         }
 
-        private void SwichType(object sender, EventArgs e)
+        private void SwitchType(object sender, EventArgs e)
         {
             if (sender is Button button)
             {
@@ -107,7 +107,7 @@ namespace garbeRex.Patient.Sections.Documents.Views
                 MedicalGrid.IsVisible = medical;
                 NotMedicalGrid.IsVisible = !medical;
 
-                (BindingContext as AddDocumentPageViewModel).IsMedical = medical;
+                _vm.IsMedical = medical;
             }
         }
 

@@ -34,15 +34,13 @@ namespace garbeRex.Patient.Sections.Documents.Views
         protected override void OnDisappearing()
         {
             base.OnDisappearing();
-            (BindingContext as ViewModelBase)
-                .OnNavigatedFrom();
+            _vm.OnNavigatedFrom();
         }
         public MainPage()
         {
             InitializeComponent();
             Xamarin.Forms.NavigationPage.SetHasNavigationBar(this, false);
-            // _vm and BindingContext are the same instance; OnDisappearing reaches the view model
-            // through BindingContext.
+            // _vm and BindingContext are the same instance.
             BindingContext = _vm = new ViewModels.MainPageViewModel();
         }
 

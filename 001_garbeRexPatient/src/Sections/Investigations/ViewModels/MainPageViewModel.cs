@@ -170,7 +170,7 @@ namespace garbeRex.Patient.Sections.Investigations.ViewModels
                 }
                 else
                 {
-                    AppCenter.Current.LogException(new Exception((response.StatusCode.ToString() + " " + response.ReasonPhrase)) { Source = "Investigations - Refresh" });
+                    AppCenter.Current.LogException(new Exception(response.StatusCode.ToString() + " " + response.ReasonPhrase) { Source = "Investigations - Refresh" });
                     await Shell.Current.DisplayAlert("", TextResource.ServerError, TextResource.Close);
                 }
             }

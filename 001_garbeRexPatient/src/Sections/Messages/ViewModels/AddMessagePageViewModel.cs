@@ -26,7 +26,7 @@ namespace garbeRex.Patient.Sections.Messages.ViewModels {
         private bool _isBusy;
         private bool _filterVisible;
         private string _filterText;
-        private Physician _selectedPysician;
+        private Physician _selectedPhysician;
         private List<Physician> _physicians;
         private string _subject;
         private string _content;
@@ -75,9 +75,9 @@ namespace garbeRex.Patient.Sections.Messages.ViewModels {
         }
 
         public Physician SelectedPhysician {
-            get { return _selectedPysician; }
+            get { return _selectedPhysician; }
             set {
-                _selectedPysician = value;
+                _selectedPhysician = value;
                 RaisePropertyChanged(nameof(SelectedPhysician));
                 // Choosing a physician clears the filter and hides the filter panel, which also
                 // restores the full list.
@@ -236,18 +236,18 @@ namespace garbeRex.Patient.Sections.Messages.ViewModels {
                     return;
                 }
 
-                FileModel fm = new FileModel();
-                fm.Name = file.FileName;
-                fm.Data = file.FileData;
-                if(fm.IsPdf) {
-                    fm.ImageSource = ImageSource.FromFile("pdf.png");
+                FileModel fileModel = new FileModel();
+                fileModel.Name = file.FileName;
+                fileModel.Data = file.FileData;
+                if(fileModel.IsPdf) {
+                    fileModel.ImageSource = ImageSource.FromFile("pdf.png");
                 }
                 else {
                     // The factory makes a new stream over the same bytes each time the image is
                     // read, so it can be shown more than once.
-                    fm.ImageSource = ImageSource.FromStream(() => { return new MemoryStream(fm.Data); });
+                    fileModel.ImageSource = ImageSource.FromStream(() => { return new MemoryStream(fileModel.Data); });
                 }
-                Attachment = fm;
+                Attachment = fileModel;
             }
             catch(Exception ex) {
                 // Picker or storage failures are only logged; the user sees no message.
@@ -362,10 +362,10 @@ namespace garbeRex.Patient.Sections.Messages.ViewModels {
                 message.PatientId = App.Patient.Id;
             }
             if(response.IsSuccessStatusCode) {
-                var m = await JsonUtils.DeserializeAsync<Message>(await response.Content.ReadAsStringAsync());
+                var createdMessage = await JsonUtils.DeserializeAsync<Message>(await response.Content.ReadAsStringAsync());
                 // ServerId links the local row to the server copy and is what the attachment
                 // upload passes as MessageId, so this must be set before SendAttachmentToApi runs.
-                message.ServerId = m.Id;
+                message.ServerId = createdMessage.Id;
                 message.SyncDate = DateTime.Now;
                 await MessagesRepository.UpdateAsync(message);
                 return true;

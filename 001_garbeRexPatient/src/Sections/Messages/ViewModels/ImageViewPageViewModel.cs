@@ -20,9 +20,9 @@ namespace garbeRex.Patient.Sections.Messages.ViewModels {
         public override void OnNavigatedTo(NavigationParameters parameters) {
             // Expects a "message" parameter holding a Message with an attachment; any other value
             // throws on access.
-            Message m = parameters["message"] as Message;
+            Message message = parameters["message"] as Message;
             // Loads the attachment from its path on the device rather than from memory.
-            ImageSource = ImageSource.FromFile(m.Attachment.Path);
+            ImageSource = ImageSource.FromFile(message.Attachment.Path);
         }
 
         protected override async System.Threading.Tasks.Task NavigateBackAsync() {

@@ -122,9 +122,9 @@ namespace garbeRex.Patient.Sections.Messages.ViewModels
                     // Unauthorized branch.
                     if (App.Token == null)
                     {
-                        var response = await Shell.Current.DisplayAlert(TextResource.UnavailableFunctionality, TextResource.NotLoggedInMessages, TextResource.Authentication, TextResource.Close);
+                        var openLogin = await Shell.Current.DisplayAlert(TextResource.UnavailableFunctionality, TextResource.NotLoggedInMessages, TextResource.Authentication, TextResource.Close);
 
-                        if (response)
+                        if (openLogin)
                         {
                             await Shell.Current.Navigation.PushAsync(new LoginPage());
                             return;
@@ -208,9 +208,6 @@ namespace garbeRex.Patient.Sections.Messages.ViewModels
 
         private TapCommand _callCommand;
 
-        /// <summary>
-        /// TapCommand is given 1000 here, as with the other TapCommands.
-        /// </summary>
         public TapCommand CallCommand => _callCommand ?? (_callCommand = new TapCommand((async () => await Call()), CanCall, 1000));
 
         private async Task Call()
@@ -350,7 +347,6 @@ namespace garbeRex.Patient.Sections.Messages.ViewModels
                 else
                 {
                     var response = await ApiService.Current.GetDocumentFile(message.Attachment.ServerId);
-                    var statusCode = response.StatusCode;
 
                     if (response.IsSuccessStatusCode)
                     {
@@ -372,7 +368,7 @@ namespace garbeRex.Patient.Sections.Messages.ViewModels
                         // file just saved.
                         return new Tuple<string, Stream>(message.Attachment.Path, new MemoryStream(fileBytes));
                     }
-                    else if (statusCode == System.Net.HttpStatusCode.Unauthorized)
+                    else if (response.StatusCode == System.Net.HttpStatusCode.Unauthorized)
                     {
                         return null;
                     }

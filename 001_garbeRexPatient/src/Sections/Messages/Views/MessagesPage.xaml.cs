@@ -45,12 +45,12 @@ namespace garbeRex.Patient.Sections.Messages.Views
 
             // Rebuilt on every appearance; message stays null when the parameterless constructor
             // was used.
-            var result = new NavigationParameters();
-            result.Add("message", _message);
-            result.Add(nameof(imageView), this.imageView);
-            result.Add(nameof(pdfView), this.pdfView);            
+            var navigationParameters = new NavigationParameters();
+            navigationParameters.Add("message", _message);
+            navigationParameters.Add(nameof(imageView), this.imageView);
+            navigationParameters.Add(nameof(pdfView), this.pdfView);            
 
-            _vm.OnNavigatedTo(result);            
+            _vm.OnNavigatedTo(navigationParameters);            
         }
 
         /// <summary>

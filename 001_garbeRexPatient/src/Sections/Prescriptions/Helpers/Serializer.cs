@@ -14,7 +14,7 @@ namespace garbeRex.Patient.Sections.Prescriptions.Helpers
         /// Output goes to a StringWriter, so the result is a string and the Encoding setting does
         /// not add a BOM to it; the declaration is omitted.
         /// </summary>
-        public static string Serialize<T>(T serializabileObject, XmlSerializerNamespaces ns = null,
+        public static string Serialize<T>(T serializableObject, XmlSerializerNamespaces ns = null,
             bool emitBom = true)
         {
             using var stringWriter = new StringWriter();
@@ -30,11 +30,11 @@ namespace garbeRex.Patient.Sections.Prescriptions.Helpers
                 // ns, when given, controls which namespace prefixes are emitted.
                 if (ns == null)
                 {
-                    serializer.Serialize(writer, serializabileObject);
+                    serializer.Serialize(writer, serializableObject);
                 }
                 else
                 {
-                    serializer.Serialize(writer, serializabileObject, ns);
+                    serializer.Serialize(writer, serializableObject, ns);
                 }
 
                 writer.Flush();
@@ -54,12 +54,11 @@ namespace garbeRex.Patient.Sections.Prescriptions.Helpers
             return DeserializeFromPath<T>(deserializer, xml);
         }
 
-        public static T DeserializeFromPath<T>(XmlSerializer serializer, string xml)
+        public static T DeserializeFromPath<T>(XmlSerializer serializer, string path)
         {
-            using (var reader = new StreamReader(xml))
+            using (var reader = new StreamReader(path))
             {
-                var deserializeObject = (T) serializer.Deserialize(reader);
-                return deserializeObject;
+                return (T) serializer.Deserialize(reader);
             }
         }
 
@@ -67,8 +66,7 @@ namespace garbeRex.Patient.Sections.Prescriptions.Helpers
         {
             using (var reader = new StringReader(xml))
             {
-                var deserializeObject = (T) serializer.Deserialize(reader);
-                return deserializeObject;
+                return (T) serializer.Deserialize(reader);
             }
         }
 

@@ -42,10 +42,6 @@ namespace garbeRex.Patient.Sections.Prescriptions.ViewModels
 
         #region Commands
 
-        /// <summary>
-        /// The 1000 passed to TapCommand also appears on the other taps here, so repeated taps
-        /// within it are treated alike.
-        /// </summary>
         public TapCommand CallCommand => _callCommand ??= new TapCommand(async () => await Call(), 1000);
         /// <summary>
         /// An empty or whitespace phone number makes the tap do nothing, with no message.

@@ -67,13 +67,13 @@ namespace garbeRex.Patient.Sections.Prescriptions.Views
         {
             try
             {
-                if ((PdfViewerControl != null))
+                if (PdfViewerControl != null)
                 {
                     // Detach before unloading so a late DocumentLoaded cannot touch a released
                     // viewer.
                     PdfViewerControl.DocumentLoaded -= PdfViewerControl_DocumentLoaded;
                     // Unload is called only when a document stream was bound.
-                    if ((!(PdfViewerControl.InputFileStream is null)))
+                    if (!(PdfViewerControl.InputFileStream is null))
                     {
                         PdfViewerControl.Unload();
                     }

@@ -11,20 +11,20 @@ namespace garbeRex.Shared.Commands
     /// </summary>
     public  class AsyncTapCommand<T> : AsyncTapCommand
     {
-        public AsyncTapCommand(Func<T, Task> executeAsync, Func<object, bool> canExecute, int delayMiliseconds = 1000 ) : base(
-        (a) => executeAsync((T)a), canExecute, delayMiliseconds)
+        public AsyncTapCommand(Func<T, Task> executeAsync, Func<object, bool> canExecute, int delayMilliseconds = 1000 ) : base(
+        (a) => executeAsync((T)a), canExecute, delayMilliseconds)
         {
 
         }
 
-        public AsyncTapCommand(Func<T, Task> executeAsync, Func<bool> canExecute, int delayMiliseconds = 1000) : base(
-        (a) => executeAsync((T)a), (a) => canExecute(), delayMiliseconds)
+        public AsyncTapCommand(Func<T, Task> executeAsync, Func<bool> canExecute, int delayMilliseconds = 1000) : base(
+        (a) => executeAsync((T)a), (a) => canExecute(), delayMilliseconds)
         {
 
         }
 
-        public AsyncTapCommand(Func<T, Task> executeAsync, int delayMiliseconds = 1000) : base(
-        (a) => executeAsync((T)a), (a) => true, delayMiliseconds)
+        public AsyncTapCommand(Func<T, Task> executeAsync, int delayMilliseconds = 1000) : base(
+        (a) => executeAsync((T)a), (a) => true, delayMilliseconds)
         {
 
         }
@@ -40,7 +40,7 @@ namespace garbeRex.Shared.Commands
 
         readonly Func<object, Task> _executeAsync;
         readonly Func<object, bool> _canExecute;
-        readonly int _delayMiliseconds = 1000;
+        readonly int _delayMilliseconds = 1000;
 
         public event EventHandler CanExecuteChanged;
         public void ChangeCanExecute()
@@ -69,29 +69,29 @@ namespace garbeRex.Shared.Commands
         /// </summary>
         DateTime _lastExecution = DateTime.MinValue;
 
-        public AsyncTapCommand(Func<object, Task> executeAsync, Func<object, bool> canExecute, int delayMiliseconds = 1000)
+        public AsyncTapCommand(Func<object, Task> executeAsync, Func<object, bool> canExecute, int delayMilliseconds = 1000)
         {
             _executeAsync = executeAsync;
             _canExecute = canExecute;
-            _delayMiliseconds = delayMiliseconds;
+            _delayMilliseconds = delayMilliseconds;
         }
 
         /// <summary>
         /// The lambdas ignore the command parameter.
         /// </summary>
-        public AsyncTapCommand(Func<Task> executeAsync, Func<bool> canExecute, int delayMiliseconds = 1000) : this(
+        public AsyncTapCommand(Func<Task> executeAsync, Func<bool> canExecute, int delayMilliseconds = 1000) : this(
         ((o) => executeAsync()),
         ((b) => canExecute()),
-        delayMiliseconds
+        delayMilliseconds
 
         )
         {
 
         }
-        public AsyncTapCommand(Func<Task> executeAsync, int delayMiliseconds = 1000) : this(
+        public AsyncTapCommand(Func<Task> executeAsync, int delayMilliseconds = 1000) : this(
         executeAsync,
         (() => true),
-        delayMiliseconds
+        delayMilliseconds
 
         )
         {
@@ -116,7 +116,7 @@ namespace garbeRex.Shared.Commands
         {
             // CanExecute is not consulted here; callers through ICommand rely on the bound control
             // to check it.
-            if (DateTime.Now - this._lastExecution < TimeSpan.FromMilliseconds(this._delayMiliseconds))
+            if (DateTime.Now - this._lastExecution < TimeSpan.FromMilliseconds(this._delayMilliseconds))
                 return Task.CompletedTask;
 
             this._lastExecution = DateTime.Now;

@@ -82,15 +82,15 @@ namespace garbeRex.Shared.Commands
         /// </summary>
         DateTime _lastExecution;
         readonly SynchronizationContext _synchronizationContext = SynchronizationContext.Current;
-        readonly int _delayMiliseconds = 1000;
+        readonly int _delayMilliseconds = 1000;
 
-        public TapCommand(Action<object> execute, int delayMiliseconds = 1000)
+        public TapCommand(Action<object> execute, int delayMilliseconds = 1000)
         {
             if (execute == null)
             {
                 throw new ArgumentNullException(nameof(execute));
             }
-            _delayMiliseconds = delayMiliseconds;
+            _delayMilliseconds = delayMilliseconds;
             _execute = execute;
         }
 
@@ -98,7 +98,7 @@ namespace garbeRex.Shared.Commands
         /// The null check runs after the base constructor has already wrapped execute, so the
         /// exception is thrown before any call.
         /// </summary>
-        public TapCommand(Action execute, int delayMiliseconds = 1000) : this(o => execute(), delayMiliseconds)
+        public TapCommand(Action execute, int delayMilliseconds = 1000) : this(o => execute(), delayMilliseconds)
         {
             if (execute == null)
             {
@@ -110,7 +110,7 @@ namespace garbeRex.Shared.Commands
         /// The base constructor validates execute first, so a null execute is reported before a
         /// null canExecute.
         /// </summary>
-        public TapCommand(Action<object> execute, Func<object, bool> canExecute, int delayMiliseconds = 1000) : this(execute,delayMiliseconds)
+        public TapCommand(Action<object> execute, Func<object, bool> canExecute, int delayMilliseconds = 1000) : this(execute,delayMilliseconds)
         {
             if (canExecute == null)
             {
@@ -120,10 +120,10 @@ namespace garbeRex.Shared.Commands
             _canExecute = canExecute;
         }
 
-        public TapCommand(Action execute, Func<bool> canExecute, int delayMiliseconds = 1000) : this(
+        public TapCommand(Action execute, Func<bool> canExecute, int delayMilliseconds = 1000) : this(
             o => execute(),
             o => canExecute(),
-            delayMiliseconds
+            delayMilliseconds
 
         )
         {
@@ -147,7 +147,7 @@ namespace garbeRex.Shared.Commands
         {
             // Calls inside the delay window are dropped without notice, e.g. two taps 300 ms apart
             // with a 1000 ms delay run only once.
-            if (DateTime.Now - this._lastExecution < TimeSpan.FromMilliseconds(this._delayMiliseconds))
+            if (DateTime.Now - this._lastExecution < TimeSpan.FromMilliseconds(this._delayMilliseconds))
                 return;
 
             this._lastExecution = DateTime.Now;

@@ -22,14 +22,14 @@ namespace garbeRex.Shared.Utils
             return Task.Run(() => Deserialize<T>(json));
         }
 
-        public static string Serialize<T>(T obj) where T : class
+        public static string Serialize<T>(T value) where T : class
         {
-            return JsonConvert.SerializeObject(obj);
+            return JsonConvert.SerializeObject(value);
         }
 
-        public static Task<string> SerializeAsync<T>(T obj) where T : class
+        public static Task<string> SerializeAsync<T>(T value) where T : class
         {
-            return Task.Run(() => Serialize(obj));
+            return Task.Run(() => Serialize(value));
         }
     }
 }
