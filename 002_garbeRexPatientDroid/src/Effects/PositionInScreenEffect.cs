@@ -20,7 +20,7 @@ namespace garbeRex.Patient.Droid.Effects
     public class PositionInScreenEffect : PlatformEffect
     {
         private DateTime _lastExecution = DateTime.MinValue;
-        private double _defaultDelayMiliseconds = 2000;
+        private double _defaultDelayMilliseconds = 2000;
 
         protected override void OnAttached()
         {
@@ -44,7 +44,7 @@ namespace garbeRex.Patient.Droid.Effects
             DateTime now = DateTime.Now;
             // Touches within 2000 ms of the last accepted touch are dropped, whatever the touch
             // action is.
-            if (now - _lastExecution < TimeSpan.FromMilliseconds(_defaultDelayMiliseconds))
+            if (now - _lastExecution < TimeSpan.FromMilliseconds(_defaultDelayMilliseconds))
             {
                 return;
             }
