@@ -27,7 +27,7 @@ namespace garbeRex.Patient.Tests.Jobs
             Assert.Equal(Phone.User, AppStore.GetToken().UserName);
             var patient = PatientsRepository.GetAsync(Phone.User).Result;
             Assert.Equal(("Ana", "Popescu", 1L), (patient.FirstName, patient.LastName, patient.ServerId));
-            Assert.False(string.IsNullOrEmpty(phone.Store.PushTokens[1]["token"]));
+            phone.Until(() => { lock (phone.Store) return phone.Store.PushTokens.TryGetValue(1, out var tokens) && !string.IsNullOrEmpty(tokens["token"]); }, "the push tokens sent");
 
             int Server(List<JsonObject> records) => records.Count(record => record.L("PatientId") == 1);
             Assert.Equal(Server(phone.Store.Prescriptions), PrescriptionsRepository.CountAsync(patient.Id).Result);
@@ -37,7 +37,7 @@ namespace garbeRex.Patient.Tests.Jobs
             Assert.Equal(phone.Store.Appointments.Count(a => a.L("PatientId") == 1 && a.T("From") > DateTime.Now), AppointmentsRepository.CountAsync(patient.Id).Result);
 
             Assert.Equal("Ana Popescu", phone.Get("PatientFullName"));
-            Assert.Equal(Server(phone.Store.Prescriptions), phone.Get("PrescriptionNotificationValue"));
+            phone.Until(() => (int)Phone.Get(phone.Page.BindingContext, "PrescriptionNotificationValue") == Server(phone.Store.Prescriptions), "the prescriptions counted");
         }
 
         [Fact]

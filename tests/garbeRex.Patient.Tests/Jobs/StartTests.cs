@@ -62,9 +62,10 @@ namespace garbeRex.Patient.Tests.Jobs
         {
             if (Isolation.Run(this)) return;
             using var phone = Phone.StartAtHome();
-            Assert.Equal(Section.Login, ((List<FeedItem>)phone.Get("FeedItems")).Last().Section);
+            phone.Until(() => ((List<FeedItem>)Phone.Get(phone.Page.BindingContext, "FeedItems"))?.Last().Section == Section.Login, "the login card");
             phone.LogIn(Phone.User, Phone.Password);
             phone.Shown<Views.MainPage>();
+            phone.Until(() => ((List<FeedItem>)Phone.Get(phone.Page.BindingContext, "FeedItems")).Last().Section != Section.Login, "the feed of the patient");
             int patientId = App.Patient.Id;
             var counts = new Dictionary<Type, int>
             {
